@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic; 
 using System.Xml;
 using System.IO;
-using AOT;
 using LitJson;
 using LeanCloud;
 public partial class AutoMapShowScript : MonoBehaviour

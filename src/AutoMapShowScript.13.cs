@@ -1,4 +1,3 @@
-using AOT;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.IO;
 using System.Xml.Serialization;
 using System;
-using Stores;
 using LeanCloud;
 using UnityEngine.Purchasing;
 
@@ -848,7 +847,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
   	 * @param int c_v
   	 * @return int 
   	 */	 
-	private int getTiledPos( int c_layer, int c_x, int c_y, int c_v )
+	public int getTiledPos( int c_layer, int c_x, int c_y, int c_v )
 	{
 		// Picks a corner piece from the 3x3 neighbourhood of (c_x, c_y), where each neighbour
 		// counts as matching when its ID equals c_v. The four single-missing-diagonal cases (10 to

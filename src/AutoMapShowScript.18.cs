@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class AutoMapShowScript : MonoBehaviour {
+public partial class AutoMapShowScript : MonoBehaviour {
     float getScreenWidthInGame() {
         float l_cameraHeightHalf = Camera.main.GetComponent<Camera>().orthographicSize;
         float l_width = Screen.width;

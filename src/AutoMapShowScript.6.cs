@@ -1,7 +1,5 @@
 using UnityEngine;
 using LeanCloud;
-using LeanCloud.Storage;
-using LeanCloud.Storage.Internal;
 
 public partial class AutoMapShowScript : MonoBehaviour
 {

@@ -6,7 +6,6 @@ using System.Text;
 using System.Security.Cryptography;
 
 using LeanCloud;
-using LeanCloud.Storage;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
 

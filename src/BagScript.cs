@@ -764,7 +764,7 @@ public class BagScript : MonoBehaviour
     {
         if (m_sceneBag == true)
         {
-            GDataClassScript.Instance.saveToLoc();
+            GDataClassScript.Instance.saveToLoc(null);
         }
         else
         {

@@ -69,6 +69,7 @@ public class GDataClassScript : MonoBehaviour
 
     public string m_curGame = "sfGame";
     public int m_gameMode = 2;  //0 test 1 multiplay 2 sp
+    public enum GameMode { Mode_Normal = 0 }
 
     public int m_curMapWidth = 80;
     public int m_curMapHeight = 40;

@@ -704,7 +704,7 @@ public class ItemCommonScript : MonoBehaviour {
                 GameObject aPlayerObj = GameObject.Find("Player");
                 if (aPlayerObj)
                 {
-                    PlayerConScript aCon = aPlayerObj.GetComponent<PlayerConScript>();
+                    PlayerScript aCon = aPlayerObj.GetComponent<PlayerScript>();
                     aCon.m_gun.GetComponent<GunScript>().addExp(m_expReward);
                 }
             }

@@ -6,8 +6,6 @@ using LitJson;
 
 public partial class ResManagerScript : MonoBehaviour {
 
-	public List<Dictionary<string, string>> m_list;
-	public string m_path = "map/tiledRes.xml";
 
 	/// <summary>
 	/// Returns the object for the first entry whose lid matches, or null when none does.

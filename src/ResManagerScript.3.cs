@@ -6,13 +6,10 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.Purchasing;
-using UnityEngine.Monetization;
-using Stores;
 using LeanCloud;
 using LitJson;
 public partial class ResManagerScript : MonoBehaviour
 {
-    public List<Dictionary<string, string>> m_list;
     /// <summary>
     /// Builds a sprite from the "iconInfo" region of the record's texture. Returns null when the
     /// lid has no record, the restype is not "tex" or "texPro", the texture is missing, or the

@@ -4,12 +4,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using LitJson;
-using AssetBundles;
 
 public partial class ResManagerScript : MonoBehaviour {
-  public List<Dictionary<string, string>> m_list;
-
-  public string m_path;
 
   public List<string> getThemes() {
     loadRes();

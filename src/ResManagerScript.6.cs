@@ -9,7 +9,6 @@ using UnityEngine.Purchasing;
 
 using LitJson;
 
-using Stores;
 
 public partial class ResManagerScript : MonoBehaviour
 {	
@@ -31,11 +30,6 @@ public partial class ResManagerScript : MonoBehaviour
 	/// </summary>
 	public string m_path = "";
 	
-	/// <summary>
-	/// Sync time held in memory. It is compared against the "lastSync" PlayerPref, and the larger
-	/// of the two is used.
-	/// </summary>
-	private long m_lastSync = 0;	//最后同步时间
 	
 	/// <summary>
 	/// Copies a bundled resource into m_path as &lt;lid&gt;.png or &lt;lid&gt;.wav plus a

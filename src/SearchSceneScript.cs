@@ -20,7 +20,7 @@ public class SearchSceneScript : MonoBehaviour {
 
 	void Start () {
 		onLoadMap ();
-		GDataClassScript.Instance.m_gameMode = GDataClassScript.GameMode.Mode_Normal;
+		GDataClassScript.Instance.m_gameMode = (int)GDataClassScript.GameMode.Mode_Normal;
 		GDataClassScript.Instance.handleUI( this.gameObject );
 	}
 

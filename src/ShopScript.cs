@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using UnityEngine.Purchasing;
 using System;
-using AssemblyCSharp;
 using UnityEngine.SceneManagement;
 
 public class ShopScript : MonoBehaviour, IStoreListener {

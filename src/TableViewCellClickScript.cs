@@ -10,6 +10,7 @@ public class TableViewCellClickScript : MonoBehaviour,  IPointerClickHandler, IP
 	public TableViewExScript m_info;
 	public GameObject m_msgReceiver;
 	public int m_id;
+	public int m_isSelected;
 	
 	// Use this for initialization
 	void Start () {

@@ -9,7 +9,7 @@ using LitJson;
 public class VehicleScript : ItemCommonScript
 {
 	public GameObject m_player;
-	public PlayerConScript m_playerInfo;
+	public PlayerScript m_playerInfo;
 	public GameObject m_seat;
 	public Vector3 m_seatAddr = new Vector3(0,1,0);
 	private Vector3 m_startPos;
@@ -192,7 +192,7 @@ public class VehicleScript : ItemCommonScript
 
 	public virtual void seatThis(GameObject c_player)
 	{
-		PlayerConScript l_playerInfo = c_player.GetComponent<PlayerConScript>();
+		PlayerScript l_playerInfo = c_player.GetComponent<PlayerScript>();
 
 		l_playerInfo.cantRecvATK = true;
 

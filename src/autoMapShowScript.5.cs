@@ -2,7 +2,6 @@ using UnityEngine;
 
 using UnityEngine.SceneManagement;
 using LeanCloud;
-using LeanCloud.Storage;
 
 using UnityEngine.UI;
 
@@ -206,6 +205,161 @@ public partial class AutoMapShowScript : MonoBehaviour
 					go.GetComponentInChildren<Text>().text = "一根手指点击编辑场景，两根手指拖动移动画布\n\n使用橡皮擦掉砖块即可创建通道\n\n场景中至少必须包含一名玩家，一个宝箱(作为游戏终点)，以及30个金币\n\n使用播放按钮可以测试游戏，只要您在测试模式下取得全部金币并找到宝箱，即可发布您的场景\n\n不要把场景设计的过于简单，只要其他玩家找到了你的宝箱，即可拿走你1/10的金币\n\n同时要放入合理数量的金币，如果其他玩家取得了场景中的金币但最终没能带走，你就可以去场景中拾取这些金币";
 				}
 			}
+		}
+	}
+	/// <summary>
+	/// Switches the scene into the empty mode used while a map is loading or being chosen: nothing
+	/// can be edited or played, every mode UI is hidden and the camera follows nothing.
+	/// </summary>
+	public void gotoEmptyMode()
+	{
+		m_mode = 0;
+		m_canEdit = false;
+		Camera.main.gameObject.GetComponent<CameraConMainScript>().targetObj = null;
+
+		if (m_gridRoot)
+		{
+			m_gridRoot.SetActive(false);
+		}
+		hideModeUI();
+	}
+
+	/// <summary>
+	/// Shows a map found by the search for a look before playing it: built whole as in mode 0, so
+	/// nothing moves and nothing can be edited, under the search UI.
+	/// </summary>
+	public void gotoSearchMode()
+	{
+		gotoEmptyMode();
+		if (m_searchUI)
+		{
+			m_searchUI.SetActive(true);
+		}
+
+		resetUsedArray();
+		updateObjArrayDontTiled();
+		if (m_player)
+		{
+			Camera.main.gameObject.transform.position = new Vector3(m_player.transform.position.x, m_player.transform.position.y, Camera.main.gameObject.transform.position.z);
+		}
+		updateCameraPos();
+		updateObjArray();
+
+		GDataClassScript.Instance.updateUI();
+	}
+
+	/// <summary>
+	/// Plays the player's own map to test it (mode 2): coins count for the scene only, and taking
+	/// them all allows the map to be published.
+	/// </summary>
+	public void gotoTestMode()
+	{
+		gotoPlayMode(2);
+	}
+
+	/// <summary>
+	/// Plays the map (mode 3), with the coin bags that players hit here before have dropped.
+	/// </summary>
+	public void gotoGameMode()
+	{
+		gotoPlayMode(3);
+		if (m_mapid != null && m_mapid.Length > 0)
+		{
+			loadCoinsBag();
+		}
+	}
+
+	/// <summary>
+	/// Walks the player's own map to pick up what others dropped in it (mode 4): its own coins,
+	/// rewards and reward box are not built, and coin bags and coins go to the player's totals.
+	/// </summary>
+	public void gotoRewardMode()
+	{
+		gotoPlayMode(4);
+		loadCoinsBag();
+	}
+
+	/// <summary>
+	/// Every cell is rebuilt in the new mode, which spawns the player, starts the enemies and makes
+	/// physics live; the camera then follows the player and the game UI is shown.
+	/// </summary>
+	void gotoPlayMode(int c_mode)
+	{
+		m_mode = c_mode;
+		m_canEdit = false;
+		// A modal UI of the previous mode may have paused time.
+		Time.timeScale = 1;
+
+		if (m_gridRoot)
+		{
+			m_gridRoot.SetActive(false);
+		}
+		hideModeUI();
+		if (m_gameUI)
+		{
+			m_gameUI.SetActive(true);
+		}
+		// The networked game plays on the RPG UI, every other game on the mode 1 UI.
+		if (m_gameMode == 1 && m_RPGGameUI)
+		{
+			m_RPGGameUI.SetActive(true);
+		}
+		if (m_gameMode != 1 && m_gameMode1UI)
+		{
+			m_gameMode1UI.SetActive(true);
+		}
+
+		resetUsedArray();
+		updateObjArrayDontTiled();
+
+		// A player carried over from the previous scene is found by name.
+		if (m_player == null)
+		{
+			m_player = GameObject.Find("Player");
+		}
+		if (m_player)
+		{
+			CameraConMainScript cameraCon = Camera.main.gameObject.GetComponent<CameraConMainScript>();
+			cameraCon.targetObj = m_player;
+			cameraCon.m_act = 2;
+			Camera.main.gameObject.transform.position = new Vector3(m_player.transform.position.x, m_player.transform.position.y, Camera.main.gameObject.transform.position.z);
+		}
+		updateObjArray();
+
+		// The counter shows collected over total, e.g. "0/30" at the start.
+		GDataClassScript.Instance.m_sceneAllCoinsCount = getItemCountinScene("c");
+		GDataClassScript.Instance.m_sceneCoinsCount = 0;
+		GDataClassScript.Instance.m_sceneScoreCount = 0;
+		GDataClassScript.Instance.m_infoCoins = null;
+		GDataClassScript.Instance.m_infoGems = null;
+		GDataClassScript.Instance.updateUI();
+		GDataClassScript.Instance.m_timer = 0;
+		m_playedTimer = Time.unscaledTime;
+
+		relinkUI();
+	}
+
+	void hideModeUI()
+	{
+		if (m_gameUI)
+		{
+			m_gameUI.SetActive(false);
+		}
+		if (m_gameMode1UI)
+		{
+			m_gameMode1UI.SetActive(false);
+		}
+		if (m_RPGGameUI)
+		{
+			m_RPGGameUI.SetActive(false);
+		}
+		if (m_resUI)
+		{
+			m_resUI.SetActive(false);
+		}
+		if (m_searchUI)
+		{
+			m_searchUI.SetActive(false);
 		}
 	}
 	/// <summary>

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Marker component that RewardCommonScript looks up on its object; it holds nothing.
+/// </summary>
+public class AttributeScript : MonoBehaviour {
+}

@@ -1,0 +1,25 @@
+using System;
+using System.IO;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts on an empty engine with its own data folders.</summary>
+public abstract class Fresh : IDisposable
+{
+    protected readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+
+    protected Fresh()
+    {
+        Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", Path.Combine(Folder, "data"));
+        Environment.SetEnvironmentVariable("GAME_CACHE_PATH", Path.Combine(Folder, "cache"));
+        Environment.SetEnvironmentVariable("GAME_SYSTEM_LANGUAGE", null);
+        UnityEngine.Engine.Reset();
+    }
+
+    public void Dispose()
+    {
+        UnityEngine.Engine.Reset();
+        if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+    }
+}
