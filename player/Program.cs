@@ -12,6 +12,7 @@ using UnityEngine.UI;
 public static class Player
 {
     public static TextWriter Output = Console.Out;
+    static bool s_hooked;
 
     public static void Main()
     {
@@ -23,8 +24,12 @@ public static class Player
     /// <summary>Loads the first scene, as Unity does, and runs its first frame.</summary>
     public static void Start()
     {
-        Application.logMessageReceived += (text, stack, type) => Output.WriteLine(text);
-        SceneManager.sceneLoaded += (scene, mode) => Scenes.Build(scene.name);
+        if (!s_hooked)
+        {
+            s_hooked = true;
+            Application.logMessageReceived += (text, stack, type) => Output.WriteLine(text + (Environment.GetEnvironmentVariable("DBG") != null ? "\n" + stack : ""));
+            SceneManager.sceneLoaded += (scene, mode) => Scenes.Build(scene.name);
+        }
         SceneManager.LoadScene("TilteScene");
         Engine.Frame();
     }
@@ -90,7 +95,7 @@ public static class Player
     static void Click(GameObject target)
     {
         if (target == null) return;
-        PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
+        PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition, selectedObject = target };
         Button button = target.GetComponent<Button>();
         if (button != null && button.interactable) button.onClick.Invoke();
         Toggle toggle = target.GetComponent<Toggle>();

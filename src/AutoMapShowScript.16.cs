@@ -88,8 +88,8 @@ public partial class AutoMapShowScript : MonoBehaviour {
             PlayerScript aass = asss.GetComponent<PlayerScript>();
             if( aass )
             {
-                attackCount = aass.m_attackCount;
-                jumpCount = aass.m_jumpCount;
+                attackCount = (int)aass.m_attackCount;
+                jumpCount = (int)aass.m_jumpCount;
             }
         }
 

@@ -1455,12 +1455,12 @@ public partial class ResManagerScript : MonoBehaviour {
 				if(_jd.Contains("levelInfo") &&_jd["levelInfo"]!=null){
 						// Each level entry is handed on as its own JSON text. A non-array value is
 						// ignored.
-						JsonData _array = _jd["levelInfo"];//as json array
+						JsonData _levelArray = _jd["levelInfo"];//as json array
 						
-						if(_array.IsArray){		
-							for(int li=0;li<_array.Count;li++){
+						if(_levelArray.IsArray){		
+							for(int li=0;li<_levelArray.Count;li++){
 							
-								_os.addInfo(_array[li].ToJson());
+								_os.addInfo(_levelArray[li].ToJson());
 							}
 						}
 					}

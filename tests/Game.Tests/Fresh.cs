@@ -17,6 +17,17 @@ public abstract class Fresh : IDisposable
         UnityEngine.Engine.Reset();
     }
 
+    /// <summary>A run of the player, as a user types it; returns what it printed.</summary>
+    protected static string Run(params string[] commands)
+    {
+        StringWriter printed = new StringWriter();
+        Player.Output = printed;
+        UnityEngine.Engine.Reset();
+        Player.Start();
+        foreach (string command in commands) Player.Command(command);
+        return printed.ToString();
+    }
+
     public void Dispose()
     {
         UnityEngine.Engine.Reset();

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -29,6 +30,35 @@ namespace UnityEngine
         /// coroutines, Invoke timers, LateUpdate, end-of-frame coroutines, destroys, then a scene load asked for in the frame.</summary>
         public static void Frame()
         {
+            Task frame = new Task(FrameBody);
+            frame.RunSynchronously(s_mainThread);
+            frame.GetAwaiter().GetResult();
+        }
+
+        /// <summary>Runs the frame as a task on the main-thread scheduler, so that a game script's ContinueWith
+        /// (on TaskScheduler.Current) runs on this thread at the next frame's Update, not on the thread pool.</summary>
+        static readonly MainThread s_mainThread = new MainThread();
+
+        class MainThread : TaskScheduler
+        {
+            readonly Queue<Task> m_queue = new Queue<Task>();
+            protected override void QueueTask(Task task) { lock (m_queue) m_queue.Enqueue(task); }
+            protected override bool TryExecuteTaskInline(Task task, bool queued) { return !queued && TryExecuteTask(task); }
+            protected override IEnumerable<Task> GetScheduledTasks() { lock (m_queue) return m_queue.ToArray(); }
+            public void Clear() { lock (m_queue) m_queue.Clear(); }
+            public void Run()
+            {
+                for (int n = m_queue.Count; n > 0; n--)
+                {
+                    Task task;
+                    lock (m_queue) task = m_queue.Dequeue();
+                    TryExecuteTask(task);
+                }
+            }
+        }
+
+        static void FrameBody()
+        {
             s_inFrame = true;
             try
             {
@@ -50,6 +80,7 @@ namespace UnityEngine
                     finally { Time.s_inFixed = false; }
                 }
                 RunStarts();
+                s_mainThread.Run();
                 Each("Update");
                 ResumeRoutines(null);
                 RunInvokes();
@@ -70,6 +101,7 @@ namespace UnityEngine
             s_objects.Clear(); s_registered.Clear(); s_components.Clear(); s_startQueue.Clear();
             s_destroyQueue.Clear(); s_routines.Clear(); s_invokes.Clear();
             s_fixedAccum = 0; s_inFrame = false;
+            s_mainThread.Clear();
             Time.Reset();
             Input.Reset();
             SceneManager.Reset();

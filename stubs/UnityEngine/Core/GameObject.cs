@@ -111,12 +111,13 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() { return (T)(object)GetComponentInChildren(typeof(T), false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return (T)(object)GetComponentInChildren(typeof(T), includeInactive); }
         public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+        /// <summary>This object is always searched; its children only while active unless includeInactive.</summary>
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) return null;
             foreach (Component c in m_components) if (Fits(c, type)) return c;
             foreach (Transform ch in m_transform.m_children.ToArray())
             {
+                if (!includeInactive && !ch.gameObject.activeInHierarchy) continue;
                 Component r = ch.gameObject.GetComponentInChildren(type, includeInactive);
                 if (r != null) return r;
             }

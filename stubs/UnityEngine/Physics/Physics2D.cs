@@ -34,14 +34,13 @@ namespace UnityEngine
         }
 
         // The enabled colliders on active objects (of the layers in the mask), with their boxes now.
-        static List<Shape> Shapes(int layerMask = -1)
+        static List<Shape> Shapes(int layerMask, bool withBodies)
         {
             List<Shape> r = new List<Shape>();
             foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
             {
                 if (!c.enabled || !c.gameObject.activeInHierarchy || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                Shape s = new Shape { col = c, body = c.attachedRigidbody };
-                if (s.body != null && !s.body.simulated) continue;
+                Shape s = new Shape { col = c, body = withBodies ? c.attachedRigidbody : null };
                 c.WorldBox(out s.min, out s.max);
                 r.Add(s);
             }
@@ -61,7 +60,7 @@ namespace UnityEngine
             List<RaycastHit2D> hits = new List<RaycastHit2D>();
             Vector2 d = end - start;
             float len = d.magnitude;
-            foreach (Shape s in Shapes(layerMask))
+            foreach (Shape s in Shapes(layerMask, false))
             {
                 float tIn = 0f, tOut = 1f; Vector2 normal = len > 0 ? -d / len : Vector2.zero;
                 bool miss = false;
@@ -86,14 +85,16 @@ namespace UnityEngine
         /// <summary>One step: bodies fall and move, dynamic ones stop on solid boxes, then the contact messages go out.</summary>
         public static bool Simulate(float step)
         {
-            List<Shape> shapes = Shapes();
+            List<Shape> shapes = Shapes(-1, true);
             s_impacts.Clear();
-            HashSet<Rigidbody2D> bodies = new HashSet<Rigidbody2D>();
+            Dictionary<Rigidbody2D, List<Shape>> owned = new Dictionary<Rigidbody2D, List<Shape>>();
+            foreach (Shape s in shapes)
+                if (s.body != null) { List<Shape> l; if (!owned.TryGetValue(s.body, out l)) owned[s.body] = l = new List<Shape>(); l.Add(s); }
             foreach (Rigidbody2D rb in Object.FindObjectsOfType<Rigidbody2D>())
-                if (rb.simulated && rb.gameObject.activeInHierarchy) bodies.Add(rb);
-            foreach (Rigidbody2D rb in bodies)
             {
-                List<Shape> own = shapes.FindAll(s => s.body == rb);
+                if (!rb.gameObject.activeInHierarchy) continue;
+                List<Shape> own;
+                if (!owned.TryGetValue(rb, out own)) own = new List<Shape>();
                 if (!rb.isKinematic)
                 {
                     rb.velocity += (gravity * rb.gravityScale + rb.m_force / rb.mass) * step;
@@ -102,12 +103,34 @@ namespace UnityEngine
                 rb.m_force = Vector2.zero;
                 if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) rb.velocity = new Vector2(0, rb.velocity.y);
                 if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) rb.velocity = new Vector2(rb.velocity.x, 0);
-                Move(rb, own, shapes, 1, rb.velocity.y * step);
-                Move(rb, own, shapes, 0, rb.velocity.x * step);
-                if (!rb.isKinematic) PushOut(rb, own, shapes);
+                float dx = rb.velocity.x * step, dy = rb.velocity.y * step;
+                List<Shape> near = Near(own, shapes, Math.Abs(dx) + Math.Abs(dy) + Touch);
+                Move(rb, own, near, 1, dy);
+                Move(rb, own, near, 0, dx);
+                if (!rb.isKinematic) PushOut(rb, own, near);
             }
-            Report(shapes);
+            Report(owned, shapes);
             return true;
+        }
+
+        // The shapes that may meet these: static ones within margin of them, and all moving ones.
+        static List<Shape> Near(List<Shape> own, List<Shape> shapes, float margin)
+        {
+            List<Shape> r = new List<Shape>();
+            if (own.Count == 0) return r;
+            Vector2 min = own[0].min, max = own[0].max;
+            foreach (Shape s in own)
+            {
+                min = new Vector2(Math.Min(min.x, s.min.x), Math.Min(min.y, s.min.y));
+                max = new Vector2(Math.Max(max.x, s.max.x), Math.Max(max.y, s.max.y));
+            }
+            Rigidbody2D rb = own[0].body;
+            foreach (Shape s in shapes)
+            {
+                if ((object)s.body == rb) continue;
+                if ((object)s.body != null || (s.max.x >= min.x - margin && s.min.x <= max.x + margin && s.max.y >= min.y - margin && s.min.y <= max.y + margin)) r.Add(s);
+            }
+            return r;
         }
 
         static void Shift(Rigidbody2D rb, List<Shape> own, int axis, float d)
@@ -119,10 +142,13 @@ namespace UnityEngine
 
         static bool Blocks(Shape mine, Shape other, Rigidbody2D rb)
         {
-            return !mine.col.isTrigger && !other.col.isTrigger && other.body != rb && !s_ignored.Contains(Key(mine.col, other.col));
+            return !mine.col.isTrigger && !other.col.isTrigger && (object)other.body != rb && !s_ignored.Contains(Key(mine.col, other.col));
         }
 
-        static float Pen(Shape a, Shape b, int axis) { return Math.Min(a.max[axis], b.max[axis]) - Math.Max(a.min[axis], b.min[axis]); }
+        static float Pen(Shape a, Shape b, int axis)
+        {
+            return axis == 0 ? Math.Min(a.max.x, b.max.x) - Math.Max(a.min.x, b.min.x) : Math.Min(a.max.y, b.max.y) - Math.Max(a.min.y, b.min.y);
+        }
 
         // Moves along one axis; a dynamic body that runs into a solid box in this move is set against it.
         static void Move(Rigidbody2D rb, List<Shape> own, List<Shape> shapes, int axis, float d)
@@ -134,7 +160,7 @@ namespace UnityEngine
             foreach (Shape mine in own)
                 foreach (Shape other in shapes)
                 {
-                    if (!Blocks(mine, other, rb) || Pen(mine, other, 0) <= Eps || Pen(mine, other, 1) <= Eps) continue;
+                    if (Pen(mine, other, 0) <= Eps || Pen(mine, other, 1) <= Eps || !Blocks(mine, other, rb)) continue;
                     float corr = d > 0 ? other.min[axis] - mine.max[axis] : other.max[axis] - mine.min[axis];
                     if (Math.Abs(corr) > Math.Abs(d) + Eps) continue;   // it was inside before this move: PushOut handles it
                     if (Math.Abs(corr) > Math.Abs(back)) back = corr;
@@ -151,9 +177,8 @@ namespace UnityEngine
             foreach (Shape mine in own)
                 foreach (Shape other in shapes)
                 {
-                    if (!Blocks(mine, other, rb)) continue;
                     float px = Pen(mine, other, 0), py = Pen(mine, other, 1);
-                    if (px <= Eps || py <= Eps) continue;
+                    if (px <= Eps || py <= Eps || !Blocks(mine, other, rb)) continue;
                     int axis = px < py ? 0 : 1;
                     float dir = (mine.min[axis] + mine.max[axis]) < (other.min[axis] + other.max[axis]) ? -1 : 1;
                     s_impacts[Key(mine.col, other.col)] = rb.velocity;
@@ -164,20 +189,21 @@ namespace UnityEngine
         }
 
         // Finds the pairs in contact now and sends Enter/Stay/Exit to both sides.
-        static void Report(List<Shape> shapes)
+        static void Report(Dictionary<Rigidbody2D, List<Shape>> owned, List<Shape> shapes)
         {
             Dictionary<long, Contact> now = new Dictionary<long, Contact>();
-            foreach (Shape mine in shapes)
+            foreach (List<Shape> own in owned.Values)
             {
-                if (mine.body == null) continue;
-                foreach (Shape other in shapes)
+                List<Shape> near = Near(own, shapes, Touch);
+                foreach (Shape mine in own)
+                foreach (Shape other in near)
                 {
-                    if (other.body == mine.body || mine.col == other.col) continue;
+                    float px = Pen(mine, other, 0), py = Pen(mine, other, 1);
+                    if (px < -Touch || py < -Touch || (object)other.body == mine.body) continue;
+                    bool trigger = mine.col.isTrigger || other.col.isTrigger;
+                    if (trigger ? (px <= 0 || py <= 0) : (px <= Eps && py <= Eps)) continue;
                     long key = Key(mine.col, other.col);
                     if (now.ContainsKey(key) || s_ignored.Contains(key)) continue;
-                    bool trigger = mine.col.isTrigger || other.col.isTrigger;
-                    float px = Pen(mine, other, 0), py = Pen(mine, other, 1);
-                    if (trigger ? (px <= 0 || py <= 0) : (px < -Touch || py < -Touch || (px <= Eps && py <= Eps))) continue;
                     if (!trigger && mine.body.isKinematic && (other.body == null || other.body.isKinematic)) continue;
                     Vector2 va = mine.body.velocity, vb = other.body == null ? Vector2.zero : other.body.velocity, hit;
                     if (s_impacts.TryGetValue(key, out hit)) va = hit;

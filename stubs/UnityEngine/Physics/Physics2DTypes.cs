@@ -14,7 +14,6 @@ namespace UnityEngine
         public float angularVelocity;
         public float gravityScale = 1f;
         public bool isKinematic;
-        public bool simulated = true;
         public float mass = 1f;
         public float drag;
         public float angularDrag = 0.05f;

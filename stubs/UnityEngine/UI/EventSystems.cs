@@ -14,7 +14,9 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
+        /// <summary>The last one enabled, as in Unity.</summary>
         public static EventSystem current { get; set; }
+        void OnEnable() { current = this; }
         public GameObject currentSelectedGameObject { get; private set; }
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
     }
