@@ -107,6 +107,9 @@ static partial class Scenes
         canvas.gameObject.AddComponent<GraphicRaycaster>();
         map.m_UI = canvas.gameObject;
         Add<Image>(canvas, "UIMask");
+        // The scene's note line, shown in every mode (Start lays out its Text, so it stays active).
+        map.m_sceneNoteUI = Obj(canvas, "SceneNoteUI");
+        map.m_sceneNote = Label(map.m_sceneNoteUI.transform, "SceneNoteText", "");
 
         // Editor mode: the tile bar ("mainMenus", filled by showMenu from the "UIButton" prefab), the
         // category list and the tile grid under it, the tool columns, the counters.
@@ -143,8 +146,6 @@ static partial class Scenes
         UIToolBarScript toolbar = Add<UIToolBarScript>(game.transform, "UIItemMenu");
         toolbar.m_rm = res;
         toolbar.m_list = new List<string>();
-        map.m_sceneNoteUI = Obj(game.transform, "SceneNoteUI");
-        map.m_sceneNote = Label(map.m_sceneNoteUI.transform, "SceneNoteText", "");
 
         // Search mode: a found map shown before playing it.
         map.m_searchUI = Obj(canvas, "SearchUI");

@@ -11,6 +11,12 @@ static partial class Scenes
         switch (scene)
         {
             case "TilteScene": Title(); break;
+            case "MapManager": MapManager(); break;
+            case "maptest": MapTest(); break;
+            case "SearchScene": SearchScene(); break;
+            case "BigMap": BigMap(); break;
+            case "TestMode": TestMode(); break;
+            case "LoadScene": LoadScene(); break;
         }
     }
 
