@@ -70,6 +70,7 @@ static partial class Scenes
         manager.AddComponent<PunTestClassScript>();
         pos.m_eventSys = events;
         pos.m_ui = canvas.gameObject;
+        pos.m_canEdit = false; // sectors are chosen by tap here; a release would set only half of a dragged range
 
         // The player's ship on the map; a line of dots streams from it to the chosen sector.
         pos.m_icon = new GameObject("PlayerIcon");
@@ -106,6 +107,7 @@ static partial class Scenes
         Transform canvas = Canvas();
         canvas.gameObject.AddComponent<GraphicRaycaster>();
         map.m_UI = canvas.gameObject;
+        UnityEngine.Camera.main.GetComponent<CameraConMainScript>().m_ui = canvas.gameObject; // showNote's icons
         Add<Image>(canvas, "UIMask");
         // The scene's note line, shown in every mode (Start lays out its Text, so it stays active).
         map.m_sceneNoteUI = Obj(canvas, "SceneNoteUI");
@@ -141,7 +143,7 @@ static partial class Scenes
         map.m_gameUI = map.m_gameMode1UI = map.m_RPGGameUI = game;
         foreach (string name in new[] { "CoinsText", "GemsText", "ScoreText", "TimerText", "HPText", "MPText", "LVText" })
             Label(game.transform, name, "");
-        foreach (string name in new[] { "ButtonA", "ButtonB", "ButtonX", "ButtonL", "ButtonR", "ButtonPause" })
+        foreach (string name in new[] { "ButtonA", "ButtonB", "ButtonX", "ButtonL", "ButtonR", "ButtonPause", "ButtonItemBag" })
             Add<Image>(game.transform, name); // PlayerScript and relinkUI give them their EventTriggers
         UIToolBarScript toolbar = Add<UIToolBarScript>(game.transform, "UIItemMenu");
         toolbar.m_rm = res;

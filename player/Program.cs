@@ -1,6 +1,6 @@
 // The start: does the engine's part. It builds each scene's objects (Scenes.cs), runs frames, prints every
-// Debug.Log line and reads commands, one a line: click NAME, type NAME TEXT, key KEY FRAMES, tap X Y,
-// wait FRAMES, show, quit.
+// Debug.Log line and reads commands, one a line: click NAME [N] (the N-th of those so named), type NAME TEXT,
+// key KEY FRAMES, tap X Y, wait FRAMES, show, quit.
 using System;
 using System.IO;
 using System.Linq;
@@ -30,7 +30,7 @@ public static class Player
             Application.logMessageReceived += (text, stack, type) => Output.WriteLine(text + (Environment.GetEnvironmentVariable("DBG") != null ? "\n" + stack : ""));
             SceneManager.sceneLoaded += (scene, mode) => Scenes.Build(scene.name);
         }
-        SceneManager.LoadScene("TilteScene");
+        Engine.Handle(() => SceneManager.LoadScene("TilteScene"));
         Engine.Frame();
     }
 
@@ -44,7 +44,7 @@ public static class Player
             case "quit": return false;
             case "wait": Frames(Arg(word, 1, 1)); return true;
             case "show": Show(); return true;
-            case "click": Click(Named(word)); break;
+            case "click": Engine.Handle(() => Click(Named(word, word.Length > 2 ? int.Parse(word[2]) : 0))); break;
             case "type":
                 InputField field = Named(word)?.GetComponent<InputField>();
                 if (field != null) field.text = word.Length > 2 ? word[2] : "";
@@ -78,10 +78,12 @@ public static class Player
         return word.Length > index ? int.Parse(word[index].Split(' ')[0]) : otherwise;
     }
 
-    static GameObject Named(string[] word)
+    /// <summary>The active object of that name (the index-th of those that share it, in the order they were made).</summary>
+    static GameObject Named(string[] word, int index = 0)
     {
         string name = word.Length > 1 ? word[1] : "";
-        GameObject found = GameObject.Find(name);
+        GameObject found = UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject)
+            .Where(g => g.name == name && g.activeInHierarchy).ElementAtOrDefault(index);
         if (found == null) Output.WriteLine("no active object named " + name);
         return found;
     }

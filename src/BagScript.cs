@@ -685,7 +685,7 @@ public class BagScript : MonoBehaviour
         }
         else
         {
-            if (GDataClassScript.Instance.isCanAddItem(itemid, 12, null, null, null, 1, m_sceneBag, null) != null)
+            if (GDataClassScript.Instance.isCanAddItem(itemid, 12, null, null, null, 1, true, null) != null)
             {
                 GDataClassScript.Instance.showNote(GDataClassScript.Instance.m_lng.getStr("Your bag is full"));
                 return;
@@ -1680,11 +1680,11 @@ public class BagScript : MonoBehaviour
                     }
                 }
 
-                int newi = i;
+                int newi = tableIndex - 1;
 
                 GameObject newObj;
 
-                if (this.m_curItem == i)
+                if (this.m_curItem == newi)
                 {
                     newObj = (GameObject)Resources.Load("UIBagButtonSel");
                 }
@@ -1695,7 +1695,7 @@ public class BagScript : MonoBehaviour
 
                 newObj = Object.Instantiate(newObj);
 
-                if (this.m_curItem == i)
+                if (this.m_curItem == newi)
                 {
                     m_curObj = newObj;
                 }
@@ -1709,9 +1709,8 @@ public class BagScript : MonoBehaviour
 
                 ButtonInfoScript info2 = newObj.GetComponent<ButtonInfoScript>();
                 info2.m_buttonID = itemID;
-                // The button index is the cell number. With a category filter set, this can differ
-                // from the entry's position in the list that onUseItem, onRemoveItem and
-                // onMoveItemTo index into.
+                // The button index is the entry's position in the list that onUseItem, onRemoveItem
+                // and onMoveItemTo index into, also when a category filter packs the cells.
                 info2.m_buttonIndex = newi;
                 info2.m_obj = mRObj;
 
@@ -1741,7 +1740,7 @@ public class BagScript : MonoBehaviour
                     }
 
                 }
-                if (i == m_curItem)
+                if (newi == m_curItem)
                 {
                     showItemInfo(mRObj);//显示另外的信息影响生命，魔法之列...
                 }

@@ -1869,6 +1869,9 @@ public class GDataClassScript : MonoBehaviour
                 if (m_itemList != null) {
                     m_itemList.Clear();
                 }
+                if (m_sceneItemList != null) {
+                    m_sceneItemList.Clear();
+                }
 
                 if (c_playerInfo) {
                     c_playerInfo.m_hp = (float)obj["hp"];

@@ -68,6 +68,8 @@ namespace LeanCloud
                 row = new Dictionary<string, object> { { "objectId", NewId() }, { "createdAt", now } };
                 AVUser user = o as AVUser;
                 if (user != null) row["password"] = user.password;
+                // The game's server numbered each new map (its public id, searched by "mapNumber"): one past the highest so far.
+                if (o.ClassName == "Maps") row["mapNumber"] = rows.Select(r => { object n; return r.TryGetValue("mapNumber", out n) && n is long ? (long)n : 0L; }).DefaultIfEmpty(0L).Max() + 1;
                 rows.Add(row);
             }
             else
@@ -152,9 +154,12 @@ namespace LeanCloud
             return v == null ? 0 : v is long || v is double ? 1 : v is string ? 2 : v is DateTime ? 3 : v is bool ? 4 : 5;
         }
 
+        static readonly object writing = new object();
+
         static void Write()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(path));
+            lock (writing)
             using (FileStream fs = File.Create(path))
             using (Utf8JsonWriter w = new Utf8JsonWriter(fs, new JsonWriterOptions { Indented = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
             {

@@ -35,6 +35,15 @@ namespace UnityEngine
             frame.GetAwaiter().GetResult();
         }
 
+        /// <summary>Handles the player's input (a click) as the EventSystem does within a frame: on the main-thread
+        /// scheduler, so that what it starts continues on this thread too; an exception is logged, as in Unity.</summary>
+        public static void Handle(Action input)
+        {
+            Task handled = new Task(input);
+            handled.RunSynchronously(s_mainThread);
+            if (handled.IsFaulted) Debug.LogException(handled.Exception.InnerException);
+        }
+
         /// <summary>Runs the frame as a task on the main-thread scheduler, so that a game script's ContinueWith
         /// (on TaskScheduler.Current) runs on this thread at the next frame's Update, not on the thread pool.</summary>
         static readonly MainThread s_mainThread = new MainThread();

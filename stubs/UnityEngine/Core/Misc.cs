@@ -250,9 +250,28 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         public abstract int GetListenerCount();
+
+        // The inspector's calls (a prefab's "call:" values): a method by name on a component, kept by a copy.
+        internal List<KeyValuePair<UnityEngine.Object, string>> m_persistent = new List<KeyValuePair<UnityEngine.Object, string>>();
+
+        /// <summary>Calls each persistent method, with the event's arguments when it takes them.</summary>
+        protected void InvokePersistent(params object[] args)
+        {
+            foreach (KeyValuePair<UnityEngine.Object, string> p in m_persistent.ToArray())
+            {
+                if (!p.Key) continue;
+                foreach (System.Reflection.MethodInfo m in p.Key.GetType().GetMethods())
+                {
+                    int n = m.GetParameters().Length;
+                    if (m.Name != p.Value || (n != 0 && n != args.Length)) continue;
+                    m.Invoke(p.Key, n == 0 ? null : args);
+                    break;
+                }
+            }
+        }
     }
 
-    /// <summary>Runtime listeners only; an Instantiate copy starts with none (as Unity's runtime listeners).</summary>
+    /// <summary>Runtime listeners are not copied by Instantiate (as Unity's runtime listeners); persistent calls are.</summary>
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
@@ -262,7 +281,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction call) { Calls.Remove(call); }
         public void RemoveAllListeners() { Calls.Clear(); }
         public override int GetListenerCount() { return Calls.Count; }
-        public void Invoke() { foreach (UnityAction a in Calls.ToArray()) a(); }
+        public void Invoke() { InvokePersistent(); foreach (UnityAction a in Calls.ToArray()) a(); }
     }
 
     [Serializable]
@@ -274,7 +293,7 @@ namespace UnityEngine.Events
         public void RemoveListener(UnityAction<T0> call) { Calls.Remove(call); }
         public void RemoveAllListeners() { Calls.Clear(); }
         public override int GetListenerCount() { return Calls.Count; }
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls.ToArray()) a(arg0); }
+        public void Invoke(T0 arg0) { InvokePersistent(arg0); foreach (UnityAction<T0> a in Calls.ToArray()) a(arg0); }
     }
 
     [Serializable]

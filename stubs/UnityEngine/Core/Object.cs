@@ -173,7 +173,16 @@ namespace UnityEngine
                 return nl;
             }
             if (v is Delegate) { ok = engineType; return v; }
-            if (v is Events.UnityEventBase) return NewInstance(vt);   // runtime listeners are not copied
+            if (v is Events.UnityEventBase)   // runtime listeners are not copied; persistent calls point into the copy
+            {
+                Events.UnityEventBase ne = (Events.UnityEventBase)NewInstance(vt);
+                foreach (KeyValuePair<Object, string> p in ((Events.UnityEventBase)v).m_persistent)
+                {
+                    object m;
+                    ne.m_persistent.Add(new KeyValuePair<Object, string>(p.Key != null && map.TryGetValue(p.Key, out m) ? (Object)m : p.Key, p.Value));
+                }
+                return ne;
+            }
             if (vt.IsDefined(typeof(SerializableAttribute), false) && !(v is IDictionary))
             {
                 object n = NewInstance(vt);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Physics2D (line casts over axis-aligned boxes, and the per-frame simulation: gravity, velocity, stopping on solid boxes, trigger and collision messages)
+// Stand-in for the Unity engine: Physics2D (line casts over axis-aligned boxes, and the per-frame simulation: gravity, velocity, stopping on solid boxes, ground friction, trigger and collision messages)
 using System;
 using System.Collections.Generic;
 
@@ -103,8 +103,9 @@ namespace UnityEngine
                 rb.m_force = Vector2.zero;
                 if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) rb.velocity = new Vector2(0, rb.velocity.y);
                 if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) rb.velocity = new Vector2(rb.velocity.x, 0);
+                List<Shape> near = Near(own, shapes, (Math.Abs(rb.velocity.x) + Math.Abs(rb.velocity.y)) * step + Touch);
+                if (!rb.isKinematic) Rub(rb, own, near, step);
                 float dx = rb.velocity.x * step, dy = rb.velocity.y * step;
-                List<Shape> near = Near(own, shapes, Math.Abs(dx) + Math.Abs(dy) + Touch);
                 Move(rb, own, near, 1, dy);
                 Move(rb, own, near, 0, dx);
                 if (!rb.isKinematic) PushOut(rb, own, near);
@@ -131,6 +132,22 @@ namespace UnityEngine
                 if ((object)s.body != null || (s.max.x >= min.x - margin && s.min.x <= max.x + margin && s.max.y >= min.y - margin && s.min.y <= max.y + margin)) r.Add(s);
             }
             return r;
+        }
+
+        // Friction of Unity's default material (0.4): a body resting on a solid box slows toward that box's
+        // own sideways motion by at most 0.4 times its weight's push in this step.
+        static void Rub(Rigidbody2D rb, List<Shape> own, List<Shape> near, float step)
+        {
+            if (rb.velocity.y > 0) return;
+            foreach (Shape mine in own)
+                foreach (Shape other in near)
+                {
+                    if (Pen(mine, other, 0) <= Eps || Math.Abs(mine.min.y - other.max.y) > Touch || !Blocks(mine, other, rb)) continue;
+                    float along = other.body == null ? 0 : other.body.velocity.x, rel = rb.velocity.x - along;
+                    float cut = 0.4f * Math.Abs(gravity.y * rb.gravityScale) * step;
+                    rb.velocity = new Vector2(along + (Math.Abs(rel) <= cut ? 0 : rel - Math.Sign(rel) * cut), rb.velocity.y);
+                    return;
+                }
         }
 
         static void Shift(Rigidbody2D rb, List<Shape> own, int axis, float d)

@@ -1,0 +1,236 @@
+using System.IO;
+using System.Linq;
+using LeanCloud;
+using UnityEngine;
+using Xunit;
+
+public class OnlineTests : Fresh
+{
+    // The BigMap's first sector (GDataClassScript's default range): its map file and Photon room.
+    const string Sector = "sfSceneDETPH0SX10SY10EX10EY10END";
+
+    // A map file as the editor saves it, holding that many coins of the built-in theme.
+    static void CoinMap(string file, int coins, string more = "")
+    {
+        string tiles = string.Concat(Enumerable.Range(0, coins).Select(x => "<t x=\"" + x + "\" y=\"2\" l=\"blueCoin\"/>")) + more;
+        File.WriteAllText(Path.Combine(Application.persistentDataPath, file),
+            "<root layercount=\"1\" mapwidth=\"40\" mapheight=\"10\" theme=\"[Blue]\" fillLid=\"\"><resInfo/><layer index=\"0\">" + tiles + "</layer></root>");
+    }
+
+    // A map file in the game's compressed form (5 property bytes, 8-byte length, LZMA data), as it goes to the servers.
+    static byte[] Packed(string file)
+    {
+        MemoryStream packed = new MemoryStream();
+        using (FileStream map = File.OpenRead(Path.Combine(Application.persistentDataPath, file)))
+        {
+            SevenZip.Compression.LZMA.Encoder coder = new SevenZip.Compression.LZMA.Encoder();
+            coder.WriteCoderProperties(packed);
+            packed.Write(System.BitConverter.GetBytes(map.Length), 0, 8);
+            coder.Code(map, packed, map.Length, -1, null);
+        }
+        return packed.ToArray();
+    }
+
+    static void Save(string className, params object[] fields)
+    {
+        AVObject row = new AVObject(className);
+        for (int i = 0; i < fields.Length; i += 2) row[(string)fields[i]] = fields[i + 1];
+        row.SaveAsync().Wait();
+    }
+
+    static string Then(params string[] commands)
+    {
+        foreach (string command in commands) Player.Command(command);
+        return Player.Output.ToString();
+    }
+
+    static AutoMapShowScript Map { get { return GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>(); } }
+
+    static AVObject[] Rows(string className)
+    {
+        return new AVQuery<AVObject>(className).FindAsync().Result.ToArray();
+    }
+
+    // Opens the sector's map in the editor from the world map, presses the editor's play tool (test mode), and
+    // ends the test run at the treasure chest having taken `taken` coins, as PlayerScript does there.
+    static void TestRunOfSectorMap(int taken)
+    {
+        Run("wait 30", "click StartGameButton", "wait 60", "click EditMapButton", "wait 60");
+        ButtonInfoScript play = Object.FindObjectsOfType<ButtonInfoScript>().First(b => b.m_buttonID == "tool" && b.m_buttonIndex == 1);
+        play.name = "PlayToolButton";
+        Then("click PlayToolButton", "wait 5");
+        GDataClassScript.Instance.m_sceneCoinsCount = taken;
+        Camera.main.GetComponent<CameraConMainScript>().showThisUI(Map.m_testModeSucceedUI);
+    }
+
+    static string PrefsFile { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+
+    static void Publish()
+    {
+        TestRunOfSectorMap(30);
+        Then("click SubmitMapButton", "wait 10");
+    }
+
+    [Fact]
+    public void PublishingUploadsTheTestedMapAndCountsIt()
+    {
+        CoinMap(Sector, 30);
+
+        TestRunOfSectorMap(30);
+        Assert.Equal(2, Map.m_mode);
+        string printed = Then("click SubmitMapButton", "wait 10", "show");
+
+        Assert.Contains("map saved", printed);
+        Assert.Contains("SubmitedOkButtonText: Ok", printed);
+        AVObject map = Assert.Single(Rows("Maps"));
+        Assert.Equal("Player1", map.Get<string>("userid"));
+        Assert.Equal(30, map.Get<int>("coinscount"));
+        Assert.Equal("lc7zip", map.Get<string>("loc"));
+        Assert.Equal(1L, map.Get<long>("mapNumber"));
+        Assert.Equal("1", Rows("AppInfo").Single(r => r.Get<string>("key") == "mapCount").Get<string>("value"));
+        Assert.Equal(1L, AVUser.CurrentUser.Get<long>("mapCount"));
+        Assert.Equal(map.ObjectId, Assert.Single(Rows("MapInfo")).Get<string>("mapid"));
+    }
+
+    [Theory]
+    [InlineData(29, 29, "At least 30 gold coins must be included in the scene")]
+    [InlineData(30, 29, "In the test you must obtain all the gold coins in the scene")]
+    public void PublishingIsRefusedWithoutThirtyCoinsAllTaken(int coins, int taken, string note)
+    {
+        CoinMap(Sector, coins);
+
+        TestRunOfSectorMap(taken);
+        string printed = Then("click SubmitMapButton", "wait 10", "show");
+
+        Assert.Contains(": " + note, printed);
+        Assert.Empty(Rows("Maps"));
+    }
+
+    [Fact]
+    public void SearchShowsAnotherPlayersMapAndPlayingItTellsTheAuthor()
+    {
+        CoinMap(Sector, 30);
+        Publish();
+        string author = File.ReadAllText(PrefsFile);
+        PlayerPrefs.DeleteAll(); // a new device: the title registers the next PlayerN
+
+        string found = Run("wait 30", "click SearchButton", "wait 10", "click SearchMapButton", "wait 30", "show");
+        Assert.Contains("SearchInfoTextUser: Player: Player1", found);
+        Assert.Contains("SearchInfoTextA: Coins: 30", found);
+        Assert.Equal(30, Map.getItemCountinScene("c"));
+        Then("click PlayButton", "wait 10");
+
+        Assert.Equal(3, Map.m_mode);
+        AVObject info = Assert.Single(Rows("MapInfo"));
+        Assert.Equal(1, info.Get<int>("searchcount"));
+        Assert.Equal(1, info.Get<int>("trycount"));
+        AVObject msg = Assert.Single(Rows("MsgList"));
+        Assert.Equal("Player1", msg.Get<string>("mapuserid"));
+        Assert.Equal("Player2 has entered your dungeon", msg.Get<string>("str"));
+
+        File.WriteAllText(PrefsFile, author);
+        string back = Run("wait 60", "show");
+        Assert.Contains("MsgButtonText: Messages (1)", back);
+        Assert.Contains("Player2 has entered the scene created by Player1", back);
+    }
+
+    [Fact]
+    public void ChartRowOpensThatMapByItsNumberEvenTheSearchersOwn()
+    {
+        CoinMap(Sector, 30);
+        Publish();
+        string first = File.ReadAllText(PrefsFile);
+        PlayerPrefs.DeleteAll(); // a new device: the title registers the next PlayerN
+        Publish();
+        Save("MapChart", "MapID", "1", "PlayerID", "Player1", "Rate", "3"); // the server's chart lists map number 1
+
+        File.WriteAllText(PrefsFile, first);
+        string printed = Run("wait 30", "click SearchButton", "wait 10", "show", "click UISearchMapRow(Clone)", "wait 30", "show");
+
+        Assert.Contains("MapID: Scene ID: 1", printed);
+        Assert.Contains("SearchInfoTextUser: Player: Player1", printed);
+        Assert.Equal(Rows("Maps").Single(m => m.Get<long>("mapNumber") == 1).ObjectId, Map.m_mapid);
+    }
+
+    [Fact]
+    public void RandomSearchSkipsOwnMapsAndGivesUp()
+    {
+        CoinMap(Sector, 30);
+        Publish();
+
+        string printed = Run("wait 30", "click SearchButton", "wait 10", "click SearchMapButton", "wait 30", "show");
+
+        Assert.Contains(": Search failed, you can try again later", printed);
+        Assert.DoesNotContain("SearchInfoTextUser: Player", printed);
+        Assert.Equal(0, Assert.Single(Rows("MapInfo")).Get<int>("searchcount"));
+    }
+
+    [Fact]
+    public void WorldMapTapShowsTheTripAndPlayJoinsTheSectorsRoomWithTheServersMap()
+    {
+        // The world map's sectors (kept from an earlier start): home at (20,20), another at (22,21).
+        PlayerPrefs.SetString("mapList", "[{\"sx\":20,\"sy\":20,\"ex\":20,\"ey\":20,\"fullpath\":\"\",\"name\":\"sfScene\",\"sel\":false,\"base\":true},"
+            + "{\"sx\":22,\"sy\":21,\"ex\":22,\"ey\":21,\"fullpath\":\"\",\"name\":\"sfScene\",\"sel\":false,\"base\":false}]");
+        // The game server holds the sector's map.
+        CoinMap("server.xml", 12);
+        PhotonNetwork.sendReg(Packed("server.xml"), Sector);
+
+        // The ship sits mid-screen; the other sector is 2 cells right and 1 up (92 pixels a cell).
+        string printed = Run("wait 30", "click StartGameButton", "wait 60", "tap 824 452", "wait 30", "show");
+        Assert.Contains("OnJoinedRoom() called by PUN: abc", printed);
+        Assert.Contains(GDataClassScript.Instance.m_mapList, m => m["name"].ToString() == Sector);
+        Assert.Contains("CoinsTextCon: 28.62", printed);
+
+        Then("click PlayMapButton", "wait 60");
+        Assert.Equal("maptest", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.Equal(Sector, PhotonNetwork.room.Name);
+        Assert.Equal(1, GDataClassScript.Instance.m_gameMode);
+        Assert.Equal(12, Map.getItemCountinScene("c"));
+    }
+
+    [Theory]
+    [InlineData("doneButton", "ServerMsgButton", 405, false)]
+    [InlineData("cancelButton", "ServerMsgCancelButton", 400, false)]
+    [InlineData("doneButton", "ServerMsgCancelButton", 400, true)]
+    public void ServerMessagePaysItsButtonAndIsMarkedShownWhenItSays(string markWhen, string button, int gems, bool shownAgain)
+    {
+        Save("AppInfo", "key", "msg", "value", "{\"id\":\"welcome1\",\"msg\":\"Welcome back\",\"buttonText\":\"Take\",\"rewardName\":\"gems\","
+            + "\"rewardLid\":\"gems\",\"rewardCount\":5,\"markWhen\":\"" + markWhen + "\"}");
+
+        string printed = Run("wait 30", "show");
+        Assert.Contains("ServerMsgText: Welcome back", printed);
+        Assert.Contains("ServerMsgButtonText: Take", printed);
+        printed = Then("click " + button, "wait 10", "show");
+
+        Assert.Contains("GemsText: " + gems, printed);
+        Assert.Equal(gems > 400, printed.Contains("UIShowMessageDlgText: You've got a reward of 5 gems"));
+        Assert.Equal((long)gems, AVUser.CurrentUser.Get<long>("gems"));
+        Assert.Equal(shownAgain, Run("wait 30", "show").Contains("ServerMsgText: Welcome back"));
+    }
+
+    [Theory]
+    [InlineData(-1, 1)]
+    [InlineData(50, 5)]
+    [InlineData(5, 1)]
+    public void FindingTheChestTakesATenthOfTheAuthorsCoinsAndPushesToThem(int authorCoins, int taken)
+    {
+        Run("wait 30");
+        PlayerPrefs.DeleteAll(); // a new device: the title registers the next PlayerN
+        Save("AppInfo", "key", "pushMsg", "value", "yes");
+        if (authorCoins >= 0) Save("items", "itemid", "coins", "userid", "Player1", "count", authorCoins);
+        // Player1's map as the server holds it: the player falls from (35,6) through the chest at (35,1).
+        CoinMap("chest.xml", 30, "<t x=\"35\" y=\"6\" l=\"bluePlayer\"/><t x=\"35\" y=\"1\" l=\"blueRewardBox\"/>");
+        Save("Maps", "userid", "Player1", "username", "Player1", "status", "run", "loc", "lc7zip", "fileurl", "", "data", Packed("chest.xml"), "makever", 1f, "coinscount", 30);
+
+        Run("wait 30", "click SearchButton", "wait 10", "click SearchMapButton", "wait 30");
+        string printed = Then("click PlayButton", "wait 200", "show");
+
+        string note = "Player2 has found your treasure chest, and taken away " + taken + " of your gold coins";
+        Assert.Contains("GameSucceedOkButtonText: Ok", printed);
+        Assert.Contains(Rows("MsgList"), m => m.Get<string>("event") == "successful" && m.Get<string>("str") == note);
+        AVObject push = Assert.Single(Rows("_Push"));
+        Assert.Equal(note, push.Get<string>("alert"));
+        Assert.Equal(1, Assert.Single(Rows("MapInfo")).Get<int>("successcount"));
+        if (authorCoins >= 0) Assert.Equal(authorCoins - taken, Rows("items").Single(r => r.Get<string>("userid") == "Player1").Get<long>("count"));
+    }
+}

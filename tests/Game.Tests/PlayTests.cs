@@ -1,0 +1,143 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PlayTests : MapEditing
+{
+    [Fact]
+    public void PlayerFallsOntoTheGroundAndWalksWithTheKeys()
+    {
+        OpenNewMap();
+        var cell = Cell("player");
+        Draw(0, cell.x, cell.y + 2);
+        GameObject player = Play();
+        float floor = cell.y * Map.m_tiledHeight;
+        Assert.True(player.transform.position.y > floor + Map.m_tiledHeight);
+
+        Player.Command("wait 60");
+        Assert.Equal(floor, player.transform.position.y, 2);
+
+        float x = player.transform.position.x;
+        Player.Command("key d 30");
+        float walked = player.transform.position.x;
+        Assert.True(walked > x + 2);
+        Player.Command("wait 30");
+        walked = player.transform.position.x;
+        Player.Command("wait 30");
+        Assert.Equal(walked, player.transform.position.x, 3);
+        Player.Command("key a 30");
+        Assert.True(player.transform.position.x < walked - 2);
+        Assert.Equal(floor, player.transform.position.y, 2);
+    }
+
+    [Fact]
+    public void TakingTheCoinRaisesTheCoinsText()
+    {
+        OpenNewMap();
+        Play();
+        Assert.Contains("CoinsText: 0/1", Show());
+        Assert.Equal("coins", Object.FindObjectOfType<RewardCommonScript>().m_type);
+
+        Player.Command("key d 60");
+
+        Assert.Contains("CoinsText: 1/1", Show());
+        Assert.Null(Object.FindObjectOfType<RewardCommonScript>());
+    }
+
+    [Fact]
+    public void EnemyWalksIntoThePlayerAndHurtsIt()
+    {
+        OpenNewMap();
+        var cell = Cell("player");
+        Draw(0, cell.x + 3, cell.y);
+        Draw(4, cell.x + 1, cell.y);
+        PlayerScript player = Play().GetComponent<PlayerScript>();
+        GameObject enemy = GameObject.FindGameObjectWithTag("enemy");
+        float start = enemy.transform.position.x;
+
+        Player.Command("wait 150");
+
+        Assert.True(enemy.transform.position.x > start + 1);
+        Assert.True(player.m_hp > 0 && player.m_hp < 3);
+        Assert.Null(GameObject.Find("GameEndUI"));
+    }
+
+    [Fact]
+    public void DyingShowsTheGameEndUi()
+    {
+        OpenNewMap();
+        var cell = Cell("player");
+        Draw(0, cell.x + 6, cell.y);
+        Draw(4, cell.x + 3, cell.y);
+        Draw(4, cell.x + 1, cell.y);
+        Play();
+
+        Player.Command("wait 500");
+
+        Assert.Equal(0, Object.FindObjectOfType<PlayerScript>().m_hp);
+        Assert.NotNull(GameObject.Find("GameEndUI"));
+        Assert.Contains("GameEndRetryButtonText: Retry", Show());
+    }
+
+    [Fact]
+    public void ReachingTheRewardBoxShowsTheSucceedUi()
+    {
+        OpenNewMap();
+        var cell = Cell("player");
+        Draw(5, cell.x + 2, cell.y);
+        Play();
+
+        Player.Command("key d 30");
+        Player.Command("wait 30");
+
+        Assert.NotNull(GameObject.Find("GameModeSucceedUI"));
+        Assert.Equal(401, GDataClassScript.Instance.m_gemsCount);
+        Assert.Contains("GameSucceedOkButtonText: Ok", Show());
+    }
+
+    // The tile-chase enemies' way over a walk grid (rows top down, '#' blocked): the shortest path is marked
+    // with 3 from start to end; with none, null and the grid is left as it was.
+    [Theory]
+    [InlineData(new[] { "....", "....", "...." }, 0, 0, 3, 0, 4)]
+    [InlineData(new[] { ".#..", ".#..", "...." }, 0, 0, 2, 0, 7)]
+    [InlineData(new[] { ".#..", ".#..", ".#.." }, 0, 0, 2, 0, 0)]
+    [InlineData(new[] { "....", "....", "...#" }, 0, 0, 3, 2, 0)]
+    public void EnemyFindsTheShortestWayRoundWalls(string[] rows, int sx, int sy, int ex, int ey, int cells)
+    {
+        FindWayScript way = new GameObject("Enemy").AddComponent<FindWayScript>();
+        way.m_width = rows[0].Length;
+        way.m_height = rows.Length;
+        way.R = new byte[way.m_height, way.m_width];
+        for (int y = 0; y < way.m_height; y++)
+            for (int x = 0; x < way.m_width; x++) way.R[y, x] = (byte)(rows[y][x] == '#' ? 0 : 1);
+
+        var path = way.FindWay(new Point { x = sx, y = sy }, new Point { x = ex, y = ey });
+
+        Assert.Equal(cells, path == null ? 0 : path.Count);
+        Assert.Equal(cells, way.R.Cast<byte>().Count(v => v == 3));
+        if (path != null) Assert.True(path.First().x == sx && path.Last().x == ex && path.Last().y == ey);
+    }
+
+    // Picks the tile-bar button of that resource and taps the cell.
+    static void Draw(int resource, int x, int y)
+    {
+        Press("tiled", resource);
+        Tap(x, y);
+    }
+
+    // The editor's play button: the map is saved and played.
+    static GameObject Play()
+    {
+        Press("tool", 1);
+        Assert.Equal(3, Map.m_mode);
+        return GameObject.Find("Player");
+    }
+
+    static string Show()
+    {
+        Player.Output = new StringWriter();
+        Player.Command("show");
+        return Player.Output.ToString();
+    }
+}
