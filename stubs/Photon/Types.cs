@@ -14,7 +14,6 @@ public class RoomInfo
     public string Name { get; private set; }
     public string name { get { return Name; } }
     public int MaxPlayers { get; private set; }     // 0: no limit
-    public int PlayerCount { get { return m_players.Count; } }
     internal readonly List<PhotonPlayer> m_players = new List<PhotonPlayer>();
     internal bool m_full { get { return MaxPlayers > 0 && m_players.Count >= MaxPlayers; } }
     internal RoomInfo(string name, int maxPlayers) { Name = name; MaxPlayers = maxPlayers; }

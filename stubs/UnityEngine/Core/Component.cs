@@ -63,6 +63,5 @@ namespace UnityEngine
                 }
             }
         }
-        public bool isActiveAndEnabled { get { return m_enabled && !m_destroyed && m_gameObject != null && m_gameObject.activeInHierarchy; } }
     }
 }

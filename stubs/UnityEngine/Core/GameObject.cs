@@ -216,7 +216,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject g in Engine.Objects()) if (g.m_tag == tag && g.activeInHierarchy) return g;

@@ -100,13 +100,7 @@ namespace UnityEngine
         public static bool GetKey(string name) { return GetKey(ToKey(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(ToKey(name)); }
         public static bool GetKeyUp(string name) { return GetKeyUp(ToKey(name)); }
-        public static bool GetButton(string name) { return GetKey(ButtonKey(name)); }
-        public static bool GetButtonDown(string name) { return GetKeyDown(ButtonKey(name)); }
-        public static bool GetButtonUp(string name) { return GetKeyUp(ButtonKey(name)); }
-        public static bool anyKey { get { return s_now.Count > 0; } }
-        public static bool anyKeyDown { get { foreach (KeyCode k in s_now) if (!s_prev.Contains(k)) return true; return false; } }
 
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static Vector3 mousePosition { get { return s_mouse; } }
@@ -124,13 +118,10 @@ namespace UnityEngine
             float v;
             return s_axes.TryGetValue(axis, out v) ? v : 0f;
         }
-        public static float GetAxisRaw(string axis) { return GetAxis(axis); }
 
         public static bool multiTouchEnabled { get; set; }
-        public static bool touchSupported { get { return true; } }
         public static int touchCount { get { return s_touches.Length; } }
         public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
-        public static Touch GetTouch(int index) { return s_touches[index]; }
 
         static KeyCode ButtonKey(string name)
         {

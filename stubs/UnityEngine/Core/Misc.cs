@@ -29,14 +29,9 @@ namespace UnityEngine
 
         /// <summary>Scaled seconds of the frame (the fixed step inside FixedUpdate).</summary>
         public static float deltaTime { get { return s_inFixed ? s_fixedDeltaTime : s_deltaTime; } }
-        public static float unscaledDeltaTime { get { return s_unscaledDelta; } }
-        public static float smoothDeltaTime { get { return s_deltaTime; } }
         public static float fixedDeltaTime { get { return s_fixedDeltaTime; } set { s_fixedDeltaTime = value; } }
         public static float time { get { return s_inFixed ? s_fixedTime : s_time; } }
-        public static float fixedTime { get { return s_fixedTime; } }
         public static float unscaledTime { get { return s_unscaledTime; } }
-        public static float realtimeSinceStartup { get { return s_unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return s_time - SceneManager.s_loadTime; } }
         public static int frameCount { get { return s_frameCount; } }
         public static float timeScale { get { return s_timeScale; } set { s_timeScale = Math.Max(0f, value); } }
     }
@@ -47,26 +42,20 @@ namespace UnityEngine
     {
         static string Str(object o) { return o == null ? "Null" : o.ToString(); }
         static void Raise(string text, string stack, LogType t) { Application.RaiseLog(text, stack, t); }
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Raise(Str(message), "", LogType.Log); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Raise(Str(message), "", LogType.Warning); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Raise(Str(message), "", LogType.Error); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception exception) { Raise(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void LogAssertion(object message) { Raise(Str(message), "", LogType.Assert); }
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
         public static void DrawRay(Vector3 start, Vector3 dir) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void Break() { }
     }
 
     public enum RuntimePlatform
@@ -106,15 +95,11 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Folder("GAME_PERSISTENT_PATH", "persistent"); } }
         /// <summary>GAME_CACHE_PATH, or a folder under the user's local app data; created if missing.</summary>
         public static string temporaryCachePath { get { return Folder("GAME_CACHE_PATH", "cache"); } }
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\').Replace('\\', '/'); } }
-        public static string streamingAssetsPath { get { return dataPath + "/StreamingAssets"; } }
 
         public static RuntimePlatform platform
         {
             get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; }
         }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         /// <summary>English unless GAME_SYSTEM_LANGUAGE names another SystemLanguage.</summary>
         public static SystemLanguage systemLanguage
         {
@@ -126,13 +111,9 @@ namespace UnityEngine
             }
         }
         public static string version { get { return "1.0"; } }
-        public static string productName { get { return "TiledGame"; } }
         public static string identifier { get { return "com.game.tiled"; } }
-        public static string bundleIdentifier { get { return identifier; } }
         public static int targetFrameRate { get; set; }
         public static bool isPlaying { get { return true; } }
-        public static bool runInBackground { get; set; }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 
         /// <summary>URLs asked to be opened, in order (nothing is opened).</summary>
         public static readonly List<string> OpenedURLs = new List<string>();
@@ -150,7 +131,6 @@ namespace UnityEngine
         public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
         public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
         public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
-        public static int loadedLevel { get { return SceneManager.GetActiveScene().buildIndex; } }
     }
 
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
@@ -167,7 +147,6 @@ namespace UnityEngine
             }
         }
         public static string deviceModel { get { return "PC"; } }
-        public static string deviceName { get { return Environment.MachineName; } }
         public static string operatingSystem { get { return System.Runtime.InteropServices.RuntimeInformation.OSDescription; } }
     }
 
@@ -193,12 +172,6 @@ namespace UnityEngine
             return -1;
         }
         public static string LayerToName(int layer) { return layer >= 0 && layer < 32 ? s_names[layer] ?? "" : ""; }
-        public static int GetMask(params string[] names)
-        {
-            int m = 0;
-            foreach (string n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
-            return m;
-        }
     }
 
     public class TextAsset : Object

@@ -7,7 +7,6 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout = true;
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
@@ -29,10 +28,8 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_done = true; }
         public void StopCoroutine(IEnumerator routine) { Engine.StopRoutines(this, r => r.m_stack.Count > 0 && r.m_stack.ToArray()[r.m_stack.Count - 1] == routine); }
         public void StopCoroutine(string methodName) { Engine.StopRoutines(this, r => r.m_method == methodName); }
-        public void StopAllCoroutines() { Engine.StopRoutines(this, r => true); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Engine.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
         public bool IsInvoking() { return Engine.IsInvoking(this, null); }

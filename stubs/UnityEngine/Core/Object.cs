@@ -15,7 +15,6 @@ namespace UnityEngine
         string m_name = "";
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
-        public HideFlags hideFlags { get; set; }
         public int GetInstanceID() { return m_id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 

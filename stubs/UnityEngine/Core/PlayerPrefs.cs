@@ -56,8 +56,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) { lock (s_lock) { float v; return Get().floats.TryGetValue(key, out v) ? v : defaultValue; } }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { lock (s_lock) { string v; return Get().strings.TryGetValue(key, out v) ? v : defaultValue; } }
-        public static bool HasKey(string key) { lock (s_lock) { Store s = Get(); return s.ints.ContainsKey(key) || s.floats.ContainsKey(key) || s.strings.ContainsKey(key); } }
-        public static void DeleteKey(string key) { lock (s_lock) { Store s = Get(); s.ints.Remove(key); s.floats.Remove(key); s.strings.Remove(key); Write(); } }
         public static void DeleteAll() { lock (s_lock) { Get(); s_store = new Store(); Write(); } }
         public static void Save() { lock (s_lock) { Get(); Write(); } }
     }

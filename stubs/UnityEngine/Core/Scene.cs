@@ -12,12 +12,8 @@ namespace UnityEngine.SceneManagement
         readonly int m_index;
         internal Scene(string name, int index) { m_name = name; m_index = index; }
         public string name { get { return m_name ?? ""; } }
-        public int buildIndex { get { return m_name == null ? -1 : m_index; } }
         public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
-        public bool isLoaded { get { return m_name != null; } }
         public bool IsValid() { return m_name != null; }
-        public int rootCount { get { return Engine.Roots().Count; } }
-        public GameObject[] GetRootGameObjects() { return Engine.Roots().ToArray(); }
         public static bool operator ==(Scene a, Scene b) { return a.m_name == b.m_name; }
         public static bool operator !=(Scene a, Scene b) { return a.m_name != b.m_name; }
         public override bool Equals(object o) { return o is Scene && (Scene)o == this; }
@@ -43,8 +39,6 @@ namespace UnityEngine.SceneManagement
         public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
 
-        public static int sceneCount { get { return s_active.IsValid() ? 1 : 0; } }
-        public static int sceneCountInBuildSettings { get { return s_build.Count; } }
         public static Scene GetActiveScene() { return s_active; }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }

@@ -23,7 +23,6 @@ namespace UnityEngine
         // ---- hierarchy ----
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
         public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
-        public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int i) { return m_children[i]; }
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -48,18 +47,6 @@ namespace UnityEngine
             m_parent = p;
             if (p != null) p.m_children.Add(this);
         }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (Transform c in m_children.ToArray()) c.SetParent(null, true); }
-        public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
-        public void SetSiblingIndex(int i)
-        {
-            if (m_parent == null) return;
-            List<Transform> l = m_parent.m_children;
-            l.Remove(this);
-            l.Insert(Math.Max(0, Math.Min(i, l.Count)), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 
         /// <summary>A child by name or "a/b" path; inactive children are found too.</summary>
         public Transform Find(string path)
@@ -75,14 +62,11 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
         public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 
         // ---- pose ----
         public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
-        public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = Fix(value); } }
         public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-        public Vector3 localEulerAngles { get { return m_localRotation.eulerAngles; } set { m_localRotation = Quaternion.Euler(value); } }
         public Vector3 position
         {
             get { return m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
@@ -119,9 +103,6 @@ namespace UnityEngine
             Vector3 r = Quaternion.Inverse(m_localRotation) * (q - m_localPosition);
             return new Vector3(Div(r.x, m_localScale.x), Div(r.y, m_localScale.y), Div(r.z, m_localScale.z));
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
 
         public void Translate(Vector3 v) { Translate(v, Space.Self); }
         public void Translate(Vector3 v, Space relativeTo) { position += relativeTo == Space.World ? v : rotation * v; }
@@ -144,12 +125,6 @@ namespace UnityEngine
             Quaternion q = Quaternion.AngleAxis(angle, axis);
             if (relativeTo == Space.Self) m_localRotation = m_localRotation * q;
             else rotation = q * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
         }
         public void LookAt(Vector3 target)
         {
@@ -219,21 +194,5 @@ namespace UnityEngine
             set { Vector2 d = value - offsetMax; m_sizeDelta += d; anchoredPosition += Vector2.Scale(d, m_pivot); }
         }
         public enum Axis { Horizontal = 0, Vertical = 1 }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            RectTransform p = ParentRect;
-            float ps = p == null ? 0 : p.rect.size[(int)axis];
-            Vector2 sd = m_sizeDelta;
-            sd[(int)axis] = size - ps * (m_anchorMax[(int)axis] - m_anchorMin[(int)axis]);
-            m_sizeDelta = sd;
-        }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            Rect r = rect;
-            corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin));
-            corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
-            corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax));
-            corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-        }
     }
 }

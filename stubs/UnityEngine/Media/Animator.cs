@@ -13,10 +13,8 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { m_params[name] = value; }
         public float GetFloat(string name) { object v; return m_params.TryGetValue(name, out v) && v is float ? (float)v : 0f; }
         public void SetBool(string name, bool value) { m_params[name] = value; }
-        public bool GetBool(string name) { object v; return m_params.TryGetValue(name, out v) && v is bool && (bool)v; }
         /// <summary>A set trigger stays set: no state machine runs to use it up.</summary>
         public void SetTrigger(string name) { m_params[name] = true; }
-        public void ResetTrigger(string name) { m_params.Remove(name); }
     }
 
     public class ParticleSystem : Component

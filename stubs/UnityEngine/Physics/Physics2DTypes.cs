@@ -40,7 +40,6 @@ namespace UnityEngine
     public class PhysicsMaterial2D : Object
     {
         public float friction = 0.4f;
-        public float bounciness;
     }
 
     /// <summary>Every shape is taken as its axis-aligned box (rotation is ignored).</summary>
@@ -73,11 +72,6 @@ namespace UnityEngine
             }
         }
 
-        public bool OverlapPoint(Vector2 point)
-        {
-            Vector2 min, max; WorldBox(out min, out max);
-            return point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
-        }
     }
 
     public class BoxCollider2D : Collider2D
