@@ -94,7 +94,7 @@ public static class Player
     }
 
     /// <summary>Presses a UI object: its Button, Toggle, EventTrigger entries and pointer handlers.</summary>
-    static void Click(GameObject target)
+    public static void Click(GameObject target)
     {
         if (target == null) return;
         PointerEventData data = new PointerEventData(EventSystem.current) { position = Input.mousePosition, selectedObject = target };

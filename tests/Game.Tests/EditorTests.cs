@@ -153,14 +153,7 @@ public abstract class MapEditing : Fresh
     /// <summary>As the player's click: the button's EventTrigger entries and pointer handlers, then a frame.</summary>
     protected static void Press(GameObject button)
     {
-        PointerEventData data = new PointerEventData(EventSystem.current) { selectedObject = button };
-        foreach (EventTriggerType id in new[] { EventTriggerType.PointerDown, EventTriggerType.PointerUp, EventTriggerType.PointerClick })
-            foreach (EventTrigger trigger in button.GetComponents<EventTrigger>())
-                foreach (EventTrigger.Entry entry in trigger.triggers.Where(e => e.eventID == id))
-                    entry.callback.Invoke(data);
-        foreach (IPointerDownHandler h in button.GetComponents<IPointerDownHandler>()) h.OnPointerDown(data);
-        foreach (IPointerUpHandler h in button.GetComponents<IPointerUpHandler>()) h.OnPointerUp(data);
-        foreach (IPointerClickHandler h in button.GetComponents<IPointerClickHandler>()) h.OnPointerClick(data);
+        Engine.Handle(() => Player.Click(button));
         Player.Command("wait 1");
     }
 
