@@ -237,7 +237,8 @@ namespace UnityEngine.Events
                 {
                     int n = m.GetParameters().Length;
                     if (m.Name != p.Value || (n != 0 && n != args.Length)) continue;
-                    m.Invoke(p.Key, n == 0 ? null : args);
+                    try { m.Invoke(p.Key, n == 0 ? null : args); }
+                    catch (System.Reflection.TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
                     break;
                 }
             }
