@@ -35,7 +35,9 @@ public static class PhotonNetwork
     public static bool ConnectToMaster(string masterServerAddress, int port, string appID, string gameVersion)
     {
         if (connected) { Debug.LogWarning("ConnectToMaster() failed: already connected."); return false; }
-        ServerAddress = masterServerAddress + ":" + port;
+        // The game's server is this machine (setting GAME_PHOTON_SERVER, default 127.0.0.1), not the address the code names;
+        // nothing is sent to it either way.
+        ServerAddress = (Environment.GetEnvironmentVariable("GAME_PHOTON_SERVER") ?? "127.0.0.1") + ":" + port;
         connectionStateDetailed = ClientState.ConnectedToMaster;
         PhotonHandler.Callback("OnConnectedToMaster");
         return true;
