@@ -1,38 +1,12 @@
 using UnityEngine;
 
 /// <summary>
-/// Fades this object's sprite out over m_hideTime frames, then destroys the object. The deleting
-/// mirror of AutoShowScript.
+/// Fades this object's sprite out over m_hideTime frames as AutoHideScript does, then destroys the
+/// object. The deleting mirror of AutoShowScript.
 /// </summary>
-public class AutoHideAndDeleteScript : MonoBehaviour {
+public class AutoHideAndDeleteScript : AutoHideScript {
 
-    SpriteRenderer m_r = null;
-    public int m_hideTime = 50;
-    int m_t = 50;
-
-	// Use this for initialization
-	void Start () {
-        m_t = 0;
-	}
-	
-	// Update is called once per frame
-	void Update () {
-        if(m_r == null) {
-            m_r = GetComponent<SpriteRenderer>();
-        }
-
-        // Alpha is 1 - m_t / m_hideTime; the tint is forced to white.
-        if(m_r) {
-            m_r.material.color = new Color(1.0f, 1.0f, 1.0f, 1.0f - (float)m_t / (float)m_hideTime);
-        }
-        if(m_t >= m_hideTime) {
-            Destroy(gameObject);
-        }
-        m_t++;
-	}
-
-    public void setTime(int c_time) {
-        m_hideTime = c_time;
-        m_t = 0;
+    protected override void onHidden() {
+        Destroy(gameObject);
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class AutoHideScript : MonoBehaviour {
 
-    SpriteRenderer m_r = null;
+    protected SpriteRenderer m_r = null;
     public int m_hideTime = 50;
     int m_t = 50;
 
@@ -27,13 +27,18 @@ public class AutoHideScript : MonoBehaviour {
             m_r.material.color = new Color(1.0f, 1.0f, 1.0f, 1.0f - (float)m_t / (float)m_hideTime);
         }
         if(m_t >= m_hideTime) {
-            if(m_r) {
-                m_r.material.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
-            }
-            Destroy(this);
+            onHidden();
         }
         m_t++;
 	}
+
+    // The end of the fade: the sprite is left transparent and this script removes itself.
+    protected virtual void onHidden() {
+        if(m_r) {
+            m_r.material.color = new Color(1.0f, 1.0f, 1.0f, 0.0f);
+        }
+        Destroy(this);
+    }
 
     public void setTime(int c_time) {
         m_hideTime = c_time;
