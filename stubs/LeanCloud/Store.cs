@@ -1,4 +1,4 @@
-// Stand-in for LeanCloud's storage SDK (the game's backend): the in-process store of classes and rows, kept in leancloud.json under Application.persistentDataPath; LeanCloud/seed.json (the rows the game's server held) fills a store that has no file yet.
+// Stand-in for LeanCloud's storage SDK (the game's backend): the in-process store of classes and rows, kept in leancloud.json in the server's folder (ServerFolder); LeanCloud/seed.json (the rows the game's server held) fills a store that has no file yet.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,18 +12,32 @@ namespace LeanCloud
 {
     internal static class Store
     {
-        static string path;
+        static string path, device;
         static DateTime stamp;
+
+        /// <summary>The folder of the game's servers' data: GAME_SERVER_PATH, or this device's persistentDataPath. Two players
+        /// (two GAME_PERSISTENT_PATHs) that name the same folder share one server.</summary>
+        internal static string ServerFolder
+        {
+            get
+            {
+                string p = Environment.GetEnvironmentVariable("GAME_SERVER_PATH");
+                if (string.IsNullOrEmpty(p)) return UnityEngine.Application.persistentDataPath;
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
         static Dictionary<string, List<Dictionary<string, object>>> classes;
 
-        // (Re)loads when persistentDataPath has changed, so that a fresh folder is a fresh server
-        // (and nobody is logged in), or when the file was written by someone else.
+        // (Re)loads when the server's folder has changed, so that a fresh folder is a fresh server, or when the
+        // file was written by someone else; on another device (persistentDataPath) nobody is logged in.
         internal static void Load()
         {
-            string p = Path.Combine(UnityEngine.Application.persistentDataPath, "leancloud.json");
+            string p = Path.Combine(ServerFolder, "leancloud.json");
             DateTime t = File.Exists(p) ? File.GetLastWriteTimeUtc(p) : DateTime.MinValue;
+            if (device != UnityEngine.Application.persistentDataPath) AVUser.CurrentUser = null;
+            device = UnityEngine.Application.persistentDataPath;
             if (p == path && t == stamp) return;
-            if (p != path) AVUser.CurrentUser = null;
             path = p;
             stamp = t;
             string file = File.Exists(p) ? p : Path.Combine(AppContext.BaseDirectory, "LeanCloud", "seed.json");
