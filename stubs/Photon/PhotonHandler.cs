@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class PhotonHandler : MonoBehaviour
 {
-    static readonly Queue<Action> s_queue = new Queue<Action>();
+    static readonly Queue<KeyValuePair<int, Action>> s_queue = new Queue<KeyValuePair<int, Action>>();
     static PhotonHandler s_instance;
 
     internal static void Post(Action a)
@@ -17,7 +17,7 @@ public class PhotonHandler : MonoBehaviour
             DontDestroyOnLoad(go);
             s_instance = go.AddComponent<PhotonHandler>();
         }
-        s_queue.Enqueue(a);
+        s_queue.Enqueue(new KeyValuePair<int, Action>(Time.frameCount, a));
     }
 
     internal static void Callback(string method, params object[] args)
@@ -25,12 +25,12 @@ public class PhotonHandler : MonoBehaviour
         Post(() => Invoke(null, method, args));
     }
 
-    // What was queued before this frame's turn is delivered now; what it queues waits for the next frame.
+    // An answer takes a round trip: what was queued before the last frame is delivered now; what it queues waits.
     void Update()
     {
-        for (int n = s_queue.Count; n > 0; n--)
+        while (s_queue.Count > 0 && s_queue.Peek().Key < Time.frameCount - 1)
         {
-            try { s_queue.Dequeue()(); }
+            try { s_queue.Dequeue().Value(); }
             catch (Exception e) { Debug.LogError(e.ToString()); }
         }
     }

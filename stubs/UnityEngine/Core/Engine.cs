@@ -36,11 +36,14 @@ namespace UnityEngine
         }
 
         /// <summary>Handles the player's input (a click) as the EventSystem does within a frame: on the main-thread
-        /// scheduler, so that what it starts continues on this thread too; an exception is logged, as in Unity.</summary>
+        /// scheduler, so that what it starts continues on this thread too; an exception is logged, as in Unity; a scene
+        /// load that it asks for takes effect at the end of the next frame.</summary>
         public static void Handle(Action input)
         {
             Task handled = new Task(input);
-            handled.RunSynchronously(s_mainThread);
+            s_inFrame = true;
+            try { handled.RunSynchronously(s_mainThread); }
+            finally { s_inFrame = false; }
             if (handled.IsFaulted) Debug.LogException(handled.Exception.InnerException);
         }
 
