@@ -46,7 +46,6 @@ static partial class Scenes
 
         title.m_waitUI = Obj(canvas, "WaitUI");
         title.m_dlg = Obj(canvas, "UsernameDlg");
-        title.m_dlg.AddComponent<CommonDlgScript>(); // takes onWait/onWaitEnd while the name is registered
         title.m_usernameField = Add<InputField>(title.m_dlg.transform, "UsernameField");
         Button(title.m_dlg.transform, "UsernameOkButton", "Ok", title.setUsername);
         Button(title.m_dlg.transform, "UsernameCancelButton", "Cancel", title.onCancel);

@@ -9,6 +9,10 @@
 
  public partial class ResManagerScript : MonoBehaviour {
 
+   /// <summary>
+   /// Sync time held in memory. It is compared against the "lastSync" PlayerPref, and the larger
+   /// of the two is used.
+   /// </summary>
    private long
     m_lastSync = 1486049373L;
 

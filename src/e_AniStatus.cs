@@ -5,10 +5,5 @@
 /// </summary>
 public enum e_AniStatus
 {
-	stand = 0,
-	walk = 1,
-	jump = 2,
-	attack = 3,
-	unattack = 4,
 	show = 5,
 }

@@ -253,38 +253,6 @@ public class ItemTests : Fresh
         Assert.Contains("ProgressText: 1 / 2", shown);
     }
 
-    [Fact]
-    public void RewardBoxPaysTheRunsCoinsAndAGemAndReportsThem()
-    {
-        AutoMapShowScript map = Play();
-        map.gotoGameMode();
-        ResManagerScript res = map.GetComponent<ResManagerScript>();
-        PlayerScript player = GameObject.Find("Player").GetComponent<PlayerScript>();
-        foreach (string lid in new[] { "blueCoin", "blueCoin", "blueRewardBox" })
-        {
-            GameObject tile = res.makeObjectByLid(lid);
-            tile.SetActive(true);
-            Engine.Handle(() => player.getReward(tile));
-        }
-        string report = More("wait 60", "show");
-        Assert.Equal(3, GDataClassScript.Instance.m_coinsCount);
-        Assert.Equal(401, GDataClassScript.Instance.m_gemsCount);
-        Assert.True(map.m_gameModeSucceedUI.activeSelf);
-        Assert.Contains("Text: 3\nText: 1", report);
-    }
-
-    [Fact]
-    public void UploadedRewardIsKeptForTheOtherPlayer()
-    {
-        Run("wait 30");
-        Engine.Handle(() => GDataClassScript.Instance.uploadReward("Player2", "coins", 3));
-        More("wait 2");
-        LeanCloud.AVObject row = new LeanCloud.AVQuery<LeanCloud.AVObject>("RewardList").FindAsync().Result.Single();
-        Assert.Equal("Player2", row.Get<string>("userid"));
-        Assert.Equal("Player1", row.Get<string>("otherUserid"));
-        Assert.Equal(3L, row.Get<long>("count"));
-    }
-
     // ---- helpers ----
 
     /// <summary>

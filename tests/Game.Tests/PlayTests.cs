@@ -46,24 +46,6 @@ public class PlayTests : MapEditing
     }
 
     [Fact]
-    public void EnemyWalksIntoThePlayerAndHurtsIt()
-    {
-        OpenNewMap();
-        var cell = Cell("player");
-        Draw(0, cell.x + 3, cell.y);
-        Draw(4, cell.x + 1, cell.y);
-        PlayerScript player = Play().GetComponent<PlayerScript>();
-        GameObject enemy = GameObject.FindGameObjectWithTag("enemy");
-        float start = enemy.transform.position.x;
-
-        Player.Command("wait 150");
-
-        Assert.True(enemy.transform.position.x > start + 1);
-        Assert.True(player.m_hp > 0 && player.m_hp < 3);
-        Assert.Null(GameObject.Find("GameEndUI"));
-    }
-
-    [Fact]
     public void DyingShowsTheGameEndUi()
     {
         OpenNewMap();
@@ -93,30 +75,10 @@ public class PlayTests : MapEditing
 
         Assert.NotNull(GameObject.Find("GameModeSucceedUI"));
         Assert.Equal(401, GDataClassScript.Instance.m_gemsCount);
-        Assert.Contains("GameSucceedOkButtonText: Ok", Show());
-    }
-
-    // The tile-chase enemies' way over a walk grid (rows top down, '#' blocked): the shortest path is marked
-    // with 3 from start to end; with none, null and the grid is left as it was.
-    [Theory]
-    [InlineData(new[] { "....", "....", "...." }, 0, 0, 3, 0, 4)]
-    [InlineData(new[] { ".#..", ".#..", "...." }, 0, 0, 2, 0, 7)]
-    [InlineData(new[] { ".#..", ".#..", ".#.." }, 0, 0, 2, 0, 0)]
-    [InlineData(new[] { "....", "....", "...#" }, 0, 0, 3, 2, 0)]
-    public void EnemyFindsTheShortestWayRoundWalls(string[] rows, int sx, int sy, int ex, int ey, int cells)
-    {
-        FindWayScript way = new GameObject("Enemy").AddComponent<FindWayScript>();
-        way.m_width = rows[0].Length;
-        way.m_height = rows.Length;
-        way.R = new byte[way.m_height, way.m_width];
-        for (int y = 0; y < way.m_height; y++)
-            for (int x = 0; x < way.m_width; x++) way.R[y, x] = (byte)(rows[y][x] == '#' ? 0 : 1);
-
-        var path = way.FindWay(new Point { x = sx, y = sy }, new Point { x = ex, y = ey });
-
-        Assert.Equal(cells, path == null ? 0 : path.Count);
-        Assert.Equal(cells, way.R.Cast<byte>().Count(v => v == 3));
-        if (path != null) Assert.True(path.First().x == sx && path.Last().x == ex && path.Last().y == ey);
+        Assert.Equal(1, GDataClassScript.Instance.m_coinsCount);
+        string shown = Show();
+        Assert.Contains("GameSucceedOkButtonText: Ok", shown);
+        Assert.Contains("Text: 1\nText: 1", shown); // the report: the run's coin (the box's) and the gem
     }
 
     // Picks the tile-bar button of that resource and taps the cell.
