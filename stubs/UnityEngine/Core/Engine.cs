@@ -27,7 +27,7 @@ namespace UnityEngine
 
         // ================= the frame =================
         /// <summary>One frame: Start, FixedUpdate + physics (as many fixed steps as the scaled time allows), Update,
-        /// coroutines, Invoke timers, LateUpdate, end-of-frame coroutines, destroys, then a scene load asked for in the frame.</summary>
+        /// coroutines, Invoke timers, LateUpdate, destroys, then a scene load asked for in the frame.</summary>
         public static void Frame()
         {
             Task frame = new Task(FrameBody);
@@ -87,17 +87,15 @@ namespace UnityEngine
                     {
                         Each("FixedUpdate");
                         try { Physics2D.Simulate(Time.fixedDeltaTime); } catch (Exception e) { Debug.LogException(e); }
-                        ResumeRoutines(typeof(WaitForFixedUpdate));
                     }
                     finally { Time.s_inFixed = false; }
                 }
                 RunStarts();
                 s_mainThread.Run();
                 Each("Update");
-                ResumeRoutines(null);
+                ResumeRoutines();
                 RunInvokes();
                 Each("LateUpdate");
-                ResumeRoutines(typeof(WaitForEndOfFrame));
                 ProcessDestroys();
                 SceneManager.DoPendingLoad();
             }
@@ -355,10 +353,6 @@ namespace UnityEngine
             s_routines.Add(c);
             Step(c);
         }
-        internal static void StopRoutines(MonoBehaviour owner, Predicate<Coroutine> which)
-        {
-            foreach (Coroutine r in s_routines) if (r.m_owner == owner && which(r)) r.m_done = true;
-        }
 
         static void Step(Coroutine c)
         {
@@ -379,45 +373,33 @@ namespace UnityEngine
                 if (y is IEnumerator) { c.m_stack.Push((IEnumerator)y); continue; }
                 c.m_wait = y;
                 c.m_frame = Time.frameCount;
-                if (y is WaitForSeconds) c.m_until = Time.time + ((WaitForSeconds)y).m_seconds;
                 return;
             }
         }
 
         static Dictionary<Type, PropertyInfo> s_isDone = new Dictionary<Type, PropertyInfo>();
-        static bool Ready(Coroutine c, Type phase)
+        static bool Ready(Coroutine c)
         {
             object w = c.m_wait;
-            if (phase != null) return w != null && w.GetType() == phase;
-            if (w is WaitForFixedUpdate || w is WaitForEndOfFrame) return false;
             if (c.m_frame >= Time.frameCount) return false;
             if (w == null) return true;
-            if (w is WaitForSeconds) return Time.time >= c.m_until - 1e-6f;
             if (w is Coroutine) return ((Coroutine)w).m_done;
-            // WWW, AsyncOperation ...: wait until its isDone
+            // WWW: wait until its isDone
             PropertyInfo p;
             if (!s_isDone.TryGetValue(w.GetType(), out p)) s_isDone[w.GetType()] = p = w.GetType().GetProperty("isDone");
             return p == null || (bool)p.GetValue(w);
         }
 
-        static void ResumeRoutines(Type phase)
+        static void ResumeRoutines()
         {
             foreach (Coroutine c in s_routines.ToArray())
-                if (!c.m_done && Ready(c, phase)) Step(c);
+                if (!c.m_done && Ready(c)) Step(c);
         }
 
         // ================= Invoke =================
         internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
         {
             s_invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
-        }
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invokes.Exists(i => i.owner == owner && (method == null || i.method == method));
         }
         static void RunInvokes()
         {

@@ -12,8 +12,6 @@ namespace UnityEngine.SceneManagement
         readonly int m_index;
         internal Scene(string name, int index) { m_name = name; m_index = index; }
         public string name { get { return m_name ?? ""; } }
-        public string path { get { return "Assets/Scenes/" + name + ".unity"; } }
-        public bool IsValid() { return m_name != null; }
         public static bool operator ==(Scene a, Scene b) { return a.m_name == b.m_name; }
         public static bool operator !=(Scene a, Scene b) { return a.m_name != b.m_name; }
         public override bool Equals(object o) { return o is Scene && (Scene)o == this; }
@@ -36,8 +34,6 @@ namespace UnityEngine.SceneManagement
         internal static float s_loadTime;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         public static Scene GetActiveScene() { return s_active; }
 
@@ -53,9 +49,6 @@ namespace UnityEngine.SceneManagement
             if (Engine.s_inFrame) { s_pending = sceneName; s_pendingMode = mode; }
             else Load(sceneName, mode);
         }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { LoadScene(sceneName); return new AsyncOperation(); }
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { LoadScene(sceneName, mode); return new AsyncOperation(); }
-        public static AsyncOperation LoadSceneAsync(int index) { LoadScene(index); return new AsyncOperation(); }
 
         internal static void DoPendingLoad()
         {
@@ -68,15 +61,13 @@ namespace UnityEngine.SceneManagement
         {
             int index = s_build.IndexOf(name);
             if (index < 0) { s_build.Add(name); index = s_build.Count - 1; }
-            Scene old = s_active, scene = new Scene(name, index);
+            Scene scene = new Scene(name, index);
             if (mode == LoadSceneMode.Single)
             {
                 foreach (GameObject g in Engine.Roots())
                     if (!g.m_dontDestroy) Engine.DestroyNow(g);
-                if (old.IsValid() && sceneUnloaded != null) sceneUnloaded(old);
                 s_active = scene;
                 s_loadTime = Time.time;
-                if (activeSceneChanged != null) activeSceneChanged(old, scene);
             }
             if (sceneLoaded != null) sceneLoaded(scene, mode);
         }
