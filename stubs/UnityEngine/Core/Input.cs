@@ -29,7 +29,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// The player sets the device state (SetKey, SetMouse, SetTouches, SetAxis); Engine.Frame takes a snapshot at the
+    /// The player sets the device state (SetKey, SetMouse, SetTouches); Engine.Frame takes a snapshot at the
     /// start of each frame, and Down/Up are the changes between two snapshots. Touch phases are derived too:
     /// a new fingerId is Began, a moved one Moved, an unmoved one Stationary, and a finger no longer set is reported
     /// once as Ended; a touch set with phase Ended/Canceled is reported once with that phase.
@@ -39,7 +39,6 @@ namespace UnityEngine
         static HashSet<KeyCode> s_device = new HashSet<KeyCode>(), s_now = new HashSet<KeyCode>(), s_prev = new HashSet<KeyCode>();
         static Vector3 s_deviceMouse, s_mouse, s_prevMouse;
         static Touch[] s_deviceTouches = new Touch[0], s_touches = new Touch[0];
-        static Dictionary<string, float> s_deviceAxes = new Dictionary<string, float>(), s_axes = new Dictionary<string, float>();
 
         // ---- setters (the player) ----
         public static void SetKey(KeyCode key, bool down) { if (down) s_device.Add(key); else s_device.Remove(key); }
@@ -47,15 +46,12 @@ namespace UnityEngine
         public static void SetMouse(Vector3 position, bool down, int button) { s_deviceMouse = position; SetKey(KeyCode.Mouse0 + button, down); }
         /// <summary>The fingers now on the screen (fingerId and position); phases are derived each frame.</summary>
         public static void SetTouches(Touch[] touches) { s_deviceTouches = touches == null ? new Touch[0] : (Touch[])touches.Clone(); }
-        /// <summary>An axis value held until changed (e.g. "Mouse ScrollWheel").</summary>
-        public static void SetAxis(string axis, float value) { s_deviceAxes[axis] = value; }
 
         internal static void NextFrame()
         {
             HashSet<KeyCode> t = s_prev; s_prev = s_now; s_now = t;
             s_now.Clear(); s_now.UnionWith(s_device);
             s_prevMouse = s_mouse; s_mouse = s_deviceMouse;
-            s_axes = new Dictionary<string, float>(s_deviceAxes);
             List<Touch> r = new List<Touch>();
             foreach (Touch d in s_deviceTouches)
             {
@@ -90,7 +86,6 @@ namespace UnityEngine
             s_device.Clear(); s_now.Clear(); s_prev.Clear();
             s_deviceMouse = s_mouse = s_prevMouse = Vector3.zero;
             s_deviceTouches = new Touch[0]; s_touches = new Touch[0];
-            s_deviceAxes.Clear(); s_axes.Clear();
         }
 
         // ---- Unity API ----
@@ -105,7 +100,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         public static Vector3 mousePosition { get { return s_mouse; } }
 
-        /// <summary>Horizontal/Vertical from the arrow and WASD keys; "Mouse X"/"Mouse Y" from the mouse's move; others as set.</summary>
+        /// <summary>Horizontal/Vertical from the arrow and WASD keys; "Mouse X"/"Mouse Y" from the mouse's move; others 0.</summary>
         public static float GetAxis(string axis)
         {
             switch (axis)
@@ -115,8 +110,7 @@ namespace UnityEngine
                 case "Mouse X": return (s_mouse.x - s_prevMouse.x) * 0.1f;
                 case "Mouse Y": return (s_mouse.y - s_prevMouse.y) * 0.1f;
             }
-            float v;
-            return s_axes.TryGetValue(axis, out v) ? v : 0f;
+            return 0f;
         }
 
         public static bool multiTouchEnabled { get; set; }

@@ -50,12 +50,6 @@ namespace UnityEngine
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Raise(exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "", LogType.Exception); }
         public static void LogException(Exception exception, Object context) { LogException(exception); }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
     }
 
     public enum RuntimePlatform
@@ -111,29 +105,16 @@ namespace UnityEngine
             }
         }
         public static string version { get { return "1.0"; } }
-        public static string identifier { get { return "com.game.tiled"; } }
         public static int targetFrameRate { get; set; }
-        public static bool isPlaying { get { return true; } }
 
-        /// <summary>URLs asked to be opened, in order (nothing is opened).</summary>
-        public static readonly List<string> OpenedURLs = new List<string>();
-        public static void OpenURL(string url) { OpenedURLs.Add(url); }
-        /// <summary>Set by Quit; the player ends its loop when it sees it.</summary>
-        public static bool QuitRequested { get; private set; }
-        public static void Quit()
-        {
-            QuitRequested = true;
-            foreach (Component c in new List<Object>(Engine.AllActive(typeof(MonoBehaviour))).ConvertAll(o => (Component)o))
-                Engine.SendTo(c.gameObject, "OnApplicationQuit", null);
-        }
-        internal static void Reset() { QuitRequested = false; OpenedURLs.Clear(); targetFrameRate = 0; }
+        /// <summary>Nothing is opened.</summary>
+        public static void OpenURL(string url) { }
+        internal static void Reset() { targetFrameRate = 0; }
 
         public static void LoadLevel(string name) { SceneManager.LoadScene(name); }
         public static void LoadLevel(int index) { SceneManager.LoadScene(index); }
         public static string loadedLevelName { get { return SceneManager.GetActiveScene().name; } }
     }
-
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
     public static class SystemInfo
     {
@@ -192,24 +173,10 @@ namespace UnityEngine
         public override string ToString() { return text; }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject { return (T)Object.NewInstance(typeof(T)); }
-    }
-
     // ---- attributes ----
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
     [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public Type m_Type0; public RequireComponent(Type t) { m_Type0 = t; } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 }
 
 namespace UnityEngine.Events

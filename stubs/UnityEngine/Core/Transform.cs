@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
-
     public class Transform : Component, IEnumerable
     {
         internal Transform m_parent;
@@ -104,34 +102,13 @@ namespace UnityEngine
             return new Vector3(Div(r.x, m_localScale.x), Div(r.y, m_localScale.y), Div(r.z, m_localScale.z));
         }
 
-        public void Translate(Vector3 v) { Translate(v, Space.Self); }
-        public void Translate(Vector3 v, Space relativeTo) { position += relativeTo == Space.World ? v : rotation * v; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-        public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
+        public void Translate(Vector3 v) { position += rotation * v; }
+        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Translate(Vector3 v, Transform relativeTo) { position += relativeTo == null ? v : relativeTo.rotation * v; }
 
-        public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
-        public void Rotate(Vector3 euler, Space relativeTo)
-        {
-            Quaternion q = Quaternion.Euler(euler);
-            if (relativeTo == Space.Self) m_localRotation = m_localRotation * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z), Space.Self); }
-        public void Rotate(float x, float y, float z, Space relativeTo) { Rotate(new Vector3(x, y, z), relativeTo); }
-        public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) m_localRotation = m_localRotation * q;
-            else rotation = q * rotation;
-        }
-        public void LookAt(Vector3 target)
-        {
-            Vector3 d = target - position;
-            rotation = Quaternion.AngleAxis(Mathf.Atan2(d.y, d.x) * Mathf.Rad2Deg, Vector3.forward);
-        }
-        public void LookAt(Transform target) { LookAt(target.position); }
+        public void Rotate(Vector3 euler) { m_localRotation = m_localRotation * Quaternion.Euler(euler); }
+        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
+        public void Rotate(Vector3 axis, float angle) { m_localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis); }
     }
 
     /// <summary>UI layout: anchoredPosition is the pivot's offset from the anchor point inside the parent's rect.</summary>
@@ -168,11 +145,6 @@ namespace UnityEngine
             get { return (Vector2)m_localPosition - AnchorRef; }
             set { Vector2 r = AnchorRef; m_localPosition = new Vector3(value.x + r.x, value.y + r.y, m_localPosition.z); }
         }
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, m_localPosition.z); }
-            set { anchoredPosition = value; m_localPosition.z = value.z; }
-        }
         public Rect rect
         {
             get
@@ -193,6 +165,5 @@ namespace UnityEngine
             get { return anchoredPosition + Vector2.Scale(m_sizeDelta, Vector2.one - m_pivot); }
             set { Vector2 d = value - offsetMax; m_sizeDelta += d; anchoredPosition += Vector2.Scale(d, m_pivot); }
         }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
     }
 }
