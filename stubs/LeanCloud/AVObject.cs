@@ -16,7 +16,6 @@ namespace LeanCloud
         public string ClassName { get; }
         public string ObjectId { get; internal set; }
         public DateTime? CreatedAt { get; internal set; }
-        public DateTime? UpdatedAt { get; internal set; }
         public AVACL ACL { get; set; }
 
         public object this[string key]
@@ -78,9 +77,9 @@ namespace LeanCloud
         {
             return new AVTask(() =>
             {
-                if (string.IsNullOrEmpty(Username)) throw new AVException(200, "Username is missing or empty");
-                if (string.IsNullOrEmpty(password)) throw new AVException(201, "Password is missing or empty");
-                if (Store.FindUser(Username) != null) throw new AVException(202, "Username has already been taken.");
+                if (string.IsNullOrEmpty(Username)) throw new AVException("Username is missing or empty");
+                if (string.IsNullOrEmpty(password)) throw new AVException("Password is missing or empty");
+                if (Store.FindUser(Username) != null) throw new AVException("Username has already been taken.");
                 Store.Save(this);
                 CurrentUser = this;
             });
@@ -91,8 +90,8 @@ namespace LeanCloud
             return new AVTask<AVUser>(() =>
             {
                 Dictionary<string, object> row = Store.FindUser(username);
-                if (row == null) throw new AVException(211, "Could not find user.");
-                if (!Equals(row["password"], password)) throw new AVException(210, "The username and password mismatch.");
+                if (row == null) throw new AVException("Could not find user.");
+                if (!Equals(row["password"], password)) throw new AVException("The username and password mismatch.");
                 AVUser user = (AVUser)Store.FromRow(typeof(AVUser), "_User", row);
                 CurrentUser = user;
                 return user;
@@ -134,9 +133,7 @@ namespace LeanCloud
 
     public class AVException : Exception
     {
-        public AVException(int code, string message) : base(message) { Code = code; }
-
-        public int Code { get; }
+        public AVException(string message) : base(message) { }
     }
 
     // The tasks the stand-in returns are complete when returned, as if the server had answered at once;

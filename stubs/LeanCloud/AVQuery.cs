@@ -6,14 +6,13 @@ using System.Threading.Tasks;
 
 namespace LeanCloud
 {
-    // Immutable, as in the SDK: every Where/OrderBy/Limit/Skip returns a new query.
+    // Immutable, as in the SDK: every Where/OrderBy/Limit returns a new query.
     public class AVQuery<T> where T : AVObject
     {
         readonly string className;
         List<Tuple<string, string, object>> conditions = new List<Tuple<string, string, object>>();
         List<Tuple<string, bool>> order = new List<Tuple<string, bool>>();
         int limit = 100; // the server's default page
-        int skip;
 
         public AVQuery() : this(typeof(T) == typeof(AVUser) ? "_User" : typeof(T) == typeof(AVInstallation) ? "_Installation" : null) { }
 
@@ -46,7 +45,6 @@ namespace LeanCloud
         public AVQuery<T> OrderBy(string key) { return With(q => { q.order.Clear(); q.order.Add(Tuple.Create(key, false)); }); }
         public AVQuery<T> OrderByDescending(string key) { return With(q => { q.order.Clear(); q.order.Add(Tuple.Create(key, true)); }); }
         public AVQuery<T> Limit(int count) { return With(q => q.limit = count); }
-        public AVQuery<T> Skip(int count) { return With(q => q.skip = count); }
 
         public AVTask<IEnumerable<T>> FindAsync() { return new AVTask<IEnumerable<T>>(Find); }
 
@@ -55,7 +53,7 @@ namespace LeanCloud
             return new AVTask<T>(() =>
             {
                 Dictionary<string, object> row = Store.Rows(className).FirstOrDefault(r => Equals(r["objectId"], objectId));
-                if (row == null) throw new AVException(101, "Object not found.");
+                if (row == null) throw new AVException("Object not found.");
                 return (T)Store.FromRow(typeof(T), className, row);
             });
         }
@@ -70,7 +68,7 @@ namespace LeanCloud
                 sorted = o.Item2 ? rows.OrderByDescending(key, Store.Comparer) : rows.OrderBy(key, Store.Comparer);
                 rows = sorted;
             }
-            return rows.Skip(skip).Take(limit).Select(r => (T)Store.FromRow(typeof(T), className, r)).ToList();
+            return rows.Take(limit).Select(r => (T)Store.FromRow(typeof(T), className, r)).ToList();
         }
 
         // Mongo-like: a row without the key matches only $ne (and $eq null).

@@ -51,7 +51,6 @@ namespace LeanCloud
                     {
                         if (!row.ContainsKey("objectId")) row["objectId"] = NewId();
                         if (!row.ContainsKey("createdAt")) row["createdAt"] = Now();
-                        if (!row.ContainsKey("updatedAt")) row["updatedAt"] = row["createdAt"];
                     }
                     classes[c.Name] = rows;
                 }
@@ -89,14 +88,12 @@ namespace LeanCloud
             else
             {
                 row = rows.FirstOrDefault(r => Equals(r["objectId"], o.ObjectId));
-                if (row == null) throw new AVException(101, "Object not found.");
+                if (row == null) throw new AVException("Object not found.");
             }
             foreach (KeyValuePair<string, object> kv in changes) row[kv.Key] = kv.Value;
-            row["updatedAt"] = now;
             Write();
             o.ObjectId = (string)row["objectId"];
             o.CreatedAt = (DateTime)row["createdAt"];
-            o.UpdatedAt = now;
             o.dirty.Clear();
         }
 
@@ -114,7 +111,6 @@ namespace LeanCloud
             {
                 if (kv.Key == "objectId") o.ObjectId = (string)kv.Value;
                 else if (kv.Key == "createdAt") o.CreatedAt = (DateTime)kv.Value;
-                else if (kv.Key == "updatedAt") o.UpdatedAt = (DateTime)kv.Value;
                 else if (kv.Key != "password") o.data[kv.Key] = Normalize(kv.Value);
             }
             return o;
