@@ -145,6 +145,7 @@ static partial class Scenes
             Label(game.transform, name, "");
         foreach (string name in new[] { "ButtonA", "ButtonB", "ButtonX", "ButtonL", "ButtonR", "ButtonPause", "ButtonItemBag" })
             Add<Image>(game.transform, name); // PlayerScript and relinkUI give them their EventTriggers
+        Button(game.transform, "ButtonItemBuild", "Make", map.onButtonItemBuild); // the maker list, beside the bag
         UIToolBarScript toolbar = Add<UIToolBarScript>(game.transform, "UIItemMenu");
         toolbar.m_rm = res;
         toolbar.m_list = new List<string>();

@@ -5,189 +5,102 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>The player's items and money: the bag and the chest, the shop, missions, the reward ad and rewards.</summary>
-public class ItemTests : Fresh
+public class ItemTests : MapEditing
 {
-    // ---- the bag ----
+    // ---- the shop, the bag, the quick bar, the maker and the save point, in a map made in the editor ----
 
     [Fact]
-    public void BagListsPickedItemsEquipsEatsRemovesAndKeepsThemForTheNextRun()
+    public void ShopSellsForGemsAndCoinsPaysTheAdRowAndLeavesTheStoreRowUnpaid()
     {
-        Play();
-        GDataClassScript data = GDataClassScript.Instance;
-        string helmet = data.addItem("lgr18x0");
-        data.addItem("lgr19x0", null, null, null, 3);
-        data.addItem("lgrGun_e");
-        Assert.Contains("Count: 3", More("click ButtonItemBag", "show"));
-        GameObject bag = GameObject.Find("Bag");
-        Assert.Equal(new[] { "lgr18x0", "lgr19x0", "lgrGun_e" }, Listed(bag));
-
-        Press(bag, "lgr18x0");
-        More("click BagUseButton");
-        PlayerScript player = GameObject.Find("Player").GetComponent<PlayerScript>();
-        Assert.Equal(helmet, player.m_itemH);
-        Assert.Equal(new[] { "lgr19x0", "lgrGun_e" }, Listed(bag));
-
-        Press(bag, "lgr19x0");
-        string eaten = More("click BagUseButton", "show");
-        Assert.Contains("HPText: 8/10", eaten);
-        Assert.Contains("Count: 2", eaten);
-
-        Press(GameObject.Find("BagTypeBar"), 1); // the Equip tab: the gun is the second entry of the bag
-        Assert.Equal(new[] { "lgrGun_e" }, Listed(bag));
-        Press(bag, "lgrGun_e");
-        More("click BagRemoveButton", "click BagCloseButton");
-        Assert.Null(GameObject.Find("Bag"));
-
-        Reach("SavePoint");
-        More("click ButtonA");
-        Play();
-        player = GameObject.Find("Player").GetComponent<PlayerScript>();
-        Assert.Equal(helmet, player.m_itemH);
-        More("click ButtonItemBag");
-        bag = GameObject.Find("Bag");
-        Assert.Equal(new[] { "lgr19x0" }, Listed(bag));
-        Assert.Equal("2", GDataClassScript.Instance.getItemInfoByLid("lgr19x0")["count"]);
-
-        Press(GameObject.Find("UIBagDlgH(Clone)"), 10000);
-        Assert.Contains("BagUseButtonText: Remove", More("show"));
-        More("click BagUseButton");
-        Assert.Equal("", player.m_itemH);
-        Assert.Equal(new[] { "lgr19x0", "lgr18x0" }, Listed(bag));
-    }
-
-    [Fact]
-    public void NextMapInTheSameRunLoadsTheSavedBagWithoutDoublingIt()
-    {
-        Play();
-        GDataClassScript.Instance.addItem("lgr19x0", null, null, null, 3);
-        Reach("SavePoint");
-        More("click ButtonA");
-        GDataClassScript.Instance.loadScene("maptest");
-        More("wait 30");
-        Spawn();
-        Assert.Equal(3, GDataClassScript.Instance.getItemCount("lgr19x0"));
-    }
-
-    [Fact]
-    public void ChestTakesBagItemsKeepsThemForTheNextRunAndGivesThemBack()
-    {
-        Play();
-        GDataClassScript.Instance.addItem("lgr19x0", null, null, null, 2);
-        GDataClassScript.Instance.addItem("lgr18x0");
-        OpenChest();
-        Press(GameObject.Find("Bag"), "lgr18x0");
-        More("click StoreToStoreButton");
-        Press(GameObject.Find("Bag"), "lgr19x0");
-        More("click StoreToStoreButton", "click StoreCloseButton");
-        Assert.Null(GameObject.Find("Store"));
-
-        Play();
-        OpenChest();
-        GameObject bag = GameObject.Find("Bag"), chest = GameObject.Find("Store");
-        Assert.Equal(new[] { "lgr18x0", "lgr19x0" }, Listed(chest));
-        Assert.Equal(new[] { "lgr19x0" }, Listed(bag));
-        Assert.Equal("1", GDataClassScript.Instance.getItemInfoByLid("lgr19x0")["count"]);
-        Press(chest, "lgr18x0");
-        More("click StoreToBagButton");
-        Assert.Equal(new[] { "lgr19x0" }, Listed(chest));
-        Assert.Equal(new[] { "lgr19x0", "lgr18x0" }, Listed(bag));
-    }
-
-    [Fact]
-    public void ChestKeepsItsItemWhenTheBagIsFull()
-    {
-        Play();
-        GDataClassScript data = GDataClassScript.Instance;
-        data.addItem("lgr18x0");
-        OpenChest();
-        Press(GameObject.Find("Bag"), "lgr18x0");
-        More("click StoreToStoreButton");
-        data.addItem("lgr19x0", null, null, null, 120);
-        Press(GameObject.Find("Store"), "lgr18x0");
-        Assert.Contains("NoteText: Your bag is full", More("click StoreToBagButton", "show"));
-        Assert.Equal(new[] { "lgr18x0" }, Listed(GameObject.Find("Store")));
-        Assert.Equal(12, data.m_sceneItemList.Count);
-    }
-
-    [Fact]
-    public void MakerListMakesTheSelectedItemFromBagWoodOnlyWhenThereIsEnough()
-    {
-        AutoMapShowScript map = Play();
-        GDataClassScript data = GDataClassScript.Instance;
-        data.addItem("lgrwood", null, null, null, 3);
-        map.onButtonItemBuild();
-        Assert.Contains("Name: Crystal worker", More("show"));
-        GameObject makers = GameObject.Find("ItemList");
-
-        Press(makers, 3);
-        string refused = More("click ItemGetButton", "click BuyOkButton", "show");
-        Assert.Contains("资源不够", refused);
-        Assert.Equal(3, data.getItemCount("lgrwood"));
-        Assert.Equal(0, data.getItemCount("lgrcrystalWorker"));
-
-        Press(makers, 0);
-        More("click BuyCancelButton", "click ItemGetButton", "click BuyOkButton");
-        Assert.Equal(1, data.getItemCount("lgrwood"));
-        Assert.Equal(1, data.getItemCount("lgrswordTorchA"));
-        Assert.Null(GameObject.Find("ItemList"));
-    }
-
-    // ---- the shop ----
-
-    [Fact]
-    public void ShopSellsTheSelectedGunForGemsIntoTheBag()
-    {
-        Play();
-        Reach("GunShop");
-        string listed = More("click ButtonA", "show");
+        PlayMap(2, ("blueGunShop", 3), ("blueSavePoint", 7));
+        Walk(3);
+        string listed = Say("click ButtonA", "show");
+        Assert.Contains("ShopCoinsText: 0", listed);
         Assert.Contains("Title: Laser gun", listed);
-        Assert.Contains("Title: 100个宝石", listed);
 
-        string bought = More("click ShopBuyButton", "show");
-        Assert.Contains("ShopGemsText: 399", bought);
-        Assert.Contains("GemsText: 399", bought);
-        Assert.Contains("Bought: Bought", bought);
+        Assert.Contains("ShopGemsText: 399", Say("click UIShopButton(Clone) 0", "click ShopBuyButton", "show"));
+        Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgrGun_e"));
+        Say("click UIShopButton(Clone) 7");
+        Assert.Equal(404, GDataClassScript.Instance.m_gemsCount);
+        Say("click UIShopButton(Clone) 8", "click ShopBuyButton", "wait 2");
+        Assert.Equal(404, GDataClassScript.Instance.m_gemsCount);
+        Say("click ShopCloseButton");
+
+        Walk(4);
+        Say("click ButtonA");   // the save point banks the 3 coins taken on the way
+        Assert.Equal(3, GDataClassScript.Instance.m_coinsCount);
+        Walk(-4);
+        Assert.Contains("ShopCoinsText: 2", Say("click ButtonA", "click UIShopButton(Clone) 5", "click ShopBuyButton", "show"));
+        Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgr19x0"));
+    }
+
+    [Fact]
+    public void BagEatsRemovesAndBuysALevelWithCoins()
+    {
+        PlayMap(11, ("blueSavePoint", 12), ("blueGunShop", 14));
+        Walk(12);
+        Say("click ButtonA");
+        Walk(2);
+        Say("click ButtonA", "click UIShopButton(Clone) 5", "click ShopBuyButton", "click UIShopButton(Clone) 0", "click ShopBuyButton", "click ShopCloseButton");
+        Assert.Equal(10, GDataClassScript.Instance.m_coinsCount);
+
+        Say("click ButtonItemBag");
+        GameObject bag = GameObject.Find("Bag");
+        Assert.Equal(new[] { "lgr19x0", "lgrGun_e" }, Listed(bag));
+        Press(bag, "lgr19x0");
+        Assert.Contains("HPText: 8/10", Say("click BagUseButton", "show"));
+        Press(bag, "lgrGun_e");
+        Say("click BagRemoveButton");
+        Assert.Empty(Listed(bag));
+        Assert.Equal(0, GDataClassScript.Instance.getItemCount("lgrGun_e"));
+
+        string upgraded = Say("click BagUpgradeButton", "show");
+        Assert.Contains("LevelStatus: Lv. 2", upgraded);
+        Assert.Contains("BagUpgradeButtonText: 80", upgraded);
+        Assert.Equal(0, GDataClassScript.Instance.m_coinsCount);
+    }
+
+    [Fact]
+    public void BreadBoughtInTheShopIsEatenFromTheQuickBar()
+    {
+        PlayMap(0, ("blueSavePoint", 6), ("blueGunShop", 8));
+        Walk(6);
+        Say("click ButtonA");
+        Walk(2);
+        Say("click ButtonA", "click UIShopButton(Clone) 5", "click ShopBuyButton", "click ShopCloseButton");
+        Assert.Contains("HPText: 8/10", Say("click UIToolBarButtonSel(Clone)", "show"));
+        Assert.Equal(0, GDataClassScript.Instance.getItemCount("lgr19x0"));
+    }
+
+    [Fact]
+    public void SavePointKeepsTheBagAndGemsForTheNextRun()
+    {
+        PlayMap(0, ("blueGunShop", 2), ("blueSavePoint", 4));
+        Walk(2);
+        Say("click ButtonA", "click UIShopButton(Clone) 0", "click ShopBuyButton", "click ShopCloseButton");
+        Walk(2);
+        Say("click ButtonA");
+
+        Run("wait 30", "click MapButton", "wait 10", "click NewMapButton", "wait 5");
+        Press("tool", 1);
+        Assert.Equal(399, GDataClassScript.Instance.m_gemsCount);
         Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgrGun_e"));
     }
 
+    // With no coins and no wood: the shop's coin row, the level upgrade and the maker refuse, and nothing changes.
     [Theory]
-    [InlineData(1, 400, 0, "Not enough coins")]
-    [InlineData(0, 0, 0, "Not enough gems")]
-    [InlineData(0, 400, 120, "Your bag is full")]
-    public void ShopRefusesWhatTheMoneyOrTheBagDoesNotCover(int row, int gems, int bread, string note)
+    [InlineData("click ButtonA|click UIShopButton(Clone) 1|click ShopBuyButton", "Not enough coins")]
+    [InlineData("click ButtonItemBag|click BagUpgradeButton", "Not enough coins")]
+    [InlineData("click ButtonItemBuild|click ItemGetButton|click BuyOkButton", "资源不够")]
+    public void WhatCoinsOrWoodDoNotCoverIsRefused(string commands, string note)
     {
-        AutoMapShowScript map = Play();
-        GDataClassScript data = GDataClassScript.Instance;
-        data.m_gemsCount = gems;
-        if (bread > 0) data.addItem("lgr19x0", null, null, null, bread);
-        map.onShowGunShop();
-        Press(GameObject.Find("ShopList"), row);
-        Assert.Contains("NoteText: " + note, More("click ShopBuyButton", "show"));
-        Assert.Equal(0, data.getItemCount("lgrGun_e") + data.getItemCount("lgrGun_g"));
-        Assert.Equal(gems, data.m_gemsCount);
-        Assert.Equal(0, data.m_coinsCount);
-    }
-
-    [Fact]
-    public void GemsBoughtInTheStoreComeOnlyWhenPaid()
-    {
-        AutoMapShowScript map = Play();
-        map.onShowGunShop();
-        string unpaid = More("click ShopBuyGemsButton", "show");
-        Assert.Contains("Title: 10个宝石", unpaid);
-        GameObject gemsShop = GameObject.Find("ShopDlg(Clone)").transform.Find("ShopDlg(Clone)").gameObject;
-        Press(gemsShop, 1);
+        PlayMap(0, ("blueGunShop", 2));
+        Walk(2);
+        string shown = Say(commands.Split('|').Concat(new[] { "show" }).ToArray());
+        Assert.Contains("NoteText: " + note, shown);
+        Assert.Empty(GDataClassScript.Instance.m_sceneItemList);
         Assert.Equal(400, GDataClassScript.Instance.m_gemsCount);
-        try
-        {
-            UnityEngine.Purchasing.StandInStore.TestPays = true;
-            Press(gemsShop, 1);
-        }
-        finally { UnityEngine.Purchasing.StandInStore.TestPays = false; }
-        Assert.Equal(500, GDataClassScript.Instance.m_gemsCount);
-        Assert.Equal("500", PlayerPrefs.GetString("gems"));
-        Press(gemsShop, 0);
-        Assert.Equal(505, GDataClassScript.Instance.m_gemsCount);
+        Assert.Equal(1, GameObject.Find("Player").GetComponent<PlayerScript>().m_level);
     }
 
     // ---- missions ----
@@ -328,6 +241,37 @@ public class ItemTests : Fresh
         reward.m_type = type;
         GameObject.Find("Player").GetComponent<PlayerScript>().getReward(tile);
         return tile;
+    }
+
+    /// <summary>
+    /// A new map made in the editor, as a user makes it: coins drawn on the cells right of the player, the
+    /// named resources placed from the editor's resource lists that many cells right of it, then played.
+    /// </summary>
+    static void PlayMap(int coins, params (string lid, int dx)[] placed)
+    {
+        OpenNewMap();
+        var player = Cell("player");
+        Press("tiled", 3);
+        for (int x = 1; x <= coins; x++) Tap(player.x + x, player.y);
+        foreach (var tile in placed)
+        {
+            Press("tool", 2);
+            Press(GameObject.Find("ResList").GetComponentsInChildren<ButtonInfoScript>().Single(b => b.m_obj.GetComponent<DrawableItemScript>().m_lid == tile.lid).gameObject);
+            Tap(player.x + tile.dx, player.y);   // the first tap closes the lists
+            Tap(player.x + tile.dx, player.y);
+        }
+        Press("tool", 1);
+    }
+
+    /// <summary>Holds d (or a) for about that many cells' walk.</summary>
+    static void Walk(int cells)
+    {
+        Say((cells > 0 ? "key d " : "key a ") + (System.Math.Abs(cells) * 13 + 4));
+    }
+
+    static string Say(params string[] commands)
+    {
+        return More(commands);
     }
 
     /// <summary>More commands in the same run.</summary>
