@@ -117,7 +117,7 @@ public class ShowServerMsgDlgScript : MonoBehaviour {
 			} else if (m_rewardLid == "gems") {
 				GDataClassScript.Instance.m_gemsCount += m_rewardCount;
 			} else {
-				GDataClassScript.Instance.addItem (m_rewardLid, m_itemCategory,m_itemType, m_type, m_rewardCount);
+				keepInSavedBag (GDataClassScript.Instance.getItemInfoBySceneLid (GDataClassScript.Instance.addItem (m_rewardLid, m_itemCategory,m_itemType, m_type, m_rewardCount), true));
 			}
 			GDataClassScript.Instance.saveToServer ();
 		}
@@ -133,6 +133,34 @@ public class ShowServerMsgDlgScript : MonoBehaviour {
 		} else {
 			Destroy (this.gameObject.transform.parent.gameObject);
 		}
+	}
+
+	/// <summary>
+	/// The next map loads the bag from the local save (loadFromLoc), so the granted item is written there
+	/// as saveToLoc writes the bag's items; without a save the bag in memory is the one that is kept.
+	/// </summary>
+	void keepInSavedBag(Dictionary<string,string> c_item) {
+		PlayerScript player = PlayerScript.getPlayerInfo ();
+		string key = player ? player.m_work : "soldier";
+		string saved = PlayerPrefs.GetString (key);
+		if (c_item == null || saved == null || saved.Length == 0) {
+			return;
+		}
+		JsonData obj = JsonMapper.ToObject (saved);
+		JsonData item = new JsonData ();
+		item ["lid"] = c_item ["itemid"];
+		item ["durability"] = float.Parse (c_item ["durability"]);
+		item ["count"] = m_rewardCount;
+		item ["sceneLid"] = c_item ["sceneLid"];
+		item ["type"] = c_item ["type"];
+		item ["itemcategory"] = c_item ["itemcategory"];
+		item ["itemtype"] = c_item ["itemtype"];
+		if (!obj.Contains ("bag")) {
+			obj ["bag"] = new JsonData ();
+		}
+		obj ["bag"].Add (item);
+		PlayerPrefs.SetString (key, obj.ToJson ());
+		PlayerPrefs.Save ();
 	}
 
 	public void onCancelButton() {

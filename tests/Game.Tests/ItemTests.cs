@@ -87,6 +87,37 @@ public class ItemTests : MapEditing
         Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgrGun_e"));
     }
 
+    [Fact]
+    public void MakerMakesATorchFromWoodThatAServerMessageGaveAndTheBagEquipsIt()
+    {
+        PlayMap(0, ("blueSavePoint", 2));
+        Walk(2);
+        Say("click ButtonA");   // a save, which the next map loads the bag from
+        LeanCloud.AVObject message = new LeanCloud.AVObject("AppInfo");
+        message["key"] = "msg";
+        message["value"] = "{\"id\":\"wood\",\"msg\":\"Wood\",\"rewardName\":\"Wood\",\"rewardLid\":\"lgrwood\",\"rewardCount\":3}";
+        message.SaveAsync().Wait();
+
+        Run("wait 30", "click ServerMsgButton", "wait 2", "click MapButton", "wait 10", "click NewMapButton", "wait 5");
+        Press("tool", 1);
+        Assert.Equal(3, GDataClassScript.Instance.getItemCount("lgrwood"));
+        Say("click ButtonItemBuild", "click ItemGetButton", "click BuyOkButton");
+        Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgrwood"));
+        Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgrswordTorchA"));
+
+        Say("click ButtonItemBag");
+        GameObject bag = GameObject.Find("Bag");
+        Press(bag, "lgrswordTorchA");
+        Say("click BagUseButton");
+        PlayerScript player = GameObject.Find("Player").GetComponent<PlayerScript>();
+        Assert.NotEqual("", player.m_itemSword);
+        Assert.Equal(new[] { "lgrwood" }, Listed(bag));
+        Press(GameObject.Find("UIBagDlgH(Clone)"), 10006);   // the sword slot: the torch moves back into the bag
+        Say("click BagUseButton");
+        Assert.Equal("", player.m_itemSword);
+        Assert.Equal(new[] { "lgrwood", "lgrswordTorchA" }, Listed(bag));
+    }
+
     // With no coins and no wood: the shop's coin row, the level upgrade and the maker refuse, and nothing changes.
     [Theory]
     [InlineData("click ButtonA|click UIShopButton(Clone) 1|click ShopBuyButton", "Not enough coins")]
