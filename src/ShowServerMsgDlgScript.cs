@@ -150,7 +150,7 @@ public class ShowServerMsgDlgScript : MonoBehaviour {
 		JsonData item = new JsonData ();
 		item ["lid"] = c_item ["itemid"];
 		item ["durability"] = float.Parse (c_item ["durability"]);
-		item ["count"] = m_rewardCount;
+		item ["count"] = int.Parse (c_item ["count"]);
 		item ["sceneLid"] = c_item ["sceneLid"];
 		item ["type"] = c_item ["type"];
 		item ["itemcategory"] = c_item ["itemcategory"];

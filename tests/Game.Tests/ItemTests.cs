@@ -14,23 +14,23 @@ public class ItemTests : MapEditing
     {
         PlayMap(2, ("blueGunShop", 3), ("blueSavePoint", 7));
         Walk(3);
-        string listed = Say("click ButtonA", "show");
+        string listed = More("click ButtonA", "show");
         Assert.Contains("ShopCoinsText: 0", listed);
         Assert.Contains("Title: Laser gun", listed);
 
-        Assert.Contains("ShopGemsText: 399", Say("click UIShopButton(Clone) 0", "click ShopBuyButton", "show"));
+        Assert.Contains("ShopGemsText: 399", More("click UIShopButton(Clone) 0", "click ShopBuyButton", "show"));
         Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgrGun_e"));
-        Say("click UIShopButton(Clone) 7");
+        More("click UIShopButton(Clone) 7");
         Assert.Equal(404, GDataClassScript.Instance.m_gemsCount);
-        Say("click UIShopButton(Clone) 8", "click ShopBuyButton", "wait 2");
+        More("click UIShopButton(Clone) 8", "click ShopBuyButton", "wait 2");
         Assert.Equal(404, GDataClassScript.Instance.m_gemsCount);
-        Say("click ShopCloseButton");
+        More("click ShopCloseButton");
 
         Walk(4);
-        Say("click ButtonA");   // the save point banks the 3 coins taken on the way
+        More("click ButtonA");   // the save point banks the 3 coins taken on the way
         Assert.Equal(3, GDataClassScript.Instance.m_coinsCount);
         Walk(-4);
-        Assert.Contains("ShopCoinsText: 2", Say("click ButtonA", "click UIShopButton(Clone) 5", "click ShopBuyButton", "show"));
+        Assert.Contains("ShopCoinsText: 2", More("click ButtonA", "click UIShopButton(Clone) 5", "click ShopBuyButton", "show"));
         Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgr19x0"));
     }
 
@@ -39,22 +39,22 @@ public class ItemTests : MapEditing
     {
         PlayMap(11, ("blueSavePoint", 12), ("blueGunShop", 14));
         Walk(12);
-        Say("click ButtonA");
+        More("click ButtonA");
         Walk(2);
-        Say("click ButtonA", "click UIShopButton(Clone) 5", "click ShopBuyButton", "click UIShopButton(Clone) 0", "click ShopBuyButton", "click ShopCloseButton");
+        More("click ButtonA", "click UIShopButton(Clone) 5", "click ShopBuyButton", "click UIShopButton(Clone) 0", "click ShopBuyButton", "click ShopCloseButton");
         Assert.Equal(10, GDataClassScript.Instance.m_coinsCount);
 
-        Say("click ButtonItemBag");
+        More("click ButtonItemBag");
         GameObject bag = GameObject.Find("Bag");
         Assert.Equal(new[] { "lgr19x0", "lgrGun_e" }, Listed(bag));
         Press(bag, "lgr19x0");
-        Assert.Contains("HPText: 8/10", Say("click BagUseButton", "show"));
+        Assert.Contains("HPText: 8/10", More("click BagUseButton", "show"));
         Press(bag, "lgrGun_e");
-        Say("click BagRemoveButton");
+        More("click BagRemoveButton");
         Assert.Empty(Listed(bag));
         Assert.Equal(0, GDataClassScript.Instance.getItemCount("lgrGun_e"));
 
-        string upgraded = Say("click BagUpgradeButton", "show");
+        string upgraded = More("click BagUpgradeButton", "show");
         Assert.Contains("LevelStatus: Lv. 2", upgraded);
         Assert.Contains("BagUpgradeButtonText: 80", upgraded);
         Assert.Equal(0, GDataClassScript.Instance.m_coinsCount);
@@ -65,10 +65,10 @@ public class ItemTests : MapEditing
     {
         PlayMap(0, ("blueSavePoint", 6), ("blueGunShop", 8));
         Walk(6);
-        Say("click ButtonA");
+        More("click ButtonA");
         Walk(2);
-        Say("click ButtonA", "click UIShopButton(Clone) 5", "click ShopBuyButton", "click ShopCloseButton");
-        Assert.Contains("HPText: 8/10", Say("click UIToolBarButtonSel(Clone)", "show"));
+        More("click ButtonA", "click UIShopButton(Clone) 5", "click ShopBuyButton", "click ShopCloseButton");
+        Assert.Contains("HPText: 8/10", More("click UIToolBarButtonSel(Clone)", "show"));
         Assert.Equal(0, GDataClassScript.Instance.getItemCount("lgr19x0"));
     }
 
@@ -77,9 +77,9 @@ public class ItemTests : MapEditing
     {
         PlayMap(0, ("blueGunShop", 2), ("blueSavePoint", 4));
         Walk(2);
-        Say("click ButtonA", "click UIShopButton(Clone) 0", "click ShopBuyButton", "click ShopCloseButton");
+        More("click ButtonA", "click UIShopButton(Clone) 0", "click ShopBuyButton", "click ShopCloseButton");
         Walk(2);
-        Say("click ButtonA");
+        More("click ButtonA");
 
         Run("wait 30", "click MapButton", "wait 10", "click NewMapButton", "wait 5");
         Press("tool", 1);
@@ -92,7 +92,7 @@ public class ItemTests : MapEditing
     {
         PlayMap(0, ("blueSavePoint", 2));
         Walk(2);
-        Say("click ButtonA");   // a save, which the next map loads the bag from
+        More("click ButtonA");   // a save, which the next map loads the bag from
         LeanCloud.AVObject message = new LeanCloud.AVObject("AppInfo");
         message["key"] = "msg";
         message["value"] = "{\"id\":\"wood\",\"msg\":\"Wood\",\"rewardName\":\"Wood\",\"rewardLid\":\"lgrwood\",\"rewardCount\":3}";
@@ -101,19 +101,19 @@ public class ItemTests : MapEditing
         Run("wait 30", "click ServerMsgButton", "wait 2", "click MapButton", "wait 10", "click NewMapButton", "wait 5");
         Press("tool", 1);
         Assert.Equal(3, GDataClassScript.Instance.getItemCount("lgrwood"));
-        Say("click ButtonItemBuild", "click ItemGetButton", "click BuyOkButton");
+        More("click ButtonItemBuild", "click ItemGetButton", "click BuyOkButton");
         Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgrwood"));
         Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgrswordTorchA"));
 
-        Say("click ButtonItemBag");
+        More("click ButtonItemBag");
         GameObject bag = GameObject.Find("Bag");
         Press(bag, "lgrswordTorchA");
-        Say("click BagUseButton");
+        More("click BagUseButton");
         PlayerScript player = GameObject.Find("Player").GetComponent<PlayerScript>();
         Assert.NotEqual("", player.m_itemSword);
         Assert.Equal(new[] { "lgrwood" }, Listed(bag));
         Press(GameObject.Find("UIBagDlgH(Clone)"), 10006);   // the sword slot: the torch moves back into the bag
-        Say("click BagUseButton");
+        More("click BagUseButton");
         Assert.Equal("", player.m_itemSword);
         Assert.Equal(new[] { "lgrwood", "lgrswordTorchA" }, Listed(bag));
     }
@@ -127,7 +127,7 @@ public class ItemTests : MapEditing
     {
         PlayMap(0, ("blueGunShop", 2));
         Walk(2);
-        string shown = Say(commands.Split('|').Concat(new[] { "show" }).ToArray());
+        string shown = More(commands.Split('|').Concat(new[] { "show" }).ToArray());
         Assert.Contains("NoteText: " + note, shown);
         Assert.Empty(GDataClassScript.Instance.m_sceneItemList);
         Assert.Equal(400, GDataClassScript.Instance.m_gemsCount);
@@ -297,12 +297,7 @@ public class ItemTests : MapEditing
     /// <summary>Holds d (or a) for about that many cells' walk.</summary>
     static void Walk(int cells)
     {
-        Say((cells > 0 ? "key d " : "key a ") + (System.Math.Abs(cells) * 13 + 4));
-    }
-
-    static string Say(params string[] commands)
-    {
-        return More(commands);
+        More((cells > 0 ? "key d " : "key a ") + (System.Math.Abs(cells) * 13 + 4));
     }
 
     /// <summary>More commands in the same run.</summary>
