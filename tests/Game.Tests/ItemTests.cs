@@ -95,7 +95,7 @@ public class ItemTests : MapEditing
         More("click ButtonA");   // a save, which the next map loads the bag from
         LeanCloud.AVObject message = new LeanCloud.AVObject("AppInfo");
         message["key"] = "msg";
-        message["value"] = "{\"id\":\"wood\",\"msg\":\"Wood\",\"rewardName\":\"Wood\",\"rewardLid\":\"lgrwood\",\"rewardCount\":3}";
+        message["value"] = "{\"id\":\"wood\",\"msg\":\"Wood\",\"rewardName\":\"Wood\",\"rewardLid\":\"lgrwood\",\"rewardCategory\":\"item\",\"rewardType\":\"wood\",\"rewardCount\":3}";
         message.SaveAsync().Wait();
 
         Run("wait 30", "click ServerMsgButton", "wait 2", "click MapButton", "wait 10", "click NewMapButton", "wait 5");
