@@ -27,9 +27,13 @@ public partial class AutoMapShowScript : MonoBehaviour {
         fs1.Dispose();
 		AutoMapShowScript.DecompressFileLZMA( Application.temporaryCachePath+"/downloadmap.7zip", Application.temporaryCachePath+"/download.xml");
 
-		// The return value of loadFormPath is not used here. The false argument is passed straight
-		// through to it.
-		int gamemode = this.loadFormPath( Application.temporaryCachePath+"/download.xml", false );
+		// An answer without bytes (the server has no map) fails the load: the map is then made by
+		// the rule of modes 1 and 2, as Start does when a load fails.
+		int gamemode = data.Length > 0 ? this.loadFormPath( Application.temporaryCachePath+"/download.xml", false ) : 0;
+		if (gamemode != 1)
+		{
+			resetMap();
+		}
 
 		// After loading, every cell on every layer is marked in use before the objects are
 		// rebuilt. updateObjArrayDontTiled and makeBox run after this, so they see the full map.
@@ -45,6 +49,21 @@ public partial class AutoMapShowScript : MonoBehaviour {
 		updateObjArrayDontTiled();
 
         makeBox();
+		// The scene enters the mode that its command asks, as with the room's local file (OnJoinedRoom).
+		GameObject objInfo = GameObject.Find("SceneInfo");
+		if (objInfo == null)
+		{
+			objInfo = GameObject.Find("DefSceneInfo");
+		}
+		string command = objInfo ? objInfo.GetComponent<SceneLoadConfigScript>().m_command : string.Empty;
+		if (command == "gameMode" || command == "photonGameMode")
+		{
+			gotoGameMode();
+		}
+		else
+		{
+			gotoEditorMode();
+		}
 	}
 	
     /// <summary>

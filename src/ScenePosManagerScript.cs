@@ -85,6 +85,7 @@ public class ScenePosManagerScript : MonoBehaviour
 			{
 				SceneLoadConfigScript l_sceneLoadCfg = l_sceneInfo.GetComponent<SceneLoadConfigScript>();
 				l_sceneLoadCfg.m_command = "photonEditMode";
+				l_sceneLoadCfg.m_mapName = "oldMap";
 			}
 			
 			if(l_sceneInfo != null) DontDestroyOnLoad(l_sceneInfo);
@@ -132,6 +133,7 @@ public class ScenePosManagerScript : MonoBehaviour
 			{
 				SceneLoadConfigScript l_sceneLoadCfg = l_sceneInfo.GetComponent<SceneLoadConfigScript>();
 				l_sceneLoadCfg.m_command = "photonGameMode";
+				l_sceneLoadCfg.m_mapName = "oldMap";
 			}
 			DontDestroyOnLoad(l_sceneInfo);
 			// The flag is set before leaving the room so the room-left handling knows this was a

@@ -1,6 +1,7 @@
-// Stand-in for Photon PUN's PhotonNetwork (with the game server's own calls): in-process, no sockets; rooms and maps are kept in memory.
+// Stand-in for Photon PUN's PhotonNetwork (with the game server's own calls): in-process, no sockets; rooms are kept in memory, the game server's maps in the server's folder (GAME_SERVER_PATH).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -15,9 +16,10 @@ public static class PhotonNetwork
     static int s_lastActor, s_lastViewID;
     internal static readonly Dictionary<int, PhotonView> s_views = new Dictionary<int, PhotonView>();
 
-    // The game server's store: maps uploaded with sendReg (name -> compressed bytes and upload time), and every sendCustomDict by code.
-    class StoredMap { public byte[] data; public long updateTime; }
-    static readonly Dictionary<string, StoredMap> s_maps = new Dictionary<string, StoredMap>();
+    // The game server's store: maps uploaded with sendReg, a file each in <server folder>/photon-maps named after the map, holding
+    // the compressed bytes as sent (the file's write time is the upload time); and every sendCustomDict by code.
+    static string MapFolder { get { string dir = Path.Combine(LeanCloud.Store.ServerFolder, "photon-maps"); Directory.CreateDirectory(dir); return dir; } }
+    static long UpdateTime(string file) { return new DateTimeOffset(File.GetLastWriteTimeUtc(file)).ToUnixTimeSeconds(); }
     public static readonly Dictionary<byte, List<Dictionary<byte, object>>> CustomDicts = new Dictionary<byte, List<Dictionary<byte, object>>>();
 
     public static AuthenticationValues AuthValues { get; set; }
@@ -208,25 +210,25 @@ public static class PhotonNetwork
     // Registers (or replaces) the map named mapName; the data is the game's compressed map file.
     public static void sendReg(byte[] data, string mapName)
     {
-        s_maps[mapName] = new StoredMap { data = (byte[])data.Clone(), updateTime = DateTimeOffset.UtcNow.ToUnixTimeSeconds() };
+        File.WriteAllBytes(Path.Combine(MapFolder, mapName), data);
     }
 
-    // Answers with a kept map: mode "run" hands it to onGetMapFromBytes (the map editor loads it),
+    // Answers with a kept map: mode "run" hands it to onGetMapFromBytes (the map editor loads it; no bytes when there is none),
     // "save" to AutoMapShowScript.SaveMapFromBytes into persistentDataPath/<name>, noting its upload time as PlayerPrefs "<name>Time" (what mapSync compares).
     public static void getmap(string mapName, string mode)
     {
         PhotonHandler.Post(() =>
         {
-            StoredMap m;
-            if (!s_maps.TryGetValue(mapName, out m)) { Debug.LogWarning("getmap: the server has no map " + mapName); return; }
+            string file = Path.Combine(MapFolder, mapName);
+            if (!File.Exists(file)) Debug.LogWarning("getmap: the server has no map " + mapName);
             if (mode == "save")
             {
                 MethodInfo save = GameMethod("AutoMapShowScript", "SaveMapFromBytes");
-                if (save == null) return;
-                save.Invoke(null, new object[] { (byte[])m.data.Clone(), Application.persistentDataPath + "/" + mapName });
-                PlayerPrefs.SetString(mapName + "Time", m.updateTime.ToString());
+                if (save == null || !File.Exists(file)) return;
+                save.Invoke(null, new object[] { File.ReadAllBytes(file), Application.persistentDataPath + "/" + mapName });
+                PlayerPrefs.SetString(mapName + "Time", UpdateTime(file).ToString());
             }
-            else PhotonHandler.Invoke(null, "onGetMapFromBytes", (byte[])m.data.Clone());
+            else PhotonHandler.Invoke(null, "onGetMapFromBytes", File.Exists(file) ? File.ReadAllBytes(file) : new byte[0]);
         });
     }
 
@@ -236,11 +238,12 @@ public static class PhotonNetwork
         PhotonHandler.Post(() =>
         {
             PhotonHandler.Invoke(null, "mapClear");
-            foreach (KeyValuePair<string, StoredMap> p in s_maps)
+            foreach (string file in Directory.GetFiles(MapFolder))
             {
-                if (!string.IsNullOrEmpty(filter) && p.Key.IndexOf(filter, StringComparison.Ordinal) < 0) continue;
+                string name = Path.GetFileName(file);
+                if (!string.IsNullOrEmpty(filter) && name.IndexOf(filter, StringComparison.Ordinal) < 0) continue;
                 Room r;
-                PhotonHandler.Invoke(null, "mapAdd", p.Key, s_rooms.TryGetValue(p.Key, out r) ? r.m_players.Count : 0, p.Value.updateTime);
+                PhotonHandler.Invoke(null, "mapAdd", name, s_rooms.TryGetValue(name, out r) ? r.m_players.Count : 0, UpdateTime(file));
             }
         });
     }

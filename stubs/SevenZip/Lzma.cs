@@ -59,8 +59,10 @@ namespace SevenZip.Compression.LZMA
         }
 
         // Decodes outSize bytes (to the end of the data when negative) from inStream into outStream; inSize is not relied on.
+        // As the SDK's decoder, nothing is read for none (its properties are then not checked).
         public void Code(Stream inStream, Stream outStream, long inSize, long outSize, ICodeProgress progress)
         {
+            if (outSize == 0) return;
             using (LzmaStream lzma = LzmaStream.Create(m_props, inStream, -1, outSize, true))
             {
                 Encoder.CopyBytes(lzma, outStream, outSize);

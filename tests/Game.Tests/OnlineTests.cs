@@ -141,6 +141,7 @@ public class OnlineTests : Fresh
         Publish();
         string first = File.ReadAllText(PrefsFile);
         PlayerPrefs.DeleteAll(); // a new device: the title registers the next PlayerN
+        CoinMap(Sector, 30); // and holds no copy of the first player's published sector map (which carries its mapid)
         Publish();
         Save("MapChart", "MapID", "1", "PlayerID", "Player1", "Rate", "3"); // the server's chart lists map number 1
 
@@ -163,29 +164,6 @@ public class OnlineTests : Fresh
         Assert.Contains(": Search failed, you can try again later", printed);
         Assert.DoesNotContain("SearchInfoTextUser: Player", printed);
         Assert.Equal(0, Assert.Single(Rows("MapInfo")).Get<int>("searchcount"));
-    }
-
-    [Fact]
-    public void WorldMapTapShowsTheTripAndPlayJoinsTheSectorsRoomWithTheServersMap()
-    {
-        // The world map's sectors (kept from an earlier start): home at (20,20), another at (22,21).
-        PlayerPrefs.SetString("mapList", "[{\"sx\":20,\"sy\":20,\"ex\":20,\"ey\":20,\"fullpath\":\"\",\"name\":\"sfScene\",\"sel\":false,\"base\":true},"
-            + "{\"sx\":22,\"sy\":21,\"ex\":22,\"ey\":21,\"fullpath\":\"\",\"name\":\"sfScene\",\"sel\":false,\"base\":false}]");
-        // The game server holds the sector's map.
-        CoinMap("server.xml", 12);
-        PhotonNetwork.sendReg(Packed("server.xml"), Sector);
-
-        // The ship sits mid-screen; the other sector is 2 cells right and 1 up (92 pixels a cell).
-        string printed = Run("wait 30", "click StartGameButton", "wait 60", "tap 824 452", "wait 30", "show");
-        Assert.Contains("OnJoinedRoom() called by PUN: abc", printed);
-        Assert.Contains(GDataClassScript.Instance.m_mapList, m => m["name"].ToString() == Sector);
-        Assert.Contains("CoinsTextCon: 28.62", printed);
-
-        Then("click PlayMapButton", "wait 60");
-        Assert.Equal("maptest", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.Equal(Sector, PhotonNetwork.room.Name);
-        Assert.Equal(1, GDataClassScript.Instance.m_gameMode);
-        Assert.Equal(12, Map.getItemCountinScene("c"));
     }
 
     [Theory]
@@ -232,5 +210,71 @@ public class OnlineTests : Fresh
         Assert.Equal(note, push.Get<string>("alert"));
         Assert.Equal(1, Assert.Single(Rows("MapInfo")).Get<int>("successcount"));
         if (authorCoins >= 0) Assert.Equal(authorCoins - taken, Rows("items").Single(r => r.Get<string>("userid") == "Player1").Get<long>("count"));
+    }
+}
+
+/// <summary>The world map's Edit and Play: the home sector's Photon room (m_gameMode 1) and its map.</summary>
+public class WorldMapTests : MapEditing
+{
+    const string Sector = "sfSceneDETPH0SX10SY10EX10EY10END";
+
+    // From the title: Start, a tap on the home sector (mid-screen), then the travel panel's button.
+    static void OpenSector(string button)
+    {
+        Run("wait 30", "click StartGameButton", "wait 60", "tap 640 360", "wait 30", "click " + button, "wait 60");
+    }
+
+    [Fact]
+    public void EditMakesTheSectorsMapSavesItToTheSectorAndPlaysItOverPhoton()
+    {
+        OpenSector("EditMapButton");
+        Assert.Equal(1, Map.m_mode);
+        Assert.Equal(Sector, PhotonNetwork.room.Name);
+        // The map made for the sector is one screen of ground: a way dug in its top row, a player and a coin in it.
+        Press("tool", 0);
+        foreach (int x in new[] { 3, 4, 5, 6 }) Tap(x, 7);
+        Press("tiled", 0);
+        Tap(2, 7);
+        Press("tiled", 3);
+        Tap(5, 7);
+        Press("save", 0);
+        Assert.Contains("l=\"blueCoin\"", File.ReadAllText(Path.Combine(Application.persistentDataPath, Sector)));
+        Assert.False(File.Exists(Path.Combine(Application.persistentDataPath, "map.xml")));
+
+        Press("tool", 1);
+        GameObject spawned = GameObject.Find("Player");
+        Assert.NotNull(spawned.GetComponent<PhotonView>().owner);
+        float start = spawned.transform.position.x;
+        Player.Command("key d 60");
+        Assert.True(spawned.transform.position.x > start + 2);
+        Player.Output = new StringWriter();
+        Player.Command("show");
+        Assert.Contains("CoinsText: 1", Player.Output.ToString());
+        Assert.Null(Object.FindObjectOfType<RewardCommonScript>());
+    }
+
+    [Fact]
+    public void PlayGetsTheRoomsMapFromTheServerAndItsEnemiesWalk()
+    {
+        // The map, compressed as the game sends it (as `xz --format=lzma` writes it), in the server folder's photon-maps.
+        string tiles = string.Concat(Enumerable.Range(0, 40).Select(x => "<t x=\"" + x + "\" y=\"1\" l=\"blueGround\"/>"))
+            + "<t x=\"5\" y=\"3\" l=\"bluePlayer\"/><t x=\"8\" y=\"2\" l=\"blueCoin\"/><t x=\"25\" y=\"2\" l=\"blueEnemy\"/>";
+        byte[] xml = System.Text.Encoding.UTF8.GetBytes("<root layercount=\"1\" mapwidth=\"40\" mapheight=\"10\" theme=\"[Blue]\"><resInfo/><layer index=\"0\">" + tiles + "</layer></root>");
+        MemoryStream packed = new MemoryStream();
+        SevenZip.Compression.LZMA.Encoder coder = new SevenZip.Compression.LZMA.Encoder();
+        coder.WriteCoderProperties(packed);
+        packed.Write(System.BitConverter.GetBytes((long)xml.Length), 0, 8);
+        coder.Code(new MemoryStream(xml), packed, xml.Length, -1, null);
+        Directory.CreateDirectory(Path.Combine(Application.persistentDataPath, "photon-maps"));
+        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "photon-maps", Sector), packed.ToArray());
+
+        OpenSector("PlayMapButton");
+
+        Assert.Equal(3, Map.m_mode);
+        Assert.Equal(1, Map.getItemCountinScene("c"));
+        GameObject enemy = GameObject.FindGameObjectsWithTag("enemy").Single(e => e.GetComponent<PhotonView>());
+        float x = enemy.transform.position.x;
+        Player.Command("wait 60");
+        Assert.NotEqual(x, enemy.transform.position.x);
     }
 }
