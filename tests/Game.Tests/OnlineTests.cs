@@ -256,7 +256,7 @@ public class WorldMapTests : MapEditing
     [Fact]
     public void PlayGetsTheRoomsMapFromTheServerAndItsEnemiesWalk()
     {
-        // The map, compressed as the game sends it (as `xz --format=lzma` writes it), in the server folder's photon-maps.
+        // The operator's map of the room in the server folder's photon-maps, in the game's compressed form (5 property bytes, 8-byte length, LZMA data).
         string tiles = string.Concat(Enumerable.Range(0, 40).Select(x => "<t x=\"" + x + "\" y=\"1\" l=\"blueGround\"/>"))
             + "<t x=\"5\" y=\"3\" l=\"bluePlayer\"/><t x=\"8\" y=\"2\" l=\"blueCoin\"/><t x=\"25\" y=\"2\" l=\"blueEnemy\"/>";
         byte[] xml = System.Text.Encoding.UTF8.GetBytes("<root layercount=\"1\" mapwidth=\"40\" mapheight=\"10\" theme=\"[Blue]\"><resInfo/><layer index=\"0\">" + tiles + "</layer></root>");
