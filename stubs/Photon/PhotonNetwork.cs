@@ -12,18 +12,16 @@ public static class PhotonNetwork
 {
     // The one room server of this process: rooms by name.
     static readonly Dictionary<string, Room> s_rooms = new Dictionary<string, Room>();
-    static readonly PhotonPlayer s_local = new PhotonPlayer(-1, true);
+    static readonly PhotonPlayer s_local = new PhotonPlayer(-1);
     static int s_lastActor, s_lastViewID;
     internal static readonly Dictionary<int, PhotonView> s_views = new Dictionary<int, PhotonView>();
 
     // The game server's store: maps uploaded with sendReg, a file each in <server folder>/photon-maps named after the map, holding
-    // the compressed bytes as sent (the file's write time is the upload time); and every sendCustomDict by code.
+    // the compressed bytes as sent (the file's write time is the upload time).
     static string MapFolder { get { string dir = Path.Combine(LeanCloud.Store.ServerFolder, "photon-maps"); Directory.CreateDirectory(dir); return dir; } }
     static long UpdateTime(string file) { return new DateTimeOffset(File.GetLastWriteTimeUtc(file)).ToUnixTimeSeconds(); }
-    public static readonly Dictionary<byte, List<Dictionary<byte, object>>> CustomDicts = new Dictionary<byte, List<Dictionary<byte, object>>>();
 
     public static AuthenticationValues AuthValues { get; set; }
-    public static string ServerAddress { get; private set; }
     public static ClientState connectionStateDetailed { get; private set; }
     public static bool connected { get { return connectionStateDetailed != ClientState.PeerCreated && connectionStateDetailed != ClientState.Disconnected; } }
     public static bool autoCleanUpPlayerObjects { get; set; }
@@ -39,7 +37,7 @@ public static class PhotonNetwork
         if (connected) { Debug.LogWarning("ConnectToMaster() failed: already connected."); return false; }
         // The game's server is this machine (setting GAME_PHOTON_SERVER, default 127.0.0.1), not the address the code names;
         // nothing is sent to it either way.
-        ServerAddress = (Environment.GetEnvironmentVariable("GAME_PHOTON_SERVER") ?? "127.0.0.1") + ":" + port;
+        Debug.Log("ConnectToMaster: " + (Environment.GetEnvironmentVariable("GAME_PHOTON_SERVER") ?? "127.0.0.1") + ":" + port);
         connectionStateDetailed = ClientState.ConnectedToMaster;
         PhotonHandler.Callback("OnConnectedToMaster");
         return true;
@@ -248,13 +246,8 @@ public static class PhotonNetwork
         });
     }
 
-    // Kept by code (104 item, 105 item-list request, 106 player save, 107 resource, 108 player position); nothing in the game receives an answer to these.
-    public static void sendCustomDict(byte code, Dictionary<byte, object> data)
-    {
-        List<Dictionary<byte, object>> list;
-        if (!CustomDicts.TryGetValue(code, out list)) CustomDicts[code] = list = new List<Dictionary<byte, object>>();
-        list.Add(new Dictionary<byte, object>(data));
-    }
+    // Codes 104 item, 105 item-list request, 106 player save, 107 resource, 108 player position: nothing in the game asks for them back, so nothing is kept.
+    public static void sendCustomDict(byte code, Dictionary<byte, object> data) { }
 
     // Nothing the game sends to the server holds shop items, so there is no list to answer with.
     public static void getShopList(string user, string type)

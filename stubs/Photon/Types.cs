@@ -5,8 +5,7 @@ public class PhotonPlayer
 {
     public int ID { get; internal set; }
     public string NickName { get; set; }
-    public bool IsLocal { get; private set; }
-    internal PhotonPlayer(int id, bool isLocal) { ID = id; IsLocal = isLocal; NickName = ""; }
+    internal PhotonPlayer(int id) { ID = id; NickName = ""; }
 }
 
 public class RoomInfo
