@@ -475,6 +475,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 			m_infoObj.SaveAsync ();
 		}
 
+		makeBox();
 		gotoGameMode();
 
 		// This flag is set on a background task thread once the first user named m_userid is

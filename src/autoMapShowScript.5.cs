@@ -258,10 +258,16 @@ public partial class AutoMapShowScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Plays the map (mode 3), with the coin bags that players hit here before have dropped.
+	/// Plays the map (mode 3), with the coin bags that players hit here before have dropped. Played
+	/// from the editor (mode 1), it is the player's own map: a test run of it.
 	/// </summary>
 	public void gotoGameMode()
 	{
+		if (m_mode == 1)
+		{
+			gotoTestMode();
+			return;
+		}
 		gotoPlayMode(3);
 		if (m_mapid != null && m_mapid.Length > 0)
 		{

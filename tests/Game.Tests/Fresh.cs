@@ -14,6 +14,7 @@ public abstract class Fresh : IDisposable
         Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", Path.Combine(Folder, "data"));
         Environment.SetEnvironmentVariable("GAME_CACHE_PATH", Path.Combine(Folder, "cache"));
         Environment.SetEnvironmentVariable("GAME_SYSTEM_LANGUAGE", null);
+        Environment.SetEnvironmentVariable("GAME_SERVER_PATH", null);
         UnityEngine.Engine.Reset();
     }
 

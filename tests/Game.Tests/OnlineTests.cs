@@ -1,10 +1,11 @@
+using System;
 using System.IO;
 using System.Linq;
 using LeanCloud;
 using UnityEngine;
 using Xunit;
 
-public class OnlineTests : Fresh
+public class OnlineTests : MapEditing
 {
     // The BigMap's first sector (GDataClassScript's default range): its map file and Photon room.
     const string Sector = "sfSceneDETPH0SX10SY10EX10EY10END";
@@ -44,41 +45,55 @@ public class OnlineTests : Fresh
         return Player.Output.ToString();
     }
 
-    static AutoMapShowScript Map { get { return GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>(); } }
-
     static AVObject[] Rows(string className)
     {
         return new AVQuery<AVObject>(className).FindAsync().Result.ToArray();
     }
 
-    // Opens the sector's map in the editor from the world map, presses the editor's play tool (test mode), and
-    // ends the test run at the treasure chest having taken `taken` coins, as PlayerScript does there.
-    static void TestRunOfSectorMap(int taken)
+    // From the title, by taps in the editor: a new map, the eraser (two cells wide) opens the ground right of the
+    // room into a corridor, and 30 coins (the map's own and 29 drawn) lie in a row from the player to the reward
+    // box at its end. Returns the player's cell.
+    static (int x, int y) DrawCoinRow()
     {
-        Run("wait 30", "click StartGameButton", "wait 60", "click EditMapButton", "wait 60");
-        ButtonInfoScript play = Object.FindObjectsOfType<ButtonInfoScript>().First(b => b.m_buttonID == "tool" && b.m_buttonIndex == 1);
-        play.name = "PlayToolButton";
-        Then("click PlayToolButton", "wait 5");
-        GDataClassScript.Instance.m_sceneCoinsCount = taken;
-        Camera.main.GetComponent<CameraConMainScript>().showThisUI(Map.m_testModeSucceedUI);
+        OpenNewMap();
+        var (px, py) = Cell("player");
+        Press("tool", 0);
+        Press("penSizeAdd", 0);
+        for (int x = px + 18; x < px + 30; x += 2) Tap(x, py);
+        Tap(px - 2, py);
+        Press("tiled", 0);
+        Tap(px - 2, py);
+        Press("tiled", 3);
+        for (int x = px - 1; x < px + 29; x++) if (x != px + 5) Tap(x, py);
+        Press("tiled", 5);
+        Tap(px + 29, py);
+        return (px, py);
     }
 
-    static string PrefsFile { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"); } }
+    // The editor's play tool (a test run), a walk right to the reward box, and the succeed UI's Submit.
+    static string PlayToTheBoxAndSubmit()
+    {
+        Press("tool", 1);
+        Assert.Equal(2, Map.m_mode);
+        return Then("key d 500", "click SubmitMapButton", "wait 10", "show");
+    }
+
+    // Players on one server: the server's own folder, and a device's (persistent) folder by name.
+    void OnServer() { Environment.SetEnvironmentVariable("GAME_SERVER_PATH", Path.Combine(Folder, "server")); }
+    void OnDevice(string name) { Environment.SetEnvironmentVariable("GAME_PERSISTENT_PATH", Path.Combine(Folder, name)); }
 
     static void Publish()
     {
-        TestRunOfSectorMap(30);
-        Then("click SubmitMapButton", "wait 10");
+        DrawCoinRow();
+        PlayToTheBoxAndSubmit();
     }
 
     [Fact]
-    public void PublishingUploadsTheTestedMapAndCountsIt()
+    public void PlayedMapIsPublishedAndAnotherPlayerOnTheServerFindsAndRaidsIt()
     {
-        CoinMap(Sector, 30);
-
-        TestRunOfSectorMap(30);
-        Assert.Equal(2, Map.m_mode);
-        string printed = Then("click SubmitMapButton", "wait 10", "show");
+        OnServer();
+        DrawCoinRow();
+        string printed = PlayToTheBoxAndSubmit();
 
         Assert.Contains("map saved", printed);
         Assert.Contains("SubmitedOkButtonText: Ok", printed);
@@ -90,61 +105,63 @@ public class OnlineTests : Fresh
         Assert.Equal("1", Rows("AppInfo").Single(r => r.Get<string>("key") == "mapCount").Get<string>("value"));
         Assert.Equal(1L, AVUser.CurrentUser.Get<long>("mapCount"));
         Assert.Equal(map.ObjectId, Assert.Single(Rows("MapInfo")).Get<string>("mapid"));
+
+        OnDevice("data2"); // a second player on the same server
+        string found = Run("wait 30", "click SearchButton", "wait 10", "click SearchMapButton", "wait 30", "show");
+        Assert.Contains("SearchInfoTextUser: Player: Player1", found);
+        Assert.Contains("SearchInfoTextA: Coins: 30", found);
+        string raided = Then("click PlayButton", "key d 500", "wait 10", "show");
+
+        Assert.Equal(3, Map.m_mode);
+        Assert.Contains("CoinsText: 30/30", raided);
+        Assert.Contains("GameSucceedOkButtonText: Ok", raided);
+        Assert.Equal(31L, Rows("items").Single(r => r.Get<string>("userid") == "Player2").Get<long>("count"));
+        AVObject info = Assert.Single(Rows("MapInfo"));
+        Assert.Equal(1, info.Get<int>("trycount"));
+        Assert.Equal(1, info.Get<int>("successcount"));
+
+        OnDevice("data");
+        string back = Run("wait 60", "show");
+        Assert.Contains("MsgButtonText: Messages (2)", back);
+        Assert.Contains("Player2 has entered the scene created by Player1", back);
+        Assert.Contains(Rows("MsgList"), m => m.Get<string>("mapuserid") == "Player1"
+            && m.Get<string>("str") == "Player2 has found your treasure chest, and taken away 1 of your gold coins");
     }
 
     [Theory]
-    [InlineData(29, 29, "At least 30 gold coins must be included in the scene")]
-    [InlineData(30, 29, "In the test you must obtain all the gold coins in the scene")]
-    public void PublishingIsRefusedWithoutThirtyCoinsAllTaken(int coins, int taken, string note)
+    [InlineData(false, "At least 30 gold coins must be included in the scene")]
+    [InlineData(true, "In the test you must obtain all the gold coins in the scene")]
+    public void PublishingIsRefusedWithoutThirtyCoinsAllTaken(bool coinRow, string note)
     {
-        CoinMap(Sector, coins);
-
-        TestRunOfSectorMap(taken);
-        string printed = Then("click SubmitMapButton", "wait 10", "show");
+        if (coinRow)
+        {
+            var (px, py) = DrawCoinRow();
+            Press("tiled", 3);
+            Tap(px + 3, py + 2); // a 31st coin, out of reach
+        }
+        else
+        {
+            OpenNewMap(); // its one coin lies past the box
+            var (px, py) = Cell("player");
+            Press("tiled", 5);
+            Tap(px + 2, py);
+        }
+        string printed = PlayToTheBoxAndSubmit();
 
         Assert.Contains(": " + note, printed);
         Assert.Empty(Rows("Maps"));
     }
 
     [Fact]
-    public void SearchShowsAnotherPlayersMapAndPlayingItTellsTheAuthor()
-    {
-        CoinMap(Sector, 30);
-        Publish();
-        string author = File.ReadAllText(PrefsFile);
-        PlayerPrefs.DeleteAll(); // a new device: the title registers the next PlayerN
-
-        string found = Run("wait 30", "click SearchButton", "wait 10", "click SearchMapButton", "wait 30", "show");
-        Assert.Contains("SearchInfoTextUser: Player: Player1", found);
-        Assert.Contains("SearchInfoTextA: Coins: 30", found);
-        Assert.Equal(30, Map.getItemCountinScene("c"));
-        Then("click PlayButton", "wait 10");
-
-        Assert.Equal(3, Map.m_mode);
-        AVObject info = Assert.Single(Rows("MapInfo"));
-        Assert.Equal(1, info.Get<int>("searchcount"));
-        Assert.Equal(1, info.Get<int>("trycount"));
-        AVObject msg = Assert.Single(Rows("MsgList"));
-        Assert.Equal("Player1", msg.Get<string>("mapuserid"));
-        Assert.Equal("Player2 has entered your dungeon", msg.Get<string>("str"));
-
-        File.WriteAllText(PrefsFile, author);
-        string back = Run("wait 60", "show");
-        Assert.Contains("MsgButtonText: Messages (1)", back);
-        Assert.Contains("Player2 has entered the scene created by Player1", back);
-    }
-
-    [Fact]
     public void ChartRowOpensThatMapByItsNumberEvenTheSearchersOwn()
     {
-        CoinMap(Sector, 30);
+        OnServer();
         Publish();
-        string first = File.ReadAllText(PrefsFile);
-        PlayerPrefs.DeleteAll(); // a new device: the title registers the next PlayerN
+        OnDevice("data2"); // a second player on the same server
         Publish();
         Save("MapChart", "MapID", "1", "PlayerID", "Player1", "Rate", "3"); // the server's chart lists map number 1
 
-        File.WriteAllText(PrefsFile, first);
+        OnDevice("data");
         string printed = Run("wait 30", "click SearchButton", "wait 10", "show", "click UISearchMapRow(Clone)", "wait 30", "show");
 
         Assert.Contains("MapID: Scene ID: 1", printed);
@@ -155,7 +172,6 @@ public class OnlineTests : Fresh
     [Fact]
     public void RandomSearchSkipsOwnMapsAndGivesUp()
     {
-        CoinMap(Sector, 30);
         Publish();
 
         string printed = Run("wait 30", "click SearchButton", "wait 10", "click SearchMapButton", "wait 30", "show");

@@ -60,11 +60,11 @@ public class PlayTests : MapEditing
 
         Assert.True(enemy.transform.position.x > start + 1);
         Assert.True(player.m_hp > 0 && player.m_hp < 3);
-        Assert.Null(GameObject.Find("GameEndUI"));
+        Assert.Null(GameObject.Find("TestModeEndUI"));
     }
 
     [Fact]
-    public void DyingShowsTheGameEndUi()
+    public void DyingInATestRunShowsItsEndUi()
     {
         OpenNewMap();
         var cell = Cell("player");
@@ -76,12 +76,12 @@ public class PlayTests : MapEditing
         Player.Command("wait 500");
 
         Assert.Equal(0, Object.FindObjectOfType<PlayerScript>().m_hp);
-        Assert.NotNull(GameObject.Find("GameEndUI"));
-        Assert.Contains("GameEndRetryButtonText: Retry", Show());
+        Assert.NotNull(GameObject.Find("TestModeEndUI"));
+        Assert.Contains("TestEndEditButtonText: Edit", Show());
     }
 
     [Fact]
-    public void ReachingTheRewardBoxShowsTheSucceedUi()
+    public void ReachingTheRewardBoxInATestRunShowsTheSucceedUiAndPaysNothing()
     {
         OpenNewMap();
         var cell = Cell("player");
@@ -91,9 +91,9 @@ public class PlayTests : MapEditing
         Player.Command("key d 30");
         Player.Command("wait 30");
 
-        Assert.NotNull(GameObject.Find("GameModeSucceedUI"));
-        Assert.Equal(401, GDataClassScript.Instance.m_gemsCount);
-        Assert.Contains("GameSucceedOkButtonText: Ok", Show());
+        Assert.NotNull(GameObject.Find("TestModeSucceedUI"));
+        Assert.Equal(400, GDataClassScript.Instance.m_gemsCount);
+        Assert.Contains("SubmitMapButtonText: Publish", Show());
     }
 
     // The tile-chase enemies' way over a walk grid (rows top down, '#' blocked): the shortest path is marked
@@ -130,7 +130,7 @@ public class PlayTests : MapEditing
     static GameObject Play()
     {
         Press("tool", 1);
-        Assert.Equal(3, Map.m_mode);
+        Assert.Equal(2, Map.m_mode);
         return GameObject.Find("Player");
     }
 
