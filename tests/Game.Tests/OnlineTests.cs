@@ -249,4 +249,22 @@ public class OnlineTests : MapEditing
         Assert.Equal(1, Assert.Single(Rows("MapInfo")).Get<int>("successcount"));
         if (authorCoins >= 0) Assert.Equal(authorCoins - taken, Rows("items").Single(r => r.Get<string>("userid") == "Player1").Get<long>("count"));
     }
+
+    [Fact]
+    public void CoinBagDroppedInTheMapIsThereOnTheNextPlayAndPaysItsCoins()
+    {
+        Run("wait 30");
+        PlayerPrefs.DeleteAll(); // a new device: the title registers the next PlayerN
+        // Player1's map as the server holds it, and the bag of 15 coins that an earlier raider hit at (35,3) dropped.
+        CoinMap("chest.xml", 30, "<t x=\"35\" y=\"6\" l=\"bluePlayer\"/><t x=\"35\" y=\"1\" l=\"blueRewardBox\"/>");
+        Save("Maps", "userid", "Player1", "username", "Player1", "status", "run", "loc", "lc7zip", "fileurl", "", "data", Packed("chest.xml"), "makever", 1f, "coinscount", 30);
+        Save("MapItems", "mapuserid", "Player1", "mapid", Rows("Maps")[0].ObjectId, "type", "coinsBag", "str", "15", "x", 35, "y", 3);
+
+        Run("wait 30", "click SearchButton", "wait 10", "click SearchMapButton", "wait 30");
+        string printed = Then("click PlayButton", "wait 200", "show");
+
+        Assert.Contains("CoinsText: 15/30", printed);
+        Assert.Empty(Rows("MapItems"));
+        Assert.Equal(16L, Rows("items").Single(r => r.Get<string>("userid") == "Player2").Get<long>("count"));
+    }
 }
