@@ -46,7 +46,7 @@ public class PlayTests : MapEditing
     }
 
     [Fact]
-    public void DyingShowsTheGameEndUi()
+    public void DyingInATestRunShowsItsEndUi()
     {
         OpenNewMap();
         var cell = Cell("player");
@@ -58,12 +58,12 @@ public class PlayTests : MapEditing
         Player.Command("wait 500");
 
         Assert.Equal(0, Object.FindObjectOfType<PlayerScript>().m_hp);
-        Assert.NotNull(GameObject.Find("GameEndUI"));
-        Assert.Contains("GameEndRetryButtonText: Retry", Show());
+        Assert.NotNull(GameObject.Find("TestModeEndUI"));
+        Assert.Contains("TestEndEditButtonText: Edit", Show());
     }
 
     [Fact]
-    public void ReachingTheRewardBoxShowsTheSucceedUi()
+    public void ReachingTheRewardBoxInATestRunShowsTheSucceedUiAndPaysNothing()
     {
         OpenNewMap();
         var cell = Cell("player");
@@ -73,12 +73,9 @@ public class PlayTests : MapEditing
         Player.Command("key d 30");
         Player.Command("wait 30");
 
-        Assert.NotNull(GameObject.Find("GameModeSucceedUI"));
-        Assert.Equal(401, GDataClassScript.Instance.m_gemsCount);
-        Assert.Equal(1, GDataClassScript.Instance.m_coinsCount);
-        string shown = Show();
-        Assert.Contains("GameSucceedOkButtonText: Ok", shown);
-        Assert.Contains("Text: 1\nText: 1", shown); // the report: the run's coin (the box's) and the gem
+        Assert.NotNull(GameObject.Find("TestModeSucceedUI"));
+        Assert.Equal(400, GDataClassScript.Instance.m_gemsCount);
+        Assert.Contains("SubmitMapButtonText: Publish", Show());
     }
 
     // Picks the tile-bar button of that resource and taps the cell.
@@ -92,7 +89,7 @@ public class PlayTests : MapEditing
     static GameObject Play()
     {
         Press("tool", 1);
-        Assert.Equal(3, Map.m_mode);
+        Assert.Equal(2, Map.m_mode);
         return GameObject.Find("Player");
     }
 
