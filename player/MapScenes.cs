@@ -39,6 +39,7 @@ static partial class Scenes
     static void TestMode()
     {
         Camera();
+        Data();
         KeepSceneInfo();
         Transform canvas = Canvas();
         TestModeScript test = Add<TestModeScript>(null, "TestModeScript");
@@ -145,6 +146,7 @@ static partial class Scenes
             Label(game.transform, name, "");
         foreach (string name in new[] { "ButtonA", "ButtonB", "ButtonX", "ButtonL", "ButtonR", "ButtonPause", "ButtonItemBag" })
             Add<Image>(game.transform, name); // PlayerScript and relinkUI give them their EventTriggers
+        map.m_conButton = Add<Image>(game.transform, "UIButtonCon").gameObject; // the local game's stick (lower left)
         UIToolBarScript toolbar = Add<UIToolBarScript>(game.transform, "UIItemMenu");
         toolbar.m_rm = res;
         toolbar.m_list = new List<string>();

@@ -14,15 +14,15 @@ public static class Player
     public static TextWriter Output = Console.Out;
     static bool s_hooked;
 
-    public static void Main()
+    public static void Main(string[] args)
     {
-        Start();
+        Start(args.Length > 0 ? args[0] : "TilteScene");
         string line;
         while ((line = Console.ReadLine()) != null && Command(line)) { }
     }
 
-    /// <summary>Loads the first scene, as Unity does, and runs its first frame.</summary>
-    public static void Start()
+    /// <summary>Loads the first scene (the title, as Unity does, or the debug scene TestMode), and runs its first frame.</summary>
+    public static void Start(string scene = "TilteScene")
     {
         if (!s_hooked)
         {
@@ -30,7 +30,7 @@ public static class Player
             Application.logMessageReceived += (text, stack, type) => Output.WriteLine(text + (Environment.GetEnvironmentVariable("DBG") != null ? "\n" + stack : ""));
             SceneManager.sceneLoaded += (scene, mode) => Scenes.Build(scene.name);
         }
-        Engine.Handle(() => SceneManager.LoadScene("TilteScene"));
+        Engine.Handle(() => SceneManager.LoadScene(scene));
         Engine.Frame();
     }
 

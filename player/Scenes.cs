@@ -23,13 +23,7 @@ static partial class Scenes
     static void Title()
     {
         Camera();
-        if (Object.FindObjectOfType<GDataClassScript>() == null)
-        {
-            GDataClassScript data = Add<GDataClassScript>(null, "GDataClassScript");
-            data.m_useLeanCloudServer = true;
-            Object.DontDestroyOnLoad(data.gameObject);
-        }
-        Add<ResManagerScript>(null, "ResManager");
+        Data();
 
         Transform canvas = Canvas();
         Add<Image>(canvas, "UIMaskA");
@@ -56,6 +50,18 @@ static partial class Scenes
         title.m_loginStopUI = Hidden(Label(canvas, "LoginStopUI", "This account has been stopped").gameObject);
         title.m_loginCantUI = Hidden(Label(canvas, "LoginCantUI", "Unable to log in").gameObject);
         title.m_msgButtonText = Label(canvas, "MsgButtonText", "").gameObject;
+    }
+
+    // The game's data (kept across loads) and the resource list, in both first scenes.
+    static void Data()
+    {
+        if (Object.FindObjectOfType<GDataClassScript>() == null)
+        {
+            GDataClassScript data = Add<GDataClassScript>(null, "GDataClassScript");
+            data.m_useLeanCloudServer = true;
+            Object.DontDestroyOnLoad(data.gameObject);
+        }
+        Add<ResManagerScript>(null, "ResManager");
     }
 
     static void Camera()

@@ -255,6 +255,7 @@ public partial class AutoMapShowScript : MonoBehaviour
                             new_obj.name = "Player";
                             m_player = new_obj;
                             new_obj.GetComponent<PlayerScript>().m_gameMode = m_gameMode;
+                            new_obj.GetComponent<PlayerScript>().m_moveByTiled = m_moveByTiled; // as the enemies below
                         }
                         if (res_info.m_type == "enemy")
                         {

@@ -20,10 +20,16 @@ public abstract class Fresh : IDisposable
     /// <summary>A run of the player, as a user types it; returns what it printed.</summary>
     protected static string Run(params string[] commands)
     {
+        return RunFrom("TilteScene", commands);
+    }
+
+    /// <summary>A run of the player started at that scene (the title or the debug scene TestMode).</summary>
+    protected static string RunFrom(string scene, params string[] commands)
+    {
         StringWriter printed = new StringWriter();
         Player.Output = printed;
         UnityEngine.Engine.Reset();
-        Player.Start();
+        Player.Start(scene);
         foreach (string command in commands) Player.Command(command);
         return printed.ToString();
     }
