@@ -69,31 +69,6 @@ public class ItemTests : Fresh
     }
 
     [Fact]
-    public void ChestTakesBagItemsKeepsThemForTheNextRunAndGivesThemBack()
-    {
-        Play();
-        GDataClassScript.Instance.addItem("lgr19x0", null, null, null, 2);
-        GDataClassScript.Instance.addItem("lgr18x0");
-        OpenChest();
-        Press(GameObject.Find("Bag"), "lgr18x0");
-        More("click StoreToStoreButton");
-        Press(GameObject.Find("Bag"), "lgr19x0");
-        More("click StoreToStoreButton", "click StoreCloseButton");
-        Assert.Null(GameObject.Find("Store"));
-
-        Play();
-        OpenChest();
-        GameObject bag = GameObject.Find("Bag"), chest = GameObject.Find("Store");
-        Assert.Equal(new[] { "lgr18x0", "lgr19x0" }, Listed(chest));
-        Assert.Equal(new[] { "lgr19x0" }, Listed(bag));
-        Assert.Equal("1", GDataClassScript.Instance.getItemInfoByLid("lgr19x0")["count"]);
-        Press(chest, "lgr18x0");
-        More("click StoreToBagButton");
-        Assert.Equal(new[] { "lgr19x0" }, Listed(chest));
-        Assert.Equal(new[] { "lgr19x0", "lgr18x0" }, Listed(bag));
-    }
-
-    [Fact]
     public void ChestKeepsItsItemWhenTheBagIsFull()
     {
         Play();

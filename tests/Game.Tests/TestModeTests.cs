@@ -16,8 +16,7 @@ public class TestModeTests : MapEditing
         Assert.Contains("registered: sys1", printed);
         Assert.Contains("logined: sys1", printed.Substring(printed.IndexOf("registered: sys1")));
         var player = Cell("player");
-        Press("tool", 0);
-        Tap(player.x + 1, player.y);
+        Erase(player.x + 1, player.y);
         Place("blueCoin", player.x + 2, player.y);
 
         Assert.NotNull(Play());
@@ -29,11 +28,58 @@ public class TestModeTests : MapEditing
         Assert.Contains("CoinsText: 1", walked);
     }
 
-    /// <summary>From TestMode: the first debug user, registered and logged in, then the editor on its own map.</summary>
-    static string OpenOwnMap()
+    [Fact]
+    public void ChestTakesTheBagsBreadKeepsItForTheNextRunAndGivesItBack()
     {
+        OpenOwnMap();
+        var player = Cell("player");
+        Erase(player.x + 1, player.y);
+        Place("lgr19x0", player.x + 2, player.y);
+        Erase(player.x + 3, player.y);
+        Place("blueStore", player.x + 4, player.y);
+        Play();
+        Assert.Contains("StoreToStoreButtonText", More("tap 330 200", "key mouse0 60", "click ButtonA", "wait 2", "show"));
+        Assert.Equal(new[] { "lgr19x0" }, Listed("Bag"));
+        Press(Cell("Bag", "lgr19x0"));
+        More("click StoreToStoreButton");
+        Assert.Equal(new[] { "lgr19x0" }, Listed("Store"));
+        Assert.Empty(Listed("Bag"));
+        More("click StoreCloseButton");
+        Assert.Null(GameObject.Find("Store"));
+
+        OpenOwnMap(again: true);
+        Play();
+        More("tap 330 200", "key mouse0 60", "click ButtonA", "wait 2");   // the saved map's bread is picked up again
+        Assert.Equal(new[] { "lgr19x0" }, Listed("Store"));
+        Press(Cell("Store", "lgr19x0"));
+        More("click StoreToBagButton");
+        Assert.Empty(Listed("Store"));
+        Assert.Equal(2, GDataClassScript.Instance.getItemCount("lgr19x0"));
+    }
+
+    /// <summary>From TestMode: the first debug user, registered and logged in, then the editor on its own map.</summary>
+    static string OpenOwnMap(bool again = false)
+    {
+        if (again) return RunFrom("TestMode", "wait 30", "click User1Button", "wait 30", "click EditorButton", "wait 30");
         return RunFrom("TestMode", "wait 30", "click User1Button", "wait 30", "click RegisterButton", "wait 30", "click LoginButton", "wait 30",
             "click EditorButton", "wait 30");
+    }
+
+    static void Erase(int x, int y)
+    {
+        Press("tool", 0);
+        Tap(x, y);
+    }
+
+    /// <summary>The items that a grid of the open dialog shows (its bag or its chest).</summary>
+    static string[] Listed(string grid)
+    {
+        return GameObject.Find(grid).GetComponentsInChildren<ButtonInfoScript>().Where(b => b.m_buttonIndex >= 0).OrderBy(b => b.m_buttonIndex).Select(b => b.m_buttonID).ToArray();
+    }
+
+    static GameObject Cell(string grid, string item)
+    {
+        return GameObject.Find(grid).GetComponentsInChildren<ButtonInfoScript>().First(b => b.m_buttonID == item).gameObject;
     }
 
     /// <summary>Chooses the resource in the editor's lists and taps it onto the cell (the first tap closes the lists).</summary>
