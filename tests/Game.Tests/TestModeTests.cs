@@ -57,6 +57,26 @@ public class TestModeTests : MapEditing
         Assert.Equal(2, GDataClassScript.Instance.getItemCount("lgr19x0"));
     }
 
+    [Fact]
+    public void FeedbackNoteSavesOneTextAndRefusesASecondSoon()
+    {
+        OpenOwnMap();
+        var player = Cell("player");
+        Erase(player.x + 1, player.y);
+        Place("blueFeedbackNote", player.x + 2, player.y);
+        Play();
+        Assert.Contains("FeedbackSubmitButtonText: Submit", More("tap 330 200", "key mouse0 30", "click ButtonA", "wait 2", "show"));
+        Assert.Contains("UIShowMessageDlgText: You've not entered anything", More("click FeedbackSubmitButton", "show"));
+        More("type FeedbackField The cave is too dark", "click FeedbackSubmitButton", "wait 5");
+        Assert.Null(GameObject.Find("FeedbackDlg"));
+
+        string refused = More("click ButtonA", "wait 2", "type FeedbackField Again", "click FeedbackSubmitButton", "wait 5", "show");
+        Assert.Contains("UIShowMessageDlgText: You've just submitted your information, please take a break and try again later", refused);
+        LeanCloud.AVObject row = new LeanCloud.AVQuery<LeanCloud.AVObject>("LogList").WhereEqualTo("type", "feedback").FindAsync().Result.Single();
+        Assert.Equal("The cave is too dark", row.Get<string>("str"));
+        Assert.Equal("sys1", row.Get<string>("userid"));
+    }
+
     /// <summary>From TestMode: the first debug user, registered and logged in, then the editor on its own map.</summary>
     static string OpenOwnMap(bool again = false)
     {
@@ -89,7 +109,12 @@ public class TestModeTests : MapEditing
         foreach (ButtonInfoScript group in GameObject.Find("ThemeList").GetComponentsInChildren<ButtonInfoScript>())
         {
             Press(group.gameObject);
-            ButtonInfoScript tile = GameObject.Find("ResList").GetComponentsInChildren<ButtonInfoScript>().FirstOrDefault(b => b.m_obj.GetComponent<DrawableItemScript>().m_lid == lid);
+            ButtonInfoScript tile = Tile(lid);
+            if (tile == null && Tile(null) != null)   // resources that share an id are one button that opens their own list
+            {
+                Press(Tile(null).gameObject);
+                tile = Tile(lid);
+            }
             if (tile == null) continue;
             Press(tile.gameObject);
             Tap(x, y);
@@ -97,6 +122,13 @@ public class TestModeTests : MapEditing
             return;
         }
         Assert.Fail("no " + lid + " in the editor's lists");
+    }
+
+    /// <summary>The button of that resource in the editor's list (of any that stands for several, with null).</summary>
+    static ButtonInfoScript Tile(string lid)
+    {
+        return GameObject.Find("ResList").GetComponentsInChildren<ButtonInfoScript>().FirstOrDefault(b => lid == null
+            ? b.m_obj.GetComponent<DrawableItemScript>().m_mulRes > 0 : b.m_obj.GetComponent<DrawableItemScript>().m_lid == lid);
     }
 
     /// <summary>The editor's play tool: the map is saved and played; the player made from its cell.</summary>
