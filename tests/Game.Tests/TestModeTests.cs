@@ -77,6 +77,22 @@ public class TestModeTests : MapEditing
         Assert.Equal("sys1", row.Get<string>("userid"));
     }
 
+    [Fact]
+    public void CaveLeadsThePlayerToTheNextDepth()
+    {
+        OpenOwnMap();
+        var player = Cell("player");
+        Erase(player.x + 1, player.y);
+        Place("blueCave", player.x + 2, player.y);
+        Play();
+        string printed = More("tap 330 200", "key mouse0 30", "click ButtonA", "wait 120");
+
+        Assert.Contains("load: sfSceneDETPH1", printed);
+        Assert.Equal(1, GDataClassScript.Instance.m_sceneDetph);
+        Assert.Equal(3, Map.m_mode);
+        Assert.NotNull(GameObject.Find("Player"));
+    }
+
     /// <summary>From TestMode: the first debug user, registered and logged in, then the editor on its own map.</summary>
     static string OpenOwnMap(bool again = false)
     {
