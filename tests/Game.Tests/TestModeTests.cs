@@ -93,6 +93,24 @@ public class TestModeTests : MapEditing
         Assert.NotNull(GameObject.Find("Player"));
     }
 
+    [Fact]
+    public void MissionNoteListsTheSeededMissionsWithTheirProgress()
+    {
+        OpenOwnMap();
+        var player = Cell("player");
+        Erase(player.x + 1, player.y);
+        Place("blueMissionNote", player.x + 2, player.y);
+        Play();
+        string listed = More("tap 330 200", "key mouse0 30", "click ButtonA", "wait 2", "show");
+
+        Assert.Contains("Name: Eliminate the beetle", listed);
+        Assert.Contains("ProgressText: 0 / 5", listed);
+        Assert.Contains("Name: Reach the fifth stage", listed);
+        Assert.Contains("ProgressText: 0 / 1", listed);
+        More("click MissionCloseButton");
+        Assert.Null(GameObject.Find("MissionList"));
+    }
+
     /// <summary>From TestMode: the first debug user, registered and logged in, then the editor on its own map.</summary>
     static string OpenOwnMap(bool again = false)
     {
@@ -144,7 +162,8 @@ public class TestModeTests : MapEditing
     static ButtonInfoScript Tile(string lid)
     {
         return GameObject.Find("ResList").GetComponentsInChildren<ButtonInfoScript>().FirstOrDefault(b => lid == null
-            ? b.m_obj.GetComponent<DrawableItemScript>().m_mulRes > 0 : b.m_obj.GetComponent<DrawableItemScript>().m_lid == lid);
+            ? b.m_obj.GetComponent<DrawableItemScript>().m_mulRes > 0
+            : b.m_obj.GetComponent<DrawableItemScript>().m_lid == lid && b.m_obj.GetComponent<DrawableItemScript>().m_mulRes == 0);
     }
 
     /// <summary>The editor's play tool: the map is saved and played; the player made from its cell.</summary>
