@@ -144,9 +144,11 @@ public class TestModeTests : MapEditing
         {
             Press(group.gameObject);
             ButtonInfoScript tile = Tile(lid);
-            if (tile == null && Tile(null) != null)   // resources that share an id are one button that opens their own list
+            // resources that share an id are one button that opens their own list
+            for (int shared = 0, count = Tiles(null).Length; tile == null && shared < count; shared++)
             {
-                Press(Tile(null).gameObject);
+                Press(group.gameObject);
+                Press(Tiles(null)[shared].gameObject);
                 tile = Tile(lid);
             }
             if (tile == null) continue;
@@ -161,9 +163,14 @@ public class TestModeTests : MapEditing
     /// <summary>The button of that resource in the editor's list (of any that stands for several, with null).</summary>
     static ButtonInfoScript Tile(string lid)
     {
-        return GameObject.Find("ResList").GetComponentsInChildren<ButtonInfoScript>().FirstOrDefault(b => lid == null
+        return Tiles(lid).FirstOrDefault();
+    }
+
+    static ButtonInfoScript[] Tiles(string lid)
+    {
+        return GameObject.Find("ResList").GetComponentsInChildren<ButtonInfoScript>().Where(b => lid == null
             ? b.m_obj.GetComponent<DrawableItemScript>().m_mulRes > 0
-            : b.m_obj.GetComponent<DrawableItemScript>().m_lid == lid && b.m_obj.GetComponent<DrawableItemScript>().m_mulRes == 0);
+            : b.m_obj.GetComponent<DrawableItemScript>().m_lid == lid && b.m_obj.GetComponent<DrawableItemScript>().m_mulRes == 0).ToArray();
     }
 
     /// <summary>The editor's play tool: the map is saved and played; the player made from its cell.</summary>
