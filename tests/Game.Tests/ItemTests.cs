@@ -167,39 +167,6 @@ public class ItemTests : Fresh
 
     // ---- missions ----
 
-    [Fact]
-    public void MissionCountsKillsToCompletionAndPaysItsRewardOnce()
-    {
-        Play();
-        string progress = "";
-        for (int i = 0; i < 5; i++)
-        {
-            MissionScript.runMisson("clear", "lgebsfGame", 1);
-            progress += More("show");
-        }
-        Assert.Contains("ProgressText: 1 / 5", progress);
-        Assert.Contains("ProgressText: Mission Complete", progress);
-        Assert.Equal("complete", PlayerPrefs.GetString("missionclearlge1mode1"));
-
-        GDataClassScript.Instance.m_gameMode = 2; // the single-player game, where button A reads a note
-        Reach("note").AddComponent<ShowTextDlgScript>().m_command = "serverMsg";
-        string listed = More("click ButtonA", "show");
-        Assert.Contains("Name: Eliminate the beetle", listed);
-        Assert.Contains("ProgressText: 0 / 1", listed);
-        GameObject missions = GameObject.Find("MissionList");
-        Press(missions, "gotoLevel5");
-        Assert.Equal(400, GDataClassScript.Instance.m_gemsCount);
-        Press(missions, "clearlge1mode1");
-        Assert.Equal(410, GDataClassScript.Instance.m_gemsCount);
-        Assert.Equal(10, GDataClassScript.Instance.m_coinsCount);
-        Assert.Equal(new[] { "gotoLevel5" }, Listed(missions));
-        More("click MissionCloseButton");
-
-        Play();
-        Assert.Equal(410, GDataClassScript.Instance.m_gemsCount);
-        Assert.DoesNotContain("clearlge1mode1", PlayerPrefs.GetString("missionListStr"));
-    }
-
     // ---- the reward ad and rewards ----
 
     [Fact]

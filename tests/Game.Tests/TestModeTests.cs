@@ -94,21 +94,33 @@ public class TestModeTests : MapEditing
     }
 
     [Fact]
-    public void MissionNoteListsTheSeededMissionsWithTheirProgress()
+    public void KillMissionCountsTheBeetlesAndPaysOnceAtTheMissionNote()
     {
         OpenOwnMap();
         var player = Cell("player");
         Erase(player.x + 1, player.y);
         Place("blueMissionNote", player.x + 2, player.y);
+        for (int i = 4; i < 9; i++)
+        {
+            Place("blueSpikes", player.x + i, player.y);   // under the beetle, which meets it at once
+            Place("lgebsfGame", player.x + i, player.y);
+        }
         Play();
         string listed = More("tap 330 200", "key mouse0 30", "click ButtonA", "wait 2", "show");
+        Assert.Contains("ProgressText: 4 / 5", listed);
+        Assert.Contains("Name: Eliminate the beetle\nNote: Eliminate 5 beetles\nCoins: 10\nGems: 10\nProgressText: Mission Complete", listed);
+        Assert.Contains("Name: Reach the fifth stage\nNote: Reach the fifth stage\nCoins: 100\nGems: 100\nProgressText: 0 / 1", listed);
 
-        Assert.Contains("Name: Eliminate the beetle", listed);
-        Assert.Contains("ProgressText: 0 / 5", listed);
-        Assert.Contains("Name: Reach the fifth stage", listed);
-        Assert.Contains("ProgressText: 0 / 1", listed);
-        More("click MissionCloseButton");
-        Assert.Null(GameObject.Find("MissionList"));
+        Press(Cell("MissionList", "clearlge1mode1"));
+        Assert.Equal(new[] { "gotoLevel5" }, Listed("MissionList"));
+        Assert.Contains("GemsText: 410", More("click MissionCloseButton", "show"));
+        Assert.Equal(10, GDataClassScript.Instance.m_coinsCount);
+
+        OpenOwnMap(again: true);   // the beetles meet the spikes again
+        Play();
+        long gems = GDataClassScript.Instance.m_gemsCount;
+        Assert.DoesNotContain("Eliminate the beetle", More("tap 330 200", "key mouse0 30", "click ButtonA", "wait 2", "show"));
+        Assert.Equal(gems, GDataClassScript.Instance.m_gemsCount);
     }
 
     /// <summary>From TestMode: the first debug user, registered and logged in, then the editor on its own map.</summary>
