@@ -31,14 +31,11 @@ public class TestModeTests : MapEditing
     [Fact]
     public void ChestTakesTheBagsBreadKeepsItForTheNextRunAndGivesItBack()
     {
-        OpenOwnMap();
-        var player = Cell("player");
-        Erase(player.x + 1, player.y);
-        Place("lgr19x0", player.x + 2, player.y);
+        var player = Beside("lgr19x0");
         Erase(player.x + 3, player.y);
         Place("blueStore", player.x + 4, player.y);
         Play();
-        Assert.Contains("StoreToStoreButtonText", More("tap 330 200", "key mouse0 60", "click ButtonA", "wait 2", "show"));
+        Assert.Contains("StoreToStoreButtonText", ToItAndA(60));
         Assert.Equal(new[] { "lgr19x0" }, Listed("Bag"));
         Press(Cell("Bag", "lgr19x0"));
         More("click StoreToStoreButton");
@@ -49,7 +46,7 @@ public class TestModeTests : MapEditing
 
         OpenOwnMap(again: true);
         Play();
-        More("tap 330 200", "key mouse0 60", "click ButtonA", "wait 2");   // the saved map's bread is picked up again
+        ToItAndA(60);   // the saved map's bread is picked up again
         Assert.Equal(new[] { "lgr19x0" }, Listed("Store"));
         Press(Cell("Store", "lgr19x0"));
         More("click StoreToBagButton");
@@ -60,12 +57,9 @@ public class TestModeTests : MapEditing
     [Fact]
     public void FeedbackNoteSavesOneTextAndRefusesASecondSoon()
     {
-        OpenOwnMap();
-        var player = Cell("player");
-        Erase(player.x + 1, player.y);
-        Place("blueFeedbackNote", player.x + 2, player.y);
+        Beside("blueFeedbackNote");
         Play();
-        Assert.Contains("FeedbackSubmitButtonText: Submit", More("tap 330 200", "key mouse0 30", "click ButtonA", "wait 2", "show"));
+        Assert.Contains("FeedbackSubmitButtonText: Submit", ToItAndA());
         Assert.Contains("UIShowMessageDlgText: You've not entered anything", More("click FeedbackSubmitButton", "show"));
         More("type FeedbackField The cave is too dark", "click FeedbackSubmitButton", "wait 5");
         Assert.Null(GameObject.Find("FeedbackDlg"));
@@ -80,12 +74,9 @@ public class TestModeTests : MapEditing
     [Fact]
     public void CaveLeadsThePlayerToTheNextDepth()
     {
-        OpenOwnMap();
-        var player = Cell("player");
-        Erase(player.x + 1, player.y);
-        Place("blueCave", player.x + 2, player.y);
+        Beside("blueCave");
         Play();
-        string printed = More("tap 330 200", "key mouse0 30", "click ButtonA", "wait 120");
+        string printed = ToItAndA() + More("wait 120");
 
         Assert.Contains("load: sfSceneDETPH1", printed);
         Assert.Equal(1, GDataClassScript.Instance.m_sceneDetph);
@@ -96,17 +87,14 @@ public class TestModeTests : MapEditing
     [Fact]
     public void KillMissionCountsTheBeetlesAndPaysOnceAtTheMissionNote()
     {
-        OpenOwnMap();
-        var player = Cell("player");
-        Erase(player.x + 1, player.y);
-        Place("blueMissionNote", player.x + 2, player.y);
+        var player = Beside("blueMissionNote");
         for (int i = 4; i < 9; i++)
         {
             Place("blueSpikes", player.x + i, player.y);   // under the beetle, which meets it at once
             Place("lgebsfGame", player.x + i, player.y);
         }
         Play();
-        string listed = More("tap 330 200", "key mouse0 30", "click ButtonA", "wait 2", "show");
+        string listed = ToItAndA();
         Assert.Contains("ProgressText: 4 / 5", listed);
         Assert.Contains("Name: Eliminate the beetle\nNote: Eliminate 5 beetles\nCoins: 10\nGems: 10\nProgressText: Mission Complete", listed);
         Assert.Contains("Name: Reach the fifth stage\nNote: Reach the fifth stage\nCoins: 100\nGems: 100\nProgressText: 0 / 1", listed);
@@ -119,8 +107,18 @@ public class TestModeTests : MapEditing
         OpenOwnMap(again: true);   // the beetles meet the spikes again
         Play();
         long gems = GDataClassScript.Instance.m_gemsCount;
-        Assert.DoesNotContain("Eliminate the beetle", More("tap 330 200", "key mouse0 30", "click ButtonA", "wait 2", "show"));
+        Assert.DoesNotContain("Eliminate the beetle", ToItAndA());
         Assert.Equal(gems, GDataClassScript.Instance.m_gemsCount);
+    }
+
+    /// <summary>The debug user's map in the editor, with that resource two cells right of the player and the cell between cleared.</summary>
+    static (int x, int y) Beside(string lid)
+    {
+        OpenOwnMap();
+        var player = Cell("player");
+        Erase(player.x + 1, player.y);
+        Place(lid, player.x + 2, player.y);
+        return player;
     }
 
     /// <summary>From TestMode: the first debug user, registered and logged in, then the editor on its own map.</summary>
@@ -191,6 +189,12 @@ public class TestModeTests : MapEditing
         Press("tool", 1);
         Player.Command("wait 5");
         return GameObject.Find("Player");
+    }
+
+    /// <summary>The stick held to the right (lower left of the screen), then button A; what shows.</summary>
+    static string ToItAndA(int frames = 30)
+    {
+        return More("tap 330 200", "key mouse0 " + frames, "click ButtonA", "wait 2", "show");
     }
 
     /// <summary>More commands in the same run.</summary>
