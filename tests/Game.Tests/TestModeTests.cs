@@ -1,0 +1,208 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The debug start (TestMode): a debug user's own map, generated for the local game mode (ground all round the
+/// player), opened in the editor and played from its play tool with the stick at the lower left.
+/// </summary>
+public class TestModeTests : MapEditing
+{
+    [Fact]
+    public void DebugUserPlaysItsOwnMapAndTakesTheCoin()
+    {
+        string printed = OpenOwnMap();
+        Assert.Contains("registered: sys1", printed);
+        Assert.Contains("logined: sys1", printed.Substring(printed.IndexOf("registered: sys1")));
+        var player = Cell("player");
+        Erase(player.x + 1, player.y);
+        Place("blueCoin", player.x + 2, player.y);
+
+        Assert.NotNull(Play());
+        float x = GameObject.Find("Player").transform.position.x;
+        Assert.Contains("CoinsText: 0", More("show"));
+        string walked = More("tap 330 200", "key mouse0 30", "show");   // the stick held to the right
+
+        Assert.True(GameObject.Find("Player").transform.position.x > x + 2);
+        Assert.Contains("CoinsText: 1", walked);
+    }
+
+    [Fact]
+    public void ChestTakesTheBagsBreadKeepsItForTheNextRunAndGivesItBack()
+    {
+        var player = Beside("lgr19x0");
+        Erase(player.x + 3, player.y);
+        Place("blueStore", player.x + 4, player.y);
+        Play();
+        Assert.Contains("StoreToStoreButtonText", ToItAndA(60));
+        Assert.Equal(new[] { "lgr19x0" }, Listed("Bag"));
+        Press(Cell("Bag", "lgr19x0"));
+        More("click StoreToStoreButton");
+        Assert.Equal(new[] { "lgr19x0" }, Listed("Store"));
+        Assert.Empty(Listed("Bag"));
+        More("click StoreCloseButton");
+        Assert.Null(GameObject.Find("Store"));
+
+        OpenOwnMap(again: true);
+        Play();
+        ToItAndA(60);   // the saved map's bread is picked up again
+        Assert.Equal(new[] { "lgr19x0" }, Listed("Store"));
+        Press(Cell("Store", "lgr19x0"));
+        More("click StoreToBagButton");
+        Assert.Empty(Listed("Store"));
+        Assert.Equal(2, GDataClassScript.Instance.getItemCount("lgr19x0"));
+    }
+
+    [Fact]
+    public void FeedbackNoteSavesOneTextAndRefusesASecondSoon()
+    {
+        Beside("blueFeedbackNote");
+        Play();
+        Assert.Contains("FeedbackSubmitButtonText: Submit", ToItAndA());
+        Assert.Contains("UIShowMessageDlgText: You've not entered anything", More("click FeedbackSubmitButton", "show"));
+        More("type FeedbackField The cave is too dark", "click FeedbackSubmitButton", "wait 5");
+        Assert.Null(GameObject.Find("FeedbackDlg"));
+
+        string refused = More("click ButtonA", "wait 2", "type FeedbackField Again", "click FeedbackSubmitButton", "wait 5", "show");
+        Assert.Contains("UIShowMessageDlgText: You've just submitted your information, please take a break and try again later", refused);
+        LeanCloud.AVObject row = new LeanCloud.AVQuery<LeanCloud.AVObject>("LogList").WhereEqualTo("type", "feedback").FindAsync().Result.Single();
+        Assert.Equal("The cave is too dark", row.Get<string>("str"));
+        Assert.Equal("sys1", row.Get<string>("userid"));
+    }
+
+    [Fact]
+    public void CaveLeadsThePlayerToTheNextDepth()
+    {
+        Beside("blueCave");
+        Play();
+        string printed = ToItAndA() + More("wait 120");
+
+        Assert.Contains("load: sfSceneDETPH1", printed);
+        Assert.Equal(1, GDataClassScript.Instance.m_sceneDetph);
+        Assert.Equal(3, Map.m_mode);
+        Assert.NotNull(GameObject.Find("Player"));
+    }
+
+    [Fact]
+    public void KillMissionCountsTheBeetlesAndPaysOnceAtTheMissionNote()
+    {
+        var player = Beside("blueMissionNote");
+        for (int i = 4; i < 9; i++)
+        {
+            Place("blueSpikes", player.x + i, player.y);   // under the beetle, which meets it at once
+            Place("lgebsfGame", player.x + i, player.y);
+        }
+        Play();
+        string listed = ToItAndA();
+        Assert.Contains("ProgressText: 4 / 5", listed);
+        Assert.Contains("Name: Eliminate the beetle\nNote: Eliminate 5 beetles\nCoins: 10\nGems: 10\nProgressText: Mission Complete", listed);
+        Assert.Contains("Name: Reach the fifth stage\nNote: Reach the fifth stage\nCoins: 100\nGems: 100\nProgressText: 0 / 1", listed);
+
+        Press(Cell("MissionList", "clearlge1mode1"));
+        Assert.Equal(new[] { "gotoLevel5" }, Listed("MissionList"));
+        Assert.Contains("GemsText: 410", More("click MissionCloseButton", "show"));
+        Assert.Equal(10, GDataClassScript.Instance.m_coinsCount);
+
+        OpenOwnMap(again: true);   // the beetles meet the spikes again
+        Play();
+        long gems = GDataClassScript.Instance.m_gemsCount;
+        Assert.DoesNotContain("Eliminate the beetle", ToItAndA());
+        Assert.Equal(gems, GDataClassScript.Instance.m_gemsCount);
+    }
+
+    /// <summary>The debug user's map in the editor, with that resource two cells right of the player and the cell between cleared.</summary>
+    static (int x, int y) Beside(string lid)
+    {
+        OpenOwnMap();
+        var player = Cell("player");
+        Erase(player.x + 1, player.y);
+        Place(lid, player.x + 2, player.y);
+        return player;
+    }
+
+    /// <summary>From TestMode: the first debug user, registered and logged in, then the editor on its own map.</summary>
+    static string OpenOwnMap(bool again = false)
+    {
+        if (again) return RunFrom("TestMode", "wait 30", "click User1Button", "wait 30", "click EditorButton", "wait 30");
+        return RunFrom("TestMode", "wait 30", "click User1Button", "wait 30", "click RegisterButton", "wait 30", "click LoginButton", "wait 30",
+            "click EditorButton", "wait 30");
+    }
+
+    static void Erase(int x, int y)
+    {
+        Press("tool", 0);
+        Tap(x, y);
+    }
+
+    /// <summary>The items that a grid of the open dialog shows (its bag or its chest).</summary>
+    static string[] Listed(string grid)
+    {
+        return GameObject.Find(grid).GetComponentsInChildren<ButtonInfoScript>().Where(b => b.m_buttonIndex >= 0).OrderBy(b => b.m_buttonIndex).Select(b => b.m_buttonID).ToArray();
+    }
+
+    static GameObject Cell(string grid, string item)
+    {
+        return GameObject.Find(grid).GetComponentsInChildren<ButtonInfoScript>().First(b => b.m_buttonID == item).gameObject;
+    }
+
+    /// <summary>Chooses the resource in the editor's lists and taps it onto the cell (the first tap closes the lists).</summary>
+    static void Place(string lid, int x, int y)
+    {
+        Press("tool", 2);
+        foreach (ButtonInfoScript group in GameObject.Find("ThemeList").GetComponentsInChildren<ButtonInfoScript>())
+        {
+            Press(group.gameObject);
+            ButtonInfoScript tile = Tile(lid);
+            // resources that share an id are one button that opens their own list
+            for (int shared = 0, count = Tiles(null).Length; tile == null && shared < count; shared++)
+            {
+                Press(group.gameObject);
+                Press(Tiles(null)[shared].gameObject);
+                tile = Tile(lid);
+            }
+            if (tile == null) continue;
+            Press(tile.gameObject);
+            Tap(x, y);
+            Tap(x, y);
+            return;
+        }
+        Assert.Fail("no " + lid + " in the editor's lists");
+    }
+
+    /// <summary>The button of that resource in the editor's list (of any that stands for several, with null).</summary>
+    static ButtonInfoScript Tile(string lid)
+    {
+        return Tiles(lid).FirstOrDefault();
+    }
+
+    static ButtonInfoScript[] Tiles(string lid)
+    {
+        return GameObject.Find("ResList").GetComponentsInChildren<ButtonInfoScript>().Where(b => lid == null
+            ? b.m_obj.GetComponent<DrawableItemScript>().m_mulRes > 0
+            : b.m_obj.GetComponent<DrawableItemScript>().m_lid == lid && b.m_obj.GetComponent<DrawableItemScript>().m_mulRes == 0).ToArray();
+    }
+
+    /// <summary>The editor's play tool: the map is saved and played; the player made from its cell.</summary>
+    static GameObject Play()
+    {
+        Press("tool", 1);
+        Player.Command("wait 5");
+        return GameObject.Find("Player");
+    }
+
+    /// <summary>The stick held to the right (lower left of the screen), then button A; what shows.</summary>
+    static string ToItAndA(int frames = 30)
+    {
+        return More("tap 330 200", "key mouse0 " + frames, "click ButtonA", "wait 2", "show");
+    }
+
+    /// <summary>More commands in the same run.</summary>
+    static string More(params string[] commands)
+    {
+        StringWriter printed = new StringWriter();
+        Player.Output = printed;
+        foreach (string command in commands) Player.Command(command);
+        return printed.ToString();
+    }
+}
