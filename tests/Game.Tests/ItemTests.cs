@@ -47,12 +47,15 @@ public class ItemTests : MapEditing
         More("click ButtonItemBag");
         GameObject bag = GameObject.Find("Bag");
         Assert.Equal(new[] { "lgr19x0", "lgrGun_e" }, Listed(bag));
-        Press(bag, "lgr19x0");
-        Assert.Contains("HPText: 8/10", More("click BagUseButton", "show"));
+        Press(GameObject.Find("BagTypeBar"), 1); // the Equip tab: the gun is the second entry of the bag
+        Assert.Equal(new[] { "lgrGun_e" }, Listed(bag));
         Press(bag, "lgrGun_e");
         More("click BagRemoveButton");
-        Assert.Empty(Listed(bag));
         Assert.Equal(0, GDataClassScript.Instance.getItemCount("lgrGun_e"));
+        Press(GameObject.Find("BagTypeBar"), 0);
+        Press(bag, "lgr19x0");
+        Assert.Contains("HPText: 8/10", More("click BagUseButton", "show"));
+        Assert.Empty(Listed(bag));
 
         string upgraded = More("click BagUpgradeButton", "show");
         Assert.Contains("LevelStatus: Lv. 2", upgraded);
@@ -84,6 +87,11 @@ public class ItemTests : MapEditing
         Run("wait 30", "click MapButton", "wait 10", "click NewMapButton", "wait 5");
         Press("tool", 1);
         Assert.Equal(399, GDataClassScript.Instance.m_gemsCount);
+        Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgrGun_e"));
+
+        // The next map of the same run loads the same save, without doubling the bag.
+        More("click ButtonPause", "click GameMenuBackButton", "wait 30", "click MapButton", "wait 10", "click NewMapButton", "wait 5");
+        Press("tool", 1);
         Assert.Equal(1, GDataClassScript.Instance.getItemCount("lgrGun_e"));
     }
 
