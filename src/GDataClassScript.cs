@@ -1790,17 +1790,7 @@ public class GDataClassScript : MonoBehaviour
             LitJson.JsonData items = new LitJson.JsonData();
 
             foreach(System.Collections.Generic.Dictionary<string, string> item in m_sceneItemList) {
-                LitJson.JsonData itemInfo = new LitJson.JsonData();
-
-                itemInfo["lid"] = item["itemid"];
-                itemInfo["durability"] = float.Parse(item["durability"]);
-                itemInfo["count"] = int.Parse(item["count"]);
-                itemInfo["sceneLid"] = item["sceneLid"];
-                itemInfo["type"] = item["type"];
-                itemInfo["itemcategory"] = item["itemcategory"];
-                itemInfo["itemtype"] = item["itemtype"];
-
-                items.Add(itemInfo);
+                items.Add(itemToLoc(item));
             }
             
             obj["bag"] = items;
@@ -1810,17 +1800,7 @@ public class GDataClassScript : MonoBehaviour
             LitJson.JsonData items = new LitJson.JsonData();
 
             foreach(System.Collections.Generic.Dictionary<string, string> item in m_itemList) {
-                LitJson.JsonData itemInfo = new LitJson.JsonData();
-
-                itemInfo["lid"] = item["itemid"];
-                itemInfo["durability"] = float.Parse(item["durability"]);
-                itemInfo["count"] = int.Parse(item["count"]);
-                itemInfo["sceneLid"] = item["sceneLid"];
-                itemInfo["type"] = item["type"];
-                itemInfo["itemcategory"] = item["itemcategory"];
-                itemInfo["itemtype"] = item["itemtype"];
-
-                items.Add(itemInfo);
+                items.Add(itemToLoc(item));
             }
             
             obj["items"] = items;
@@ -1849,6 +1829,23 @@ public class GDataClassScript : MonoBehaviour
         PlayerPrefs.Save();
     }
         
+    /// <summary>
+    /// A bag or item-list entry as the local save keeps it.
+    /// </summary>
+    public LitJson.JsonData itemToLoc(System.Collections.Generic.Dictionary<string, string> item)
+    {
+        LitJson.JsonData itemInfo = new LitJson.JsonData();
+
+        itemInfo["lid"] = item["itemid"];
+        itemInfo["durability"] = float.Parse(item["durability"]);
+        itemInfo["count"] = int.Parse(item["count"]);
+        itemInfo["sceneLid"] = item["sceneLid"];
+        itemInfo["type"] = item["type"];
+        itemInfo["itemcategory"] = item["itemcategory"];
+        itemInfo["itemtype"] = item["itemtype"];
+        return itemInfo;
+    }
+
     public void loadFromLoc(PlayerScript c_playerInfo)
     {
         loadGemsFormLoc();

@@ -137,7 +137,7 @@ public class ShowServerMsgDlgScript : MonoBehaviour {
 
 	/// <summary>
 	/// The next map loads the bag from the local save (loadFromLoc), so the granted item is written there
-	/// as saveToLoc writes the bag's items; without a save the bag in memory is the one that is kept.
+	/// as saveToLoc writes the bag's items (itemToLoc); without a save the bag in memory is the one that is kept.
 	/// </summary>
 	void keepInSavedBag(Dictionary<string,string> c_item) {
 		PlayerScript player = PlayerScript.getPlayerInfo ();
@@ -147,18 +147,10 @@ public class ShowServerMsgDlgScript : MonoBehaviour {
 			return;
 		}
 		JsonData obj = JsonMapper.ToObject (saved);
-		JsonData item = new JsonData ();
-		item ["lid"] = c_item ["itemid"];
-		item ["durability"] = float.Parse (c_item ["durability"]);
-		item ["count"] = int.Parse (c_item ["count"]);
-		item ["sceneLid"] = c_item ["sceneLid"];
-		item ["type"] = c_item ["type"];
-		item ["itemcategory"] = c_item ["itemcategory"];
-		item ["itemtype"] = c_item ["itemtype"];
 		if (!obj.Contains ("bag")) {
 			obj ["bag"] = new JsonData ();
 		}
-		obj ["bag"].Add (item);
+		obj ["bag"].Add (GDataClassScript.Instance.itemToLoc (c_item));
 		PlayerPrefs.SetString (key, obj.ToJson ());
 		PlayerPrefs.Save ();
 	}
