@@ -30,7 +30,8 @@ public static class Player
             Application.logMessageReceived += (text, stack, type) => Output.WriteLine(text + (Environment.GetEnvironmentVariable("DBG") != null ? "\n" + stack : ""));
             SceneManager.sceneLoaded += (scene, mode) => Scenes.Build(scene.name);
         }
-        Engine.Handle(() => SceneManager.LoadScene(scene));
+        Engine.Handle(() => SceneManager.LoadScene(scene)); // the load takes effect at the end of this frame, as a click's does
+        Engine.Frame();
         Engine.Frame();
     }
 
