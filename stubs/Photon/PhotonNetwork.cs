@@ -218,15 +218,16 @@ public static class PhotonNetwork
         PhotonHandler.Post(() =>
         {
             string file = Path.Combine(MapFolder, mapName);
-            if (!File.Exists(file)) Debug.LogWarning("getmap: the server has no map " + mapName);
+            byte[] data = File.Exists(file) ? File.ReadAllBytes(file) : null;
+            if (data == null) Debug.LogWarning("getmap: the server has no map " + mapName);
             if (mode == "save")
             {
                 MethodInfo save = GameMethod("AutoMapShowScript", "SaveMapFromBytes");
-                if (save == null || !File.Exists(file)) return;
-                save.Invoke(null, new object[] { File.ReadAllBytes(file), Application.persistentDataPath + "/" + mapName });
+                if (save == null || data == null) return;
+                save.Invoke(null, new object[] { data, Application.persistentDataPath + "/" + mapName });
                 PlayerPrefs.SetString(mapName + "Time", UpdateTime(file).ToString());
             }
-            else PhotonHandler.Invoke(null, "onGetMapFromBytes", File.Exists(file) ? File.ReadAllBytes(file) : new byte[0]);
+            else PhotonHandler.Invoke(null, "onGetMapFromBytes", data ?? new byte[0]);
         });
     }
 
