@@ -179,9 +179,10 @@ static partial class Scenes
         map.m_testModeEndUI = Dialog(canvas, "TestModeEndUI");
         DialogButton(map.m_testModeEndUI, "TestEndEditButton", "Edit", map.gotoEditorMode);
         map.m_testModeSubmitedUI = Dialog(canvas, "TestModeSubmitedUI");
-        DialogButton(map.m_testModeSubmitedUI, "SubmitedOkButton", "Ok", map.gotoEditorMode);
+        UnityAction published = () => { map.m_testModeSucceedUI.SetActive(false); map.gotoEditorMode(); }; // the test run's dialog closes too
+        DialogButton(map.m_testModeSubmitedUI, "SubmitedOkButton", "Ok", published);
         map.m_testModeSubmitedAndShareUI = Dialog(canvas, "TestModeSubmitedAndShareUI");
-        DialogButton(map.m_testModeSubmitedAndShareUI, "SubmitedShareOkButton", "Ok", map.gotoEditorMode);
+        DialogButton(map.m_testModeSubmitedAndShareUI, "SubmitedShareOkButton", "Ok", published);
         map.m_gameModeSucceedUI = Dialog(canvas, "GameModeSucceedUI");
         map.m_gameModeSucceedUI.AddComponent<RewardReportScript>();
         DialogButton(map.m_gameModeSucceedUI, "GameSucceedOkButton", "Ok", () => GDataClassScript.Instance.loadScene("TilteScene"));

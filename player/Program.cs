@@ -58,6 +58,11 @@ public static class Player
                 break;
             case "tap":
                 Vector3 at = new Vector3(Arg(word, 1, 0), word.Length > 2 ? int.Parse(word[2]) : 0, 0);
+                if (at.x < 0 || at.y < 0 || at.x >= Screen.width || at.y >= Screen.height)
+                {
+                    Output.WriteLine("tap off the screen (" + Screen.width + "x" + Screen.height + "): " + at.x + " " + at.y);
+                    return true;
+                }
                 Touch touch = new Touch { position = at, phase = TouchPhase.Began, tapCount = 1 };
                 Input.SetTouches(new[] { touch });
                 Input.SetMouse(at, true);

@@ -28,7 +28,7 @@ static partial class Scenes
         Transform canvas = Canvas();
         Add<Image>(canvas, "UIMaskA");
         Add<Image>(canvas, "WaitIcon");
-        Label(canvas, "CoinsText", "0");
+        Label(canvas, "UserCoinsText", "0"); // the player's coins (updateUI)
         Label(canvas, "GemsText", "0");
         Label(canvas, "UsernameText", "");
         Label(canvas, "UINoteLabel", "");

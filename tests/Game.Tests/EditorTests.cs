@@ -160,9 +160,20 @@ public abstract class MapEditing : Fresh
     /// <summary>A tap on the middle of a map cell, once the editor takes taps again after a button.</summary>
     protected static void Tap(int x, int y)
     {
+        ZoomOutTo(x, y);
+        Player.Command("wait 12");
+        Player.Command("tap " + ZoomOutTo(x, y));
+    }
+
+    /// <summary>Presses the editor's zoom-out button until the middle of that cell is on the screen; its pixel there.</summary>
+    protected static string ZoomOutTo(int x, int y)
+    {
         AutoMapShowScript map = Map;
         GDataClassScript data = GDataClassScript.Instance;
-        Player.Command("wait 12");
-        Player.Command("tap " + (int)data.gameXtoScreen((x + 0.5f) * map.m_tiledWdith) + " " + (int)data.gameYtoScreen((y + 0.5f) * map.m_tiledHeight));
+        int sx, sy;
+        while ((sx = (int)data.gameXtoScreen((x + 0.5f) * map.m_tiledWdith)) < 0 || sx >= Screen.width
+            || (sy = (int)data.gameYtoScreen((y + 0.5f) * map.m_tiledHeight)) < 0 || sy >= Screen.height)
+            Press("zoomAdd", 0);
+        return sx + " " + sy;
     }
 }

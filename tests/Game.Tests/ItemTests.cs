@@ -243,6 +243,7 @@ public class ItemTests : MapEditing
         for (int x = 1; x <= coins; x++) Tap(player.x + x, player.y);
         foreach (var tile in placed)
         {
+            ZoomOutTo(player.x + tile.dx, player.y);   // while the lists are open, the zoom buttons are hidden
             Press("tool", 2);
             Press(GameObject.Find("ResList").GetComponentsInChildren<ButtonInfoScript>().Single(b => b.m_obj.GetComponent<DrawableItemScript>().m_lid == tile.lid).gameObject);
             Tap(player.x + tile.dx, player.y);   // the first tap closes the lists

@@ -105,6 +105,9 @@ public class OnlineTests : MapEditing
         Assert.Equal("1", Rows("AppInfo").Single(r => r.Get<string>("key") == "mapCount").Get<string>("value"));
         Assert.Equal(1L, AVUser.CurrentUser.Get<long>("mapCount"));
         Assert.Equal(map.ObjectId, Assert.Single(Rows("MapInfo")).Get<string>("mapid"));
+        Then("click SubmitedOkButton");   // back in the editor, the test run's dialogs closed
+        Assert.Equal(1, Map.m_mode);
+        Assert.False(Map.m_testModeSucceedUI.activeSelf);
 
         OnDevice("data2"); // a second player on the same server
         string found = Run("wait 30", "click SearchButton", "wait 10", "click SearchMapButton", "wait 30", "show");
@@ -119,6 +122,7 @@ public class OnlineTests : MapEditing
         AVObject info = Assert.Single(Rows("MapInfo"));
         Assert.Equal(1, info.Get<int>("trycount"));
         Assert.Equal(1, info.Get<int>("successcount"));
+        Assert.Contains("UserCoinsText: 31", Then("click GameSucceedOkButton", "wait 30", "show"));   // the title shows the player's coins
 
         OnDevice("data");
         string back = Run("wait 60", "show");

@@ -66,6 +66,9 @@ public class TestModeTests : MapEditing
 
         string refused = More("click ButtonA", "wait 2", "type FeedbackField Again", "click FeedbackSubmitButton", "wait 5", "show");
         Assert.Contains("UIShowMessageDlgText: You've just submitted your information, please take a break and try again later", refused);
+        More("click FeedbackCloseButton");
+        Assert.Null(GameObject.Find("FeedbackDlg"));
+        Assert.Equal(1f, Time.timeScale);   // the game runs again
         LeanCloud.AVObject row = new LeanCloud.AVQuery<LeanCloud.AVObject>("LogList").WhereEqualTo("type", "feedback").FindAsync().Result.Single();
         Assert.Equal("The cave is too dark", row.Get<string>("str"));
         Assert.Equal("sys1", row.Get<string>("userid"));
@@ -149,6 +152,7 @@ public class TestModeTests : MapEditing
     /// <summary>Chooses the resource in the editor's lists and taps it onto the cell (the first tap closes the lists).</summary>
     static void Place(string lid, int x, int y)
     {
+        ZoomOutTo(x, y);   // while the lists are open, the zoom buttons are hidden
         Press("tool", 2);
         foreach (ButtonInfoScript group in GameObject.Find("ThemeList").GetComponentsInChildren<ButtonInfoScript>())
         {
