@@ -920,6 +920,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 				GameObject obj = m_resManager.makeObjectByLid(c_lid);
 				obj.transform.position = new Vector3(x * m_tiledWdith + m_tiledWdith/2, y* m_tiledHeight + m_tiledHeight/2, 14);
                 DrawableItemScript itemInfo = obj.GetComponent<DrawableItemScript>();
+				itemInfo.showThis();
 				itemInfo.m_sceneMode = m_mode;
 				Camera.main.GetComponent<CameraConMainScript>().setOtherTarget(obj, 1);
 

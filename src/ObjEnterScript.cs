@@ -207,7 +207,7 @@ public class ObjEnterScript : MonoBehaviour {
 							m_objALast ++;
 						}
 						// Set while any group still has spawns left, even before its start time.
-						t_flag = true;
+						if(m_objACount > 0) t_flag = true;
 					}
 				}
 				// Same rules as group A.
@@ -290,7 +290,7 @@ public class ObjEnterScript : MonoBehaviour {
 							}
 							m_objBLast ++;
 						}
-						t_flag = true;
+						if(m_objBCount > 0) t_flag = true;
 					}
 				}
 				// Same rules as group A.
@@ -373,7 +373,7 @@ public class ObjEnterScript : MonoBehaviour {
 							}
 							m_objCLast ++;
 						}
-						t_flag = true;
+						if(m_objCCount > 0) t_flag = true;
 					}
 				}
 				// All groups are used up. Without a manager and with m_autoDelete set, the spawner

@@ -580,7 +580,7 @@ public class PlayerScript : ItemCommonScript
                 }
 
                 //save to safe pos
-                gameObject.GetComponent<PlayerScript>().m_lastSceneFrame = "auto";
+                gameObject.GetComponent<PlayerScript>().m_lastSceneFrame = "tiled";
                 //save to next
                 GameObject.Find("MapEditor").GetComponent<AutoMapShowScript>().setPlayerToNextScene(1);
                 GameObject.Find("UIMask").GetComponent<RectTransform>().sizeDelta = new Vector2(1000, 1000);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -34,6 +35,7 @@ public class TestModeTests : MapEditing
         var player = Beside("lgr19x0");
         Erase(player.x + 3, player.y);
         Place("blueStore", player.x + 4, player.y);
+        Place("lgwtsfGame", player.x + 5, player.y);
         Play();
         Assert.Contains("StoreToStoreButtonText", ToItAndA(60));
         Assert.Equal(new[] { "lgr19x0" }, Listed("Bag"));
@@ -81,7 +83,33 @@ public class TestModeTests : MapEditing
         Assert.Contains("load: sfSceneDETPH1", printed);
         Assert.Equal(1, GDataClassScript.Instance.m_sceneDetph);
         Assert.Equal(3, Map.m_mode);
-        Assert.NotNull(GameObject.Find("Player"));
+        Assert.Equal(Cell("player"), At());   // the next depth's player cell
+        float x = Pos.x;
+        More("tap 330 200", "key mouse0 30");
+        Assert.True(Pos.x > x + 2);
+    }
+
+    [Fact]
+    public void GeneratedDungeonHasWalledRoomsAndItsEndRoomStartsItsWavesWhenEntered()
+    {
+        OpenOwnMap();
+        AutoMapShowScript map = Map;
+        var drawn = new HashSet<string>();
+        foreach (int v in map.m_layerArray) if (v >= 0 && v < map.m_resList.Count) drawn.Add(map.m_resList[v].GetComponent<DrawableItemScript>().m_resSceneIndex);
+        Assert.Subset(drawn, new HashSet<string> { "f", "wt", "wf", "switch", "player" });
+        EnemyManagerScript end = UnityEngine.Object.FindObjectsOfType<EnemyManagerScript>().Single(m => m.m_rewardLid == "lgrSceneDoor");
+
+        Play();
+        float x = Pos.x;
+        More("tap 130 200", "key mouse0 300");   // the stick held to the left, across the start room
+        Assert.True(Pos.x < x - 4);
+        Assert.False(Free(At().x - 1, At().y));   // a wall stopped the player
+        Assert.Null(end.m_enterA.m_target);
+
+        WalkTo(end.m_sx + end.m_w / 2, end.m_sy + end.m_h / 2);
+        More("wait 60");
+        Assert.Same(GameObject.Find("Player"), end.m_enterA.m_target);
+        Assert.Contains(UnityEngine.Object.FindObjectsOfType<EnemyManagerCScript>(), e => e.m_enemyManager == end);   // its first wave
     }
 
     [Fact]
@@ -111,13 +139,56 @@ public class TestModeTests : MapEditing
         Assert.Equal(gems, GDataClassScript.Instance.m_gemsCount);
     }
 
-    /// <summary>The debug user's map in the editor, with that resource two cells right of the player and the cell between cleared.</summary>
+    static Vector3 Pos { get { return GameObject.Find("Player").transform.position; } }
+
+    /// <summary>The main-layer cell that the player stands in.</summary>
+    static (int x, int y) At()
+    {
+        return ((int)(Pos.x / Map.m_tiledWdith), (int)(Pos.y / Map.m_tiledHeight));
+    }
+
+    /// <summary>A cell of the map that is neither a wall nor ground (which the generator's uncarved -100 reads as).</summary>
+    static bool Free(int x, int y)
+    {
+        AutoMapShowScript map = Map;
+        if (x < 0 || y < 0 || x >= map.m_width || y >= map.m_height) return false;
+        int v = map.m_layerArray[3, x, y];
+        return v != -100 && (v < 0 || map.m_resList[v].GetComponent<DrawableItemScript>().m_type != "ground");
+    }
+
+    /// <summary>The stick pointed from the player at each cell of the shortest way over free cells (the player is two cells tall).</summary>
+    static void WalkTo(int tx, int ty)
+    {
+        float t = Map.m_tiledWdith;
+        var back = new Dictionary<(int, int), (int, int)> { [At()] = At() };
+        var queue = new Queue<(int x, int y)>(new[] { At() });
+        while (queue.Count > 0 && !back.ContainsKey((tx, ty)))
+        {
+            var c = queue.Dequeue();
+            foreach (var n in new[] { (c.x + 1, c.y), (c.x - 1, c.y), (c.x, c.y + 1), (c.x, c.y - 1) })
+                if (!back.ContainsKey(n) && Free(n.Item1, n.Item2) && Free(n.Item1, n.Item2 + 1)) { back[n] = c; queue.Enqueue(n); }
+        }
+        var path = new List<(int x, int y)>();
+        for (var c = (tx, ty); c != At(); c = back[c]) path.Insert(0, c);
+        foreach (var c in path)
+            for (int i = 0; i < 20; i++)
+            {
+                Vector2 d = new Vector2((c.x + 0.5f) * t - Pos.x, (c.y + 0.5f) * t - Pos.y);
+                if (d.magnitude < 0.3f) break;
+                // the stick's middle is at (196, 200)
+                More("tap " + (int)(196 + 100 * d.x / d.magnitude) + " " + (int)(200 + 100 * d.y / d.magnitude), "key mouse0 " + System.Math.Clamp((int)(d.magnitude / 0.11f), 1, 10));
+            }
+    }
+
+    /// <summary>The debug user's map in the editor, with that resource two cells right of the player, the cell between cleared
+    /// and a wall behind it, where the player stops.</summary>
     static (int x, int y) Beside(string lid)
     {
         OpenOwnMap();
         var player = Cell("player");
         Erase(player.x + 1, player.y);
         Place(lid, player.x + 2, player.y);
+        Place("lgwtsfGame", player.x + 3, player.y);
         return player;
     }
 
