@@ -980,6 +980,8 @@ public partial class AutoMapShowScript : MonoBehaviour {
 						}
 					}
 				}
+				// The camera's frame follows the size that this map was given, as a loaded map's does.
+				Camera.main.GetComponent<CameraConMainScript>().m_frameMax = gameObject.transform.position + new Vector3(m_width * m_tiledWdith, m_height * m_tiledHeight, 0f);
 			}
 			return;
 

@@ -90,7 +90,7 @@ public class TestModeTests : MapEditing
     }
 
     [Fact]
-    public void GeneratedDungeonHasWalledRoomsAndItsEndRoomStartsItsWavesWhenEntered()
+    public void GeneratedDungeonsEndRoomWavesDieOnSpikesAndItsDoorLeadsToTheNextDepth()
     {
         OpenOwnMap();
         AutoMapShowScript map = Map;
@@ -98,18 +98,51 @@ public class TestModeTests : MapEditing
         foreach (int v in map.m_layerArray) if (v >= 0 && v < map.m_resList.Count) drawn.Add(map.m_resList[v].GetComponent<DrawableItemScript>().m_resSceneIndex);
         Assert.Subset(drawn, new HashSet<string> { "f", "wt", "wf", "switch", "player" });
         EnemyManagerScript end = UnityEngine.Object.FindObjectsOfType<EnemyManagerScript>().Single(m => m.m_rewardLid == "lgrSceneDoor");
+        var middle = Middle(end);
 
         Play();
         float x = Pos.x;
         More("tap 130 200", "key mouse0 300");   // the stick held to the left, across the start room
         Assert.True(Pos.x < x - 4);
         Assert.False(Free(At().x - 1, At().y));   // a wall stopped the player
-        Assert.Null(end.m_enterA.m_target);
+        var route = Route(middle.x, middle.y);
+        var way = route.Where(c => Far(c, middle) is > 4 and <= 17).ToList();   // from 17 cells out to 5
 
-        WalkTo(end.m_sx + end.m_w / 2, end.m_sy + end.m_h / 2);
+        // The player has no weapon here, so the kill mission's hazard kills the waves: a spike at the end room's middle, where its
+        // wave enemies come in at this depth. The editor zoomed out; its view follows the player's cell, which goes nearer till it shows the room.
+        More("click ButtonPause", "wait 2", "click GameMenuEditButton", "wait 5");
+        for (int i = 0; i < 25; i++) Press("zoomAdd", 0);
+        EnemyManagerScript[] arenas = UnityEngine.Object.FindObjectsOfType<EnemyManagerScript>();
+        for (int hop = 0; hop < 8 && !(Seen(middle) && Seen(way[0])); hop++)
+        {
+            var nearer = Enumerable.Range(0, map.m_width).SelectMany(cx => Enumerable.Range(0, map.m_height).Select(cy => (x: cx, y: cy)))
+                .Where(c => Free(c.x, c.y) && Free(c.x, c.y + 1) && Seen(c) && !arenas.Any(m => Far(c, Middle(m)) <= 9))   // away from where the arenas start
+                .OrderBy(c => System.Math.Abs(c.x - way[0].x) + System.Math.Abs(c.y - way[0].y)).First();
+            Place("bluePlayer", nearer.x, nearer.y);
+            Play();
+            More("click ButtonPause", "wait 2", "click GameMenuEditButton", "wait 5");
+        }
+        Assert.True(Seen(middle) && Seen(way[0]));
+        Place("blueSpikes", middle.x, middle.y);
+        Place("bluePlayer", way[0].x, way[0].y);
+
+        Play();
+        WalkTo(way.Last().x, way.Last().y);   // into the end room
         More("wait 60");
         Assert.Same(GameObject.Find("Player"), end.m_enterA.m_target);
-        Assert.Contains(UnityEngine.Object.FindObjectsOfType<EnemyManagerCScript>(), e => e.m_enemyManager == end);   // its first wave
+        for (int i = 0; i < 40 && end; i++) More("wait 20");
+        Assert.False(end);   // cleared: its waves are dead
+        DrawableItemScript door = UnityEngine.Object.FindObjectsOfType<DrawableItemScript>().Single(d => d.m_lid == "lgrSceneDoor" && d.gameObject.activeInHierarchy);
+        Assert.Equal(3f, GameObject.Find("Player").GetComponent<PlayerScript>().m_hp);
+
+        WalkTo((int)(door.transform.position.x / map.m_tiledWdith), (int)(door.transform.position.y / map.m_tiledHeight));
+        string printed = More("click ButtonA", "wait 120");
+        Assert.Contains("load: sfSceneDETPH1", printed);
+        Assert.Equal(1, GDataClassScript.Instance.m_sceneDetph);
+        Assert.Equal(Cell("player"), At());   // the next depth's player cell
+        x = Pos.x;
+        More("tap 330 200", "key mouse0 30");
+        Assert.True(Pos.x > x + 2);
     }
 
     [Fact]
@@ -147,30 +180,36 @@ public class TestModeTests : MapEditing
         return ((int)(Pos.x / Map.m_tiledWdith), (int)(Pos.y / Map.m_tiledHeight));
     }
 
-    /// <summary>A cell of the map that is neither a wall nor ground (which the generator's uncarved -100 reads as).</summary>
+    /// <summary>A cell of the map that is neither a wall nor ground (which the generator's uncarved -100 reads as), with no spikes under it.</summary>
     static bool Free(int x, int y)
     {
         AutoMapShowScript map = Map;
         if (x < 0 || y < 0 || x >= map.m_width || y >= map.m_height) return false;
         int v = map.m_layerArray[3, x, y];
-        return v != -100 && (v < 0 || map.m_resList[v].GetComponent<DrawableItemScript>().m_type != "ground");
+        return v != -100 && (v < 0 || map.m_resList[v].GetComponent<DrawableItemScript>().m_type != "ground") && map.m_layerArray[2, x, y] < 0;
     }
 
-    /// <summary>The stick pointed from the player at each cell of the shortest way over free cells (the player is two cells tall).</summary>
-    static void WalkTo(int tx, int ty)
+    /// <summary>The shortest way over free cells (the player is two cells tall) from the player to the reachable cell nearest that one.</summary>
+    static List<(int x, int y)> Route(int tx, int ty)
     {
-        float t = Map.m_tiledWdith;
-        var back = new Dictionary<(int, int), (int, int)> { [At()] = At() };
+        var back = new Dictionary<(int x, int y), (int, int)> { [At()] = At() };
         var queue = new Queue<(int x, int y)>(new[] { At() });
-        while (queue.Count > 0 && !back.ContainsKey((tx, ty)))
+        while (queue.Count > 0)
         {
             var c = queue.Dequeue();
             foreach (var n in new[] { (c.x + 1, c.y), (c.x - 1, c.y), (c.x, c.y + 1), (c.x, c.y - 1) })
                 if (!back.ContainsKey(n) && Free(n.Item1, n.Item2) && Free(n.Item1, n.Item2 + 1)) { back[n] = c; queue.Enqueue(n); }
         }
         var path = new List<(int x, int y)>();
-        for (var c = (tx, ty); c != At(); c = back[c]) path.Insert(0, c);
-        foreach (var c in path)
+        for (var c = back.Keys.OrderBy(k => (k.x - tx) * (k.x - tx) + (k.y - ty) * (k.y - ty)).First(); c != At(); c = back[c]) path.Insert(0, c);
+        return path;
+    }
+
+    /// <summary>The stick pointed from the player at each cell of the route there in turn.</summary>
+    static void WalkTo(int tx, int ty)
+    {
+        float t = Map.m_tiledWdith;
+        foreach (var c in Route(tx, ty))
             for (int i = 0; i < 20; i++)
             {
                 Vector2 d = new Vector2((c.x + 0.5f) * t - Pos.x, (c.y + 0.5f) * t - Pos.y);
@@ -178,6 +217,25 @@ public class TestModeTests : MapEditing
                 // the stick's middle is at (196, 200)
                 More("tap " + (int)(196 + 100 * d.x / d.magnitude) + " " + (int)(200 + 100 * d.y / d.magnitude), "key mouse0 " + System.Math.Clamp((int)(d.magnitude / 0.11f), 1, 10));
             }
+    }
+
+    /// <summary>The cell at the middle of an arena (where its manager stands).</summary>
+    static (int x, int y) Middle(EnemyManagerScript arena)
+    {
+        return (arena.m_sx + arena.m_w / 2, arena.m_sy + arena.m_h / 2);
+    }
+
+    static int Far((int x, int y) a, (int x, int y) b)
+    {
+        return System.Math.Max(System.Math.Abs(a.x - b.x), System.Math.Abs(a.y - b.y));
+    }
+
+    /// <summary>Whether the editor's view shows that cell, away from its edges.</summary>
+    static bool Seen((int x, int y) c)
+    {
+        GDataClassScript data = GDataClassScript.Instance;
+        float x = data.gameXtoScreen((c.x + 0.5f) * Map.m_tiledWdith), y = data.gameYtoScreen((c.y + 0.5f) * Map.m_tiledHeight);
+        return x >= 60 && x < 1220 && y >= 60 && y < 660;
     }
 
     /// <summary>The debug user's map in the editor, with that resource two cells right of the player, the cell between cleared
