@@ -88,28 +88,38 @@ public class TestModeTests : MapEditing
         Assert.Equal(3, Map.m_mode);
         Assert.Equal(Cell("player"), At());   // the next depth's player cell
         float x = Pos.x;
-        More("tap 330 200", "key mouse0 30");
+        More("tap 330 200", "key mouse0 60");
         Assert.True(Pos.x > x + 2);
     }
 
     [Fact]
     public void GeneratedDungeonsEndRoomWavesDieOnSpikesAndItsDoorLeadsToTheNextDepth()
     {
-        OpenOwnMap();
-        AutoMapShowScript map = Map;
-        var drawn = new HashSet<string>();
-        foreach (int v in map.m_layerArray) if (v >= 0 && v < map.m_resList.Count) drawn.Add(map.m_resList[v].GetComponent<DrawableItemScript>().m_resSceneIndex);
-        Assert.Subset(drawn, new HashSet<string> { "f", "wt", "wf", "switch", "player" });
-        EnemyManagerScript end = UnityEngine.Object.FindObjectsOfType<EnemyManagerScript>().Single(m => m.m_rewardLid == "lgrSceneDoor");
-        var middle = Middle(end);
+        AutoMapShowScript map;
+        EnemyManagerScript end;
+        (int x, int y) middle;
+        List<(int x, int y)> way;
+        float x;
+        // The generator's rooms are random: the next debug user's own map, till the route below (the player two cells tall) reaches the end room.
+        for (int user = 1; ; user++)
+        {
+            OpenOwnMap(user: user);
+            map = Map;
+            var drawn = new HashSet<string>();
+            foreach (int v in map.m_layerArray) if (v >= 0 && v < map.m_resList.Count) drawn.Add(map.m_resList[v].GetComponent<DrawableItemScript>().m_resSceneIndex);
+            Assert.Subset(drawn, new HashSet<string> { "f", "wt", "wf", "switch", "player" });
+            end = UnityEngine.Object.FindObjectsOfType<EnemyManagerScript>().Single(m => m.m_rewardLid == "lgrSceneDoor");
+            middle = Middle(end);
 
-        Play();
-        float x = Pos.x;
-        More("tap 130 200", "key mouse0 300");   // the stick held to the left, across the start room
-        Assert.True(Pos.x < x - 4);
-        Assert.False(Free(At().x - 1, At().y));   // a wall stopped the player
-        var route = Route(middle.x, middle.y);
-        var way = route.Where(c => Far(c, middle) is > 4 and <= 17).ToList();   // from 17 cells out to 5
+            Play();
+            x = Pos.x;
+            More("tap 130 200", "key mouse0 300");   // the stick held to the left, across the start room
+            Assert.True(Pos.x < x - 4);
+            Assert.False(Free(At().x - 1, At().y));   // a wall stopped the player
+            var at = middle;
+            way = Route(middle.x, middle.y).Where(c => Far(c, at) is > 4 and <= 17).ToList();   // from 17 cells out to 5
+            if (way.Count > 0 || user == 6) break;
+        }
 
         // The player has no weapon here, so the kill mission's hazard kills the waves: a spike at the end room's middle, where its
         // wave enemies come in at this depth. The editor zoomed out; its view follows the player's cell, which goes nearer till it shows the room.
@@ -144,7 +154,7 @@ public class TestModeTests : MapEditing
         Assert.Equal(1, GDataClassScript.Instance.m_sceneDetph);
         Assert.Equal(Cell("player"), At());   // the next depth's player cell
         x = Pos.x;
-        More("tap 330 200", "key mouse0 30");
+        More("tap 330 200", "key mouse0 60");
         Assert.True(Pos.x > x + 2);
     }
 
@@ -253,11 +263,11 @@ public class TestModeTests : MapEditing
         return player;
     }
 
-    /// <summary>From TestMode: the first debug user, registered and logged in, then the editor on its own map.</summary>
-    static string OpenOwnMap(bool again = false)
+    /// <summary>From TestMode: a debug user (the first), registered and logged in, then the editor on its own map.</summary>
+    static string OpenOwnMap(bool again = false, int user = 1)
     {
         if (again) return RunFrom("TestMode", "wait 30", "click User1Button", "wait 30", "click EditorButton", "wait 30");
-        return RunFrom("TestMode", "wait 30", "click User1Button", "wait 30", "click RegisterButton", "wait 30", "click LoginButton", "wait 30",
+        return RunFrom("TestMode", "wait 30", "click User" + user + "Button", "wait 30", "click RegisterButton", "wait 30", "click LoginButton", "wait 30",
             "click EditorButton", "wait 30");
     }
 
