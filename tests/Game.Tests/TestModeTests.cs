@@ -100,7 +100,8 @@ public class TestModeTests : MapEditing
         (int x, int y) middle;
         List<(int x, int y)> way;
         float x;
-        // The generator's rooms are random: the next debug user's own map, till the route below (the player two cells tall) reaches the end room.
+        // The generator's rooms are random: the next debug user's own map, till the route below (the player two cells tall) reaches
+        // the end room and the editor's view can be brought to it.
         for (int user = 1; ; user++)
         {
             OpenOwnMap(user: user);
@@ -118,22 +119,23 @@ public class TestModeTests : MapEditing
             Assert.False(Free(At().x - 1, At().y));   // a wall stopped the player
             var at = middle;
             way = Route(middle.x, middle.y).Where(c => Far(c, at) is > 4 and <= 17).ToList();   // from 17 cells out to 5
-            if (way.Count > 0 || user == 6) break;
-        }
+            if (way.Count == 0 && user < 6) continue;
 
-        // The player has no weapon here, so the kill mission's hazard kills the waves: a spike at the end room's middle, where its
-        // wave enemies come in at this depth. The editor zoomed out; its view follows the player's cell, which goes nearer till it shows the room.
-        More("click ButtonPause", "wait 2", "click GameMenuEditButton", "wait 5");
-        for (int i = 0; i < 25; i++) Press("zoomAdd", 0);
-        EnemyManagerScript[] arenas = UnityEngine.Object.FindObjectsOfType<EnemyManagerScript>();
-        for (int hop = 0; hop < 8 && !(Seen(middle) && Seen(way[0])); hop++)
-        {
-            var nearer = Enumerable.Range(0, map.m_width).SelectMany(cx => Enumerable.Range(0, map.m_height).Select(cy => (x: cx, y: cy)))
-                .Where(c => Free(c.x, c.y) && Free(c.x, c.y + 1) && Seen(c) && !arenas.Any(m => Far(c, Middle(m)) <= 9))   // away from where the arenas start
-                .OrderBy(c => System.Math.Abs(c.x - way[0].x) + System.Math.Abs(c.y - way[0].y)).First();
-            Place("bluePlayer", nearer.x, nearer.y);
-            Play();
+            // The player has no weapon here, so the kill mission's hazard kills the waves: a spike at the end room's middle, where its
+            // wave enemies come in at this depth. The editor zoomed out; its view follows the player's cell, which goes nearer till it shows the room.
             More("click ButtonPause", "wait 2", "click GameMenuEditButton", "wait 5");
+            for (int i = 0; i < 25; i++) Press("zoomAdd", 0);
+            EnemyManagerScript[] arenas = UnityEngine.Object.FindObjectsOfType<EnemyManagerScript>();
+            for (int hop = 0; hop < 8 && !(Seen(middle) && Seen(way[0])); hop++)
+            {
+                var nearer = Enumerable.Range(0, map.m_width).SelectMany(cx => Enumerable.Range(0, map.m_height).Select(cy => (x: cx, y: cy)))
+                    .Where(c => Free(c.x, c.y) && Free(c.x, c.y + 1) && Seen(c) && !arenas.Any(m => Far(c, Middle(m)) <= 9))   // away from where the arenas start
+                    .OrderBy(c => System.Math.Abs(c.x - way[0].x) + System.Math.Abs(c.y - way[0].y)).First();
+                Place("bluePlayer", nearer.x, nearer.y);
+                Play();
+                More("click ButtonPause", "wait 2", "click GameMenuEditButton", "wait 5");
+            }
+            if ((Seen(middle) && Seen(way[0])) || user == 6) break;
         }
         Assert.True(Seen(middle) && Seen(way[0]));
         Place("blueSpikes", middle.x, middle.y);
