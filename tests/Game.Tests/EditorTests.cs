@@ -165,6 +165,15 @@ public abstract class MapEditing : Fresh
         Player.Command("tap " + ZoomOutTo(x, y));
     }
 
+    /// <summary>More commands in the same run.</summary>
+    protected static string More(params string[] commands)
+    {
+        StringWriter printed = new StringWriter();
+        Player.Output = printed;
+        foreach (string command in commands) Player.Command(command);
+        return printed.ToString();
+    }
+
     /// <summary>Presses the editor's zoom-out button until the middle of that cell is on the screen; its pixel there.</summary>
     protected static string ZoomOutTo(int x, int y)
     {

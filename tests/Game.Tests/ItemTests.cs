@@ -258,15 +258,6 @@ public class ItemTests : MapEditing
         More((cells > 0 ? "key d " : "key a ") + (System.Math.Abs(cells) * 13 + 4));
     }
 
-    /// <summary>More commands in the same run.</summary>
-    static string More(params string[] commands)
-    {
-        StringWriter printed = new StringWriter();
-        Player.Output = printed;
-        foreach (string command in commands) Player.Command(command);
-        return printed.ToString();
-    }
-
     /// <summary>The items that a bag grid shows, cell by cell (the missions that the mission list shows).</summary>
     static string[] Listed(GameObject bag)
     {

@@ -117,8 +117,7 @@ public class TestModeTests : MapEditing
             More("tap 130 200", "key mouse0 300");   // the stick held to the left, across the start room
             Assert.True(Pos.x < x - 4);
             Assert.False(Free(At().x - 1, At().y));   // a wall stopped the player
-            var at = middle;
-            way = Route(middle.x, middle.y).Where(c => Far(c, at) is > 4 and <= 17).ToList();   // from 17 cells out to 5
+            way = Route(middle.x, middle.y).Where(c => Far(c, middle) is > 4 and <= 17).ToList();   // from 17 cells out to 5
             if (way.Count == 0 && user < 6) continue;
 
             // The player has no weapon here, so the kill mission's hazard kills the waves: a spike at the end room's middle, where its
@@ -340,14 +339,5 @@ public class TestModeTests : MapEditing
     static string ToItAndA(int frames = 30)
     {
         return More("tap 330 200", "key mouse0 " + frames, "click ButtonA", "wait 2", "show");
-    }
-
-    /// <summary>More commands in the same run.</summary>
-    static string More(params string[] commands)
-    {
-        StringWriter printed = new StringWriter();
-        Player.Output = printed;
-        foreach (string command in commands) Player.Command(command);
-        return printed.ToString();
     }
 }
