@@ -368,6 +368,11 @@ public partial class AutoMapShowScript : MonoBehaviour
                                 }
                             }
                         }
+                        if (AVInfo == null)
+                        {
+                            item5.Remove("status");
+                            item5.Add("status", "failed");
+                        }
                         TestAndDownloadRes();
                     });
                 s++;
