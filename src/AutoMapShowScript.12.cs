@@ -690,7 +690,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 						}
 						if(lid == "flyE")
 						{
-							// These flyE branches write to m_enterA, not m_enterB.
+							// This flyE branch writes to m_enterA, not m_enterB.
 							tmpEnterScript.m_enterA.m_objBCount = 1;
 							tmpEnterScript.m_enterA.m_objBTime = 30;
 							tmpEnterScript.m_enterA.m_randomPos = false;
@@ -722,9 +722,9 @@ public partial class AutoMapShowScript : MonoBehaviour {
 						}
 						if(lid == "flyE")
 						{
-							tmpEnterScript.m_enterA.m_objBCount = 1;
-							tmpEnterScript.m_enterA.m_objBTime = 30;
-							tmpEnterScript.m_enterA.m_randomPos = false;
+							tmpEnterScript.m_enterB.m_objBCount = 1;
+							tmpEnterScript.m_enterB.m_objBTime = 30;
+							tmpEnterScript.m_enterB.m_randomPos = false;
 						}
 					}
 				}

@@ -100,10 +100,12 @@ public class TestModeTests : MapEditing
         (int x, int y) middle;
         List<(int x, int y)> way;
         float x;
-        // The generator's rooms are random: the next debug user's own map, till the route below (the player two cells tall) reaches
-        // the end room and the editor's view can be brought to it.
+        // The generator's rooms are random (seeded here, so a run repeats): the next debug user's own map, till the end room's first
+        // waves come in at its middle (as when their second wave flies), the route below (the player two cells tall) reaches the end
+        // room and the editor's view can be brought to it.
         for (int user = 1; ; user++)
         {
+            UnityEngine.Random.seed = user;
             OpenOwnMap(user: user);
             map = Map;
             var drawn = new HashSet<string>();
@@ -111,6 +113,7 @@ public class TestModeTests : MapEditing
             Assert.Subset(drawn, new HashSet<string> { "f", "wt", "wf", "switch", "player" });
             end = UnityEngine.Object.FindObjectsOfType<EnemyManagerScript>().Single(m => m.m_rewardLid == "lgrSceneDoor");
             middle = Middle(end);
+            if (end.m_enterA.m_randomPos && user < 6) continue;
 
             Play();
             x = Pos.x;
@@ -121,7 +124,7 @@ public class TestModeTests : MapEditing
             if (way.Count == 0 && user < 6) continue;
 
             // The player has no weapon here, so the kill mission's hazard kills the waves: a spike at the end room's middle, where its
-            // wave enemies come in at this depth. The editor zoomed out; its view follows the player's cell, which goes nearer till it shows the room.
+            // wave enemies and its boss come in. The editor zoomed out; its view follows the player's cell, which goes nearer till it shows the room.
             More("click ButtonPause", "wait 2", "click GameMenuEditButton", "wait 5");
             for (int i = 0; i < 25; i++) Press("zoomAdd", 0);
             EnemyManagerScript[] arenas = UnityEngine.Object.FindObjectsOfType<EnemyManagerScript>();
