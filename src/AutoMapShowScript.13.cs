@@ -557,6 +557,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					GDataClassScript.Instance.m_playerSavedPosY=-1;
 				}
 				v0.transform.position=oldPos;
+				m_player=v0;
 				v0.SendMessage("startRun",SendMessageOptions.DontRequireReceiver); 
 				return 1;
 			} 
@@ -589,7 +590,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					}
 					if(ps0.m_lastSceneFrame=="r")
 					{
-						v0.transform.position=new Vector3(m_tiledWdith/2,
+						v0.transform.position=new Vector3(this.gameObject.transform.position.x+m_tiledWdith/2,
 						                                  (int)(ps0.m_lastScenePos.y/m_tiledHeight)*m_tiledHeight+m_tiledHeight/2,v0.transform.position.z);  
 					}
 					if(ps0.m_lastSceneFrame=="b")
@@ -623,7 +624,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					}
 					if(ps0.m_lastSceneFrame=="r")
 					{
-						v0.transform.position=new Vector3(.8f,
+						v0.transform.position=new Vector3(this.gameObject.transform.position.x+.8f,
 						                                  ps0.m_lastScenePos.y,v0.transform.position.z);  
 					}
 					if(ps0.m_lastSceneFrame=="b")
