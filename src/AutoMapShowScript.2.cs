@@ -77,7 +77,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 		m_gridObjs = new GameObject[m_width, m_height];
 		m_gridInfos = new GridInfoScript[m_width, m_height];
 		m_layerTestArray = new int[m_layerCount, m_width, m_height];
-		m_layerServerid = new string[m_layerCount, m_width, m_width];
+		m_layerServerid = new string[m_layerCount, m_width, m_height];
 
 		for(int l=0;l<m_layerCount;l++){
 			for (int j = 0; j < m_height; ++j)
