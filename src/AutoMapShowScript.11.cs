@@ -425,6 +425,10 @@ public partial class AutoMapShowScript : MonoBehaviour
                     {
                         for (int m = i - component.m_holdLeft; m <= i + component.m_holdRight; m++)
                         {
+                            if (m < 0 || m >= m_width || k < 0 || k >= m_height)
+                            {
+                                continue;
+                            }
                             GameObject targetObj = m_gridObjs[m, k];
                             Destroy(targetObj.GetComponent<GridInfoScript>());
                             GridInfoScript infoScript = targetObj.AddComponent<GridInfoScript>();

@@ -1009,13 +1009,17 @@ public partial class AutoMapShowScript : MonoBehaviour
 
                         // Every cell in the hold rectangle around c_x, c_y gets a fresh
                         // GridInfoScript pointing back at this object's cell and is marked with
-                        // use 5. The rectangle must lie inside m_gridObjs, or indexing throws.
+                        // use 5. Cells outside the map are skipped.
                         if (script.m_holdTop > 0 || script.m_holdRight > 0 || script.m_holdLeft > 0 || script.m_holdBottom > 0)
                         {
                             for (int y0 = c_y - script.m_holdBottom; y0 <= c_y + script.m_holdTop; ++y0)
                             {
                                 for (int x0 = c_x - script.m_holdLeft; x0 <= c_x + script.m_holdRight; ++x0)
                                 {
+                                    if (x0 < 0 || x0 >= m_width || y0 < 0 || y0 >= m_height)
+                                    {
+                                        continue;
+                                    }
                                     GameObject tmp_obj = m_gridObjs[x0, y0];
                                     // Destroy is deferred, so the old GridInfoScript still exists
                                     // until the end of the frame. The new component is stored in

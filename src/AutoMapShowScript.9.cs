@@ -438,6 +438,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
                 {
                     for (int j = tiled_x - itemInfo.m_holdLeft; j <= tiled_x + itemInfo.m_holdRight; ++j)
                     {
+                        if (j < 0 || j >= m_width || i < 0 || i >= m_height)
+                        {
+                            continue;
+                        }
                         this.clearThisTiledAtLayer(drawLayer, j, i
                             , 0
                             );
@@ -703,6 +707,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
                         {
                             for (int j = tiled_x - itemInfoHead.m_holdLeft; j <= tiled_x + itemInfoHead.m_holdRight; ++j)
                             {
+                                if (j < 0 || j >= m_width || i < 0 || i >= m_height)
+                                {
+                                    continue;
+                                }
                                 GameObject meGridObj = (m_gridObjs[j, i]);
                                 // Each footprint cell gets a fresh GridInfoScript that is cleared
                                 // and then destroyed as well. The cell ends with no grid info and
