@@ -231,13 +231,12 @@ public partial class AutoMapShowScript : MonoBehaviour
 			h = 60;
 		}
 		cameraMainScript.m_frameMax = gameObject.transform.position + new Vector3 (w, h, 0);
-		// These arrays are sized [layer, width, width]: the last dimension uses m_width, not
-		// m_height. Any y index at or above m_width is out of range here, even when it is below
-		// m_height.
-		m_layerObjs = new GameObject[m_layerCount, m_width, m_width];
-		m_layerInfos = new DrawableItemScript[m_layerCount, m_width, m_width];
-		m_layerConfig = new Dictionary<string, string>[m_layerCount, m_width, m_width];
-		m_layerServerid = new string[m_layerCount, m_width, m_width];
+		// These arrays are sized [layer, width, height], so any y index below m_height is in
+		// range here.
+		m_layerObjs = new GameObject[m_layerCount, m_width, m_height];
+		m_layerInfos = new DrawableItemScript[m_layerCount, m_width, m_height];
+		m_layerConfig = new Dictionary<string, string>[m_layerCount, m_width, m_height];
+		m_layerServerid = new string[m_layerCount, m_width, m_height];
 
 		if (null != s) {
 			SceneLoadConfigScript ssc = s;
@@ -660,8 +659,8 @@ public partial class AutoMapShowScript : MonoBehaviour
     /// <summary>
     /// The check returns false if any cell in the item's footprint, from holdLeft to holdRight and
     /// from holdBottom to holdTop around (c_x, c_y), already holds a resource index of 0 or more on
-    /// the item's absolute layer. A cell value of -1 means empty. There is no bounds check, so
-    /// footprints near the edge must stay inside the arrays.
+    /// the item's absolute layer. A cell value of -1 means empty. A footprint cell outside the
+    /// map also makes it return false.
     /// </summary>
     public bool isCanPutItem(int c_x, int c_y, string c_lid)
     {
@@ -673,6 +672,10 @@ public partial class AutoMapShowScript : MonoBehaviour
             {
                 for (int x = c_x - dis.m_holdLeft; x <= c_x + dis.m_holdRight; x++)
                 {
+                    if (x < 0 || x >= m_width || y < 0 || y >= m_height)
+                    {
+                        return false;
+                    }
                     if (m_layerArray[dis.m_layer + m_mainLayer, x, y] >= 0)
                     {
                         return false;
