@@ -677,7 +677,7 @@ public class GDataClassScript : MonoBehaviour
                     }
                 }
 
-                if (float.Parse(rver) > 1) {
+                if (float.Parse(rver) > m_ver1) {
                     m_getVerTag = -1;
                 } else if (status != "run") {
                     m_getVerTag = -2;
@@ -2296,9 +2296,9 @@ public class GDataClassScript : MonoBehaviour
             if (sceneLid == c_lid) {
                 string tmpS = string.Empty;
                 obj.TryGetValue("durability",out tmpS);
-                long durability = 0;
+                float durability = 0;
                 if (tmpS != null && tmpS.Length > 0) {
-                    durability = long.Parse(tmpS);
+                    durability = float.Parse(tmpS);
                 }
                 if (durability > c_value) {
                     durability -= c_value;
@@ -2482,7 +2482,7 @@ public class GDataClassScript : MonoBehaviour
         for (int j = 0; j < list.Count; j ++) {
             System.Collections.Generic.Dictionary<string, string> obj = list[j];
             
-            addItem(obj["itemid"],obj["itemcategory"],obj["itemtype"],obj["type"],long.Parse(obj["count"]));
+            addItem(obj["itemid"],obj["itemcategory"],obj["itemtype"],obj["type"],long.Parse(obj["count"]),false);
         }
     }
 
@@ -2519,13 +2519,13 @@ public class GDataClassScript : MonoBehaviour
 
                         string itemCategory = string.Empty;
                         item.TryGetValue<string>("itemCategory",out itemCategory);
-                        if (itemCategory != null) {
+                        if (itemCategory == null) {
                             itemCategory = "other";
                         }
                         dict.Add("itemcategory",itemCategory);
 
                         item.TryGetValue<string>("itemType",out itemCategory);
-                        if (itemCategory != null) {
+                        if (itemCategory == null) {
                             if (nameS.Length > 3 && nameS.Substring(0,3) == "map") {
                                 itemCategory = "sys";
                             }
@@ -2906,7 +2906,7 @@ public class GDataClassScript : MonoBehaviour
                 gameItem["itemid"] = itemid;
                 gameItem["itemCategory"] = itemcategory;
                 gameItem["itemType"] = itemtype;
-                gameItem["type"] = itemtype;
+                gameItem["type"] = type;
                 gameItem["count"] = long.Parse(itemcount);
                                 
                 LeanCloud.AVACL acl = new LeanCloud.AVACL();
@@ -3153,8 +3153,8 @@ public class GDataClassScript : MonoBehaviour
         if (m_coinsBagsCount > 0) {
             GameObject objText = GameObject.Find("BagsCountText");
             if (objText) {
-                m_infoGems = objText.GetComponent<Text>();
-                m_infoGems.text = "+" + m_coinsBagsCount.ToString();
+                Text bagsText = objText.GetComponent<Text>();
+                bagsText.text = "+" + m_coinsBagsCount.ToString();
             }
         }
 
