@@ -129,11 +129,14 @@ public class GetRewardScript : MonoBehaviour
 			else
 			{
 				RewardCommonScript rd = m_resManager.getRewardInfo(rewardId);
-				rewardinfo.m_category = rd.m_category;
-				rewardinfo.m_type = rd.m_type;
-				rewardinfo.m_t = rd.m_t;
-				rewardinfo.m_level = rd.m_level;
-				rewardinfo.m_name = rd.m_name;
+				if(rd)
+				{
+					rewardinfo.m_category = rd.m_category;
+					rewardinfo.m_type = rd.m_type;
+					rewardinfo.m_t = rd.m_t;
+					rewardinfo.m_level = rd.m_level;
+					rewardinfo.m_name = rd.m_name;
+				}
 			}
 
 			if(rewardBaseObj)
@@ -214,6 +217,9 @@ public class GetRewardScript : MonoBehaviour
 			DrawableItemScript diScript = gameObject.GetComponent<DrawableItemScript>();
 			if (diScript) {
 				GameObject newObj = m_resManager.makeObjectByLid (rewardId);
+				if (newObj == null) {
+					return;
+				}
 				// Grid cell times tile size. For example, m_atX 3 with a tile width of 0.5 gives x
 				// 1.5. z 14 is fixed.
 				newObj.transform.position = new Vector3 (diScript.m_atX * sc.m_tiledWdith, diScript.m_atY * sc.m_tiledHeight, 14.0f);
@@ -451,7 +457,7 @@ public class GetRewardScript : MonoBehaviour
 		}
 		else if (rewardId != null && rewardId.Length > 0 && rewardId != "autoEquip" && rewardId != "b_reward") {
 			putReward(rewardId);
-			if(photonView) photonView.RPC("putReward", PhotonTargets.All, rewardId);
+			if(photonView) photonView.RPC("putReward", PhotonTargets.Others, rewardId);
 		} else if (rewardId == "autoEquip") {
 			DrawableItemScript diInfo = m_itemInfo;
 			if(diInfo == null)
@@ -595,7 +601,7 @@ public class GetRewardScript : MonoBehaviour
 			string jsonString = m_itemInfo.m_resManager.getResJsonByLid(lidi, out bgName, out bgData);
 			m_itemInfo.m_resManager.saveAResByLid(lidi, jsonString, bgName, bgData);
 			if(photonView)
-				photonView.RPC("putAndSaveItemByLidRPC", PhotonTargets.All, lidi, transform.position.x, transform.position.y, transform.position.z, 5.0f, jsonString, bgName, bgData);
+				photonView.RPC("putAndSaveItemByLidRPC", PhotonTargets.Others, lidi, transform.position.x, transform.position.y, transform.position.z, 5.0f, jsonString, bgName, bgData);
 			// Shows the new item here under its fresh lid.
 			putRewardByLid(lidi);
 		}

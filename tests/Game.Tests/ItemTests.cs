@@ -174,6 +174,7 @@ public class ItemTests : MapEditing
         Play();
         MissionScript.addMisson("get", "Find bread", "Find bread", "getBread", "lgr19x0", 2, "gems", 5);
         GameObject box = new GameObject("Box");
+        box.AddComponent<PhotonView>();   // as the enemies' prefabs carry, whose drops are not made twice
         GetRewardScript drop = box.AddComponent<GetRewardScript>();
         drop.m_rewardLid = "lgr19x0";
         drop.m_rewardRate = 1;
