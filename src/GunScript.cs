@@ -717,8 +717,9 @@ public class GunScript : MonoBehaviour
             // origin at 10000 units along the angle, not pos plus that offset.
             RaycastHit2D[] hits = Physics2D.LinecastAll(new Vector2(pos.x, pos.y), GDataClassScript.Instance.getLinePosByAngle(10000f, angle.z), mask);
             // With no solid hit the beam is 40 units long and the impact effect spawns at the
-            // world origin, since hitPoint stays zero.
+            // beam end.
             float len = 40f;
+            hitPoint = new Vector2(pos.x, pos.y) + GDataClassScript.Instance.getLinePosByAngle(len, angle.z);
             foreach (RaycastHit2D hit in hits)
             {
                 if (hit && !hit.collider.isTrigger && hit.collider.gameObject != gameObject)
