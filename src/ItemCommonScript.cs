@@ -510,7 +510,7 @@ public class ItemCommonScript : MonoBehaviour {
 			if(aTemp > 0)
             {
 				if(GDataClassScript.Instance.m_userPhotonServer)
-					GetComponent<PhotonView>().RPC("runCommand",PhotonTargets.All,"atn" , aTemp.ToString("f1"));
+					GetComponent<PhotonView>().RPC("runCommand",PhotonTargets.Others,"atn" , aTemp.ToString("f1"));
 				if(GDataClassScript.Instance.m_showEffectTag)
 					GDataClassScript.Instance.showTextToObj(gameObject , "-" + aTemp.ToString("f1") ,  new Color(1,0.3f,0.3f), m_size.y , aGoOn1 , aShowHurt , aTimer); 
             }else{
@@ -532,7 +532,7 @@ public class ItemCommonScript : MonoBehaviour {
 			if(aTemp > 0)
             {
 				if(GDataClassScript.Instance.m_userPhotonServer)
-					GetComponent<PhotonView>().RPC("runCommand",PhotonTargets.All,"matt" , aTemp.ToString("f1"));
+					GetComponent<PhotonView>().RPC("runCommand",PhotonTargets.Others,"matt" , aTemp.ToString("f1"));
 				if(GDataClassScript.Instance.m_showEffectTag)
 					GDataClassScript.Instance.showTextToObj(gameObject , "-" + aTemp.ToString("f1") ,  new Color(0.5f,0.5f,0.5f), m_size.y, aGoOn1 , aShowHurt , aTimer); 
             }else{
@@ -555,7 +555,7 @@ public class ItemCommonScript : MonoBehaviour {
             if (aTemp > 0)
             {
 				if(GDataClassScript.Instance.m_userPhotonServer)
-					GetComponent<PhotonView>().RPC("runCommand",PhotonTargets.All,"fatt" , aTemp.ToString("f1"));
+					GetComponent<PhotonView>().RPC("runCommand",PhotonTargets.Others,"fatt" , aTemp.ToString("f1"));
 				if(GDataClassScript.Instance.m_showEffectTag)
 					GDataClassScript.Instance.showTextToObj(gameObject , "-" + aTemp.ToString("f1") ,  new  Color(1,0.7f,0), m_size.y, aGoOn1 , aShowHurt , aTimer); 
             }else{
@@ -990,7 +990,7 @@ public class ItemCommonScript : MonoBehaviour {
 		PhotonView aPV = GetComponent<PhotonView>();
 		if(aPV)
 		{
-			aPV.RPC("deleteThis",PhotonTargets.All);
+			aPV.RPC("deleteThis",PhotonTargets.Others);
 		}
         deleteThis();
 	}
@@ -999,7 +999,7 @@ public class ItemCommonScript : MonoBehaviour {
         PhotonView aPV = GetComponent<PhotonView>();
         if (aPV)
         {
-            aPV.RPC("destroyThis", PhotonTargets.All);
+            aPV.RPC("destroyThis", PhotonTargets.Others);
         }
         destroyThis();
     }
