@@ -48,7 +48,10 @@ public class LevelSelectScript : MonoBehaviour
         }
 
         // Keeps the scene config alive into the next scene so it can read the command.
-        GameObject.DontDestroyOnLoad(tobjSceneInfo);
+        if (tobjSceneInfo)
+        {
+            GameObject.DontDestroyOnLoad(tobjSceneInfo);
+        }
         // Restores normal time in case the menu paused the game.
         Time.timeScale = 1.0f;
         // At depth 0 the player's return position is saved from this object's position, truncated
