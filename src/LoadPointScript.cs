@@ -86,7 +86,10 @@ public class LoadPointScript : MonoBehaviour
                 tSlc.m_command = "gameMode";
             }
 
-            GameObject.DontDestroyOnLoad(tobjSceneInfo);
+            if (tobjSceneInfo)
+            {
+                GameObject.DontDestroyOnLoad(tobjSceneInfo);
+            }
             Time.timeScale = 1.0f;
             GameObject.Find("UIMask").GetComponent<RectTransform>().sizeDelta = new Vector2(1000, 1000);
             GameObject.Find("UIMask").GetComponent<RectTransform>().position = new Vector3(0, 0, 1);

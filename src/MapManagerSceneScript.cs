@@ -232,7 +232,7 @@ public class MapManagerSceneScript : MonoBehaviour
             sl.m_command = "editMode";
         }
 
-        GameObject.DontDestroyOnLoad(sc);
+        if (sc) GameObject.DontDestroyOnLoad(sc);
 
         Time.timeScale = 1;
 

@@ -521,7 +521,7 @@ public class PlayerScript : ItemCommonScript
                 }
                 // The scene info object is kept across the scene load because the next scene reads
                 // m_command and m_mapName from it.
-                GameObject.DontDestroyOnLoad(sceneInfoData);
+                if (sceneInfoData) GameObject.DontDestroyOnLoad(sceneInfoData);
                 Time.timeScale = 1.0f;
                 GDataClassScript.Instance.m_sceneDetph = 0;
                 //save to safe pos
@@ -560,7 +560,7 @@ public class PlayerScript : ItemCommonScript
                         }
                     }
                 }
-                GameObject.DontDestroyOnLoad(sceneInfoData);
+                if (sceneInfoData) GameObject.DontDestroyOnLoad(sceneInfoData);
                 Time.timeScale = 1.0f;
                 if (m_curReward.m_type == "cave")
                 {
@@ -634,7 +634,7 @@ public class PlayerScript : ItemCommonScript
                     configInfo.m_command = "gameMode";
                     configInfo.m_mapName = "autoMap";
                 }
-                GameObject.DontDestroyOnLoad(sceneInfoData);
+                if (sceneInfoData) GameObject.DontDestroyOnLoad(sceneInfoData);
                 Time.timeScale = 1.0f;
                 GDataClassScript.Instance.m_sceneDetph++;
                 ShowTextDlgScript showTextDlg = m_curReward.GetComponent<ShowTextDlgScript>();

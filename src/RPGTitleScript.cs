@@ -77,7 +77,7 @@ public class RPGTitleScript : MonoBehaviour
 			SceneLoadConfigScript temScript = temBasic.GetComponent<SceneLoadConfigScript>();
 			temScript.m_command = "gameMode";
 		}
-		GameObject.DontDestroyOnLoad(temBasic);
+		if (temBasic) GameObject.DontDestroyOnLoad(temBasic);
 		Application.LoadLevel("maptest");
 	}
 

@@ -63,7 +63,7 @@ public class ScenePosManagerScript : MonoBehaviour
 			}
 			// Keeping the SceneInfo object alive across LoadLevel lets the next scene read the
 			// command set here.
-			DontDestroyOnLoad(l_sceneInfo);
+			if(l_sceneInfo != null) DontDestroyOnLoad(l_sceneInfo);
 			Time.timeScale = 1f;
 			GDataClassScript.Instance.m_sceneDetph = 0;
 			Application.LoadLevel("maptest");
@@ -113,7 +113,7 @@ public class ScenePosManagerScript : MonoBehaviour
 				l_sceneLoadCfg.m_command = "gameMode";
 				l_sceneLoadCfg.m_mapName = "autoMap";
 			}
-			DontDestroyOnLoad(l_sceneInfo);
+			if(l_sceneInfo != null) DontDestroyOnLoad(l_sceneInfo);
 			Time.timeScale = 1f;
 			GDataClassScript.Instance.m_sceneDetph = 0;
 			Application.LoadLevel("maptest");
@@ -135,7 +135,7 @@ public class ScenePosManagerScript : MonoBehaviour
 				l_sceneLoadCfg.m_command = "photonGameMode";
 				l_sceneLoadCfg.m_mapName = "oldMap";
 			}
-			DontDestroyOnLoad(l_sceneInfo);
+			if(l_sceneInfo != null) DontDestroyOnLoad(l_sceneInfo);
 			// The flag is set before leaving the room so the room-left handling knows this was a
 			// deliberate switch.
 			GetComponent<PunTestClassScript>().m_leave = 1;
