@@ -62,10 +62,9 @@ public class MapInfoOptionsScript: MonoBehaviour
 
                     this.m_themeList.options.Add(acopt);
 
-                    // Options are compared by "caption", while ClickDropdown and onSave write
-                    // "name" back, so a theme is only preselected when its caption equals the
-                    // stored theme.
-                    if (acopt.text == m_map.m_mapTheme)
+                    // Options are matched by "name", the same key that ClickDropdown and onSave
+                    // write back, so the stored theme is preselected.
+                    if (item["name"].ToString() == m_map.m_mapTheme)
                     {
                         this.m_themeList.value = i;
                     }

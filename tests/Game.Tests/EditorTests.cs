@@ -23,6 +23,18 @@ public class EditorTests : MapEditing
         Assert.True(Cell("player").y > 0);
     }
 
+    [Fact]
+    public void NewMapOptionsKeepTheMapsThemeWhenTheServersListCaptionsItOtherwise()
+    {
+        LeanCloud.AVObject themes = new LeanCloud.AVObject("AppInfo");
+        themes["key"] = "newThemes";
+        themes["value"] = "{\"themes\": [{\"name\": \"Game\",\"caption\": \"Game\",\"mode\": 1,\"indoor\": false},{\"name\": \"Blue\",\"caption\": \"Blue Game\",\"mode\": 0,\"indoor\": true}]}";
+        themes.SaveAsync().Wait();
+
+        Assert.Contains("CoinsText: 1", OpenNewMap());
+        Assert.Equal("Blue", Map.m_mapTheme);
+    }
+
     [Theory]
     [InlineData("9", "20")]
     [InlineData("40", "7")]
