@@ -212,6 +212,8 @@ public class MoveItemScript : MonoBehaviour
                         {
                             m_waitTimer = m_waitTime;
                         }
+
+                        break;
                     }
                 }
 
