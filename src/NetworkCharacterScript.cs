@@ -11,6 +11,7 @@ public class NetworkCharacterScript : Photon.MonoBehaviour, IPhotonPeerListener
 {
     private Vector3 correctPlayerPos;
     private Quaternion correctPlayerRot;
+    private bool hasReceivedState;
 
     public PhotonView photonView;
 
@@ -22,7 +23,7 @@ public class NetworkCharacterScript : Photon.MonoBehaviour, IPhotonPeerListener
         }
 
         // Only remote copies are moved here; the owner's transform is left under local control.
-        if (this.photonView != null && !this.photonView.isMine)
+        if (this.photonView != null && !this.photonView.isMine && this.hasReceivedState)
         {
             float distance = Vector3.Distance(this.transform.position, correctPlayerPos);
             // Within 0.1 units the copy snaps to the target; otherwise it moves about 10 times
@@ -126,6 +127,7 @@ public class NetworkCharacterScript : Photon.MonoBehaviour, IPhotonPeerListener
         {
             this.correctPlayerPos = (Vector3)stream.ReceiveNext();
             this.correctPlayerRot = (Quaternion)stream.ReceiveNext();
+            this.hasReceivedState = true;
             this.transform.localScale = (Vector3)stream.ReceiveNext();
 
             this.GetComponent< DrawableItemScript>().m_aniStatus = (int)stream.ReceiveNext();
