@@ -26,8 +26,8 @@ public class ObjMoveToScript : MonoBehaviour {
 				Vector2 t_pos = GDataClassScript.Instance.getLinePosByAngle(m_speed, t_angle);
 				this.gameObject.transform.position += new Vector3(t_pos.x, t_pos.y, 0);
 			}else{
-				// Speed 0 halves the gap each frame. Assigning a Vector2 sets z to 0.
-				this.gameObject.transform.position = Vector2.Lerp(t_curPos, m_dest, 0.5f);
+				// Speed 0 halves the gap each frame, z included.
+				this.gameObject.transform.position = Vector3.Lerp(t_curPos, m_dest, 0.5f);
 			}
 		}else{
 			// On arrival, either the whole object goes or just this mover, leaving the object in
