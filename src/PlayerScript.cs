@@ -2713,7 +2713,7 @@ public class PlayerScript : ItemCommonScript
                 float useAtk = Mathf.Pow(1.05f , (float)m_atkPoints) * 10 * 0.5f;
 
                 m_hpMax += m_hpMax * (objRewardInfo.m_hpR / divideValue);
-                m_mpMax += m_hpMax * (objRewardInfo.m_hpR / divideValue);
+                m_mpMax += m_mpMax * (objRewardInfo.m_mpR / divideValue);
                 m_atk += useAtk * (objRewardInfo.m_atkR / divideValue);
                 m_int += m_int * (objRewardInfo.m_intR / divideValue);
                 m_res += m_res * (objRewardInfo.m_resR / divideValue);
