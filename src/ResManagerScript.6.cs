@@ -277,6 +277,11 @@ public partial class ResManagerScript : MonoBehaviour
 		// kept in it.
 		JsonData c = JsonMapper.ToObject(infor);
 		
+		if(c == null)
+		{
+			c = new JsonData();
+		}
+		
 		if(infor.Length > 0)
 		{
 			if(c.Contains("texType") && c["texType"] != null)
@@ -414,9 +419,15 @@ public partial class ResManagerScript : MonoBehaviour
 				{	
 					item = x;
 					//保存到本地
-					saveARes(item);
-					
-					hasData = 1;
+					try
+					{
+						saveARes(item);
+						hasData = 1;
+					}
+					catch(Exception e)
+					{
+						Debug.Log("save res failed: " + e.Message);
+					}
 				}
 			}
 			
@@ -532,6 +543,10 @@ public partial class ResManagerScript : MonoBehaviour
 			}
 			
 			JsonData c = JsonMapper.ToObject(info);
+			if(c == null)
+			{
+				c = new JsonData();
+			}
 			string color = string.Empty;
 			if(c.Contains("color"))
 			{
@@ -711,6 +726,10 @@ public partial class ResManagerScript : MonoBehaviour
 				}
 				
 				JsonData c = JsonMapper.ToObject(info);
+				if(c == null)
+				{
+					c = new JsonData();
+				}
 				string color = string.Empty;
 				if(c.Contains("color"))
 				{
