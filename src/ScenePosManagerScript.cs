@@ -149,7 +149,16 @@ public class ScenePosManagerScript : MonoBehaviour
 			JsonData g = m_list[i];
 			if((bool)g["sel"])
 			{
-				System.IO.File.Move(g["fullpath"].ToString(),g["fullpath"].ToString() + ".bak");
+				string l_full = g["fullpath"].ToString();
+				if(l_full.Length == 0)
+				{
+					l_full = Application.persistentDataPath + "/" + g["name"] + "SX" + g["sx"].ToString() + "SY" + g["sy"].ToString() + "EX" + g["ex"] + "EY" + g["ey"] + "END.xml";
+				}
+				if(System.IO.File.Exists(l_full + ".bak"))
+				{
+					System.IO.File.Delete(l_full + ".bak");
+				}
+				System.IO.File.Move(l_full,l_full + ".bak");
 				m_list.Remove(g);
 				relist();
 			}
