@@ -43,8 +43,10 @@ public class SearchSceneScript : MonoBehaviour {
 		// The continuation may run off the main thread, so it only fills m_list and raises
 		// m_loaded; Update does the Unity object work.
 		query.FindAsync ().ContinueWith (t => {
-			// On failure m_loaded stays false, so the wait icon stays and no rows appear.
+			// On failure the error is logged and m_loaded is raised, so the wait icon is removed.
 			if (t.IsFaulted) {
+				Debug.LogError(t.Exception);
+				m_loaded = true;
 			} else {
 				foreach (AVObject variable in t.Result) {
 					Debug.Log("chart loaded");
