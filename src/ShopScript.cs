@@ -254,6 +254,7 @@ public class ShopScript : MonoBehaviour, IStoreListener {
 			string itemLid = string.Empty;
 			it.TryGetValue ("itemid", out itemLid);
 			if (itemLid == c_lid) {
+				conItem = it;
 				break;
 			}
 		}
