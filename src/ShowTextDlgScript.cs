@@ -113,6 +113,7 @@ public class ShowTextDlgScript : MonoBehaviour {
     /// </summary>
     public void showText(string c_text) 
 	{ 
+		closeDlg(); 
 		GameObject dlg = (GameObject)Resources.Load("UITextDlg"); 
 		if (dlg) {
 			dlg = GameObject.Instantiate(dlg) as GameObject; 
