@@ -287,7 +287,9 @@ public class TiledMapDraw : MonoBehaviour {
 	/// </summary>
 	private void autoMake(int c_x, int c_y) {
 		if (getTiledID(c_x,c_y) == 0) {
-			clearTiled(c_x,c_y);
+			if (c_x >= 0 && c_y >= 0 && c_x < mapWidth && c_y < mapHeight) {
+				clearTiled(c_x,c_y);
+			}
 			return;
 		}
 		// Objects not tagged "tiled" (for example "tiledGround") are never swapped out.
