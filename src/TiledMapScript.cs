@@ -75,17 +75,14 @@ public class TiledMapScript : MonoBehaviour {
 
 			// A wall is opened only if the cells on its two sides are not yet connected, which
 			// avoids loops.
-			if (tagArray[x,y] == 0) {
+			if (tagArray[x,y] == 0 && (x + y) % 2 == 1) {
+				// The wall's two cells lie across x when x is even, across y when x is odd.
+				int ax = (x % 2 == 0) ? 1 : 0;
+				int ay = 1 - ax;
 				testClear();
-				if (testTiled(x-1,y,x+1,y) == 0) {
+				if (testTiled(x-ax,y-ay,x+ax,y+ay) == 0) {
 					tagArray[x,y] = 1;
 				}
-				else {
-					testClear();
-					if (testTiled(x,y-1,x,y+1) == 0) {
-						tagArray[x,y] = 1;
-					}
-				}				
 			}
 			testClear();
 		}
