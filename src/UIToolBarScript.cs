@@ -231,11 +231,14 @@ public class UIToolBarScript : MonoBehaviour {
 						return;
 					}
 				}
+				Vector2 pos = map.getPlayerTiledPos();
+				if (pos.x<0 || pos.y<0) {
+					return;
+				}
 				for (int i=0;i<json.Count;i++) {
 					JsonData d = json[i];
 					GDataClassScript.Instance.removeItem(d["item"].ToString(),(int)d["count"],true);
 				}
-				Vector2 pos = map.getPlayerTiledPos();
 				// Once the resources are spent, a valid tile position places the item and returns,
 				// so the drawing itself is not used up.
 				if (pos.x>=0 && pos.y >=0) {
