@@ -214,6 +214,7 @@ public class VehicleScript : ItemCommonScript
 		hideNote();
 		
 		// The vehicle takes the Player tag and layer while ridden. moveToStartPos restores them.
+		CancelInvoke("moveToStartPos");
 		gameObject.tag = "Player";
 		gameObject.layer = LayerMask.NameToLayer("player");
 		l_playerInfo.jumping = 0;

@@ -401,6 +401,10 @@ namespace UnityEngine
         {
             s_invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + time, repeat = repeat });
         }
+        internal static void CancelInvoke(MonoBehaviour owner, string method)
+        {
+            s_invokes.RemoveAll(i => i.owner == owner && i.method == method);
+        }
         static void RunInvokes()
         {
             foreach (InvokeEntry i in s_invokes.ToArray())

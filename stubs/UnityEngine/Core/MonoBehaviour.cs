@@ -27,6 +27,7 @@ namespace UnityEngine
         }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1); }
+        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
     }
 
     public sealed class Coroutine
