@@ -50,7 +50,7 @@ public class moveToObjScript : MonoBehaviour
 			else
 			{
 				// With zero speed it covers half the remaining distance each frame.
-				gameObject.transform.position = Vector2.Lerp(l_pos, new Vector2(m_dest.transform.position.x, m_dest.transform.position.y), 0.5f);
+				gameObject.transform.position = Vector3.Lerp(l_pos, new Vector3(m_dest.transform.position.x, m_dest.transform.position.y, l_pos.z), 0.5f);
 			}
 		}
 		else
