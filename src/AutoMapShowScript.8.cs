@@ -15,11 +15,11 @@ public partial class AutoMapShowScript : MonoBehaviour
 			m_wait--;
 			return;
 		}
-		if ((bool)m_curMoveObj)
+		if (m_curMoveObj)
 		{
 			// A held touch also counts here, not just a mouse release. The tap is ignored when it
 			// lands on the game-mode UI, so that pressing a button does not also place the item.
-			if ((Input.GetMouseButtonUp(0) || Input.touchCount > 0) && (bool)m_gameMode1UI && !CheckGuiRaycastObjects(m_gameMode1UI))
+			if ((Input.GetMouseButtonUp(0) || Input.touchCount > 0) && m_gameMode1UI && !CheckGuiRaycastObjects(m_gameMode1UI))
 			{
 				Vector2 position = new Vector2();
 				position = Input.mousePosition;
@@ -39,9 +39,9 @@ public partial class AutoMapShowScript : MonoBehaviour
 				int x = (int)(GDataClassScript.Instance.screenXtoGame(position.x) / m_tiledWdith);
 				int y = (int)(GDataClassScript.Instance.screenYtoGame(position.y) / m_tiledHeight);
 				Vector2 playerTiledPos = getPlayerTiledPos();
-				if ((bool)m_curMoveObj)
+				if (m_curMoveObj)
 				{
-					DrawableItemScript component = m_curMoveObj.GetComponent<DrawableItemScript>();
+					DrawableItemScript movingItem = m_curMoveObj.GetComponent<DrawableItemScript>();
 					// Only the eight tiles around the player are accepted. The player's own tile
 					// is skipped, so an item can never be dropped onto the player.
 					for (int i = (int)playerTiledPos.x - 1; i <= (int)playerTiledPos.x + 1; i++)
@@ -52,15 +52,15 @@ public partial class AutoMapShowScript : MonoBehaviour
 							{
 								continue;
 							}
-							if (i == x && j == y && isCanPutItem(i, j, component.m_lid))
+							if (i == x && j == y && isCanPutItem(i, j, movingItem.m_lid))
 							{
 								// The old cell is cleared first, then the item is put at the new
 								// tile. This makes a move rather than a copy.
-								m_layerArray[component.m_atLayer, component.m_atX, component.m_atY] = -1;
-								updateObj(component.m_atLayer, component.m_atX, component.m_atY, 0);
-								putItemAtUseLid(i, j, component.m_lid, -1, 1);
+								m_layerArray[movingItem.m_atLayer, movingItem.m_atX, movingItem.m_atY] = -1;
+								updateObj(movingItem.m_atLayer, movingItem.m_atX, movingItem.m_atY, 0);
+								putItemAtUseLid(i, j, movingItem.m_lid, -1, 1);
 								m_curMoveObj = null;
-								if ((bool)m_gridRoot)
+								if (m_gridRoot)
 								{
 									Object.Destroy(m_gridRoot);
 								}
@@ -74,7 +74,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 									// player's y, which is not the tapped tile (i, j).
 									// saveMapItemsToServer receives the player-relative
 									// coordinates.
-									saveMapItemsToServer(component.m_layer, (int)(playerTiledPos.x + 1f * (float)m_player.GetComponent<PlayerScript>().faceT), (int)playerTiledPos.y, component.m_resSceneIndex, component.m_lid);
+									saveMapItemsToServer(movingItem.m_layer, (int)(playerTiledPos.x + 1f * m_player.GetComponent<PlayerScript>().faceT), (int)playerTiledPos.y, movingItem.m_resSceneIndex, movingItem.m_lid);
 								}
 								// After a successful placement the frame ends, so the same tap
 								// cannot also drive movement or editing.
@@ -87,7 +87,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 		}
 		// Same tap rules as the move stage. Both the armed flag and a non-empty lid are required
 		// before a skill item is used.
-		if (m_curCommandObjLidT && m_curCommandObjLid != null && m_curCommandObjLid.Length > 0 && (Input.GetMouseButtonUp(0) || Input.touchCount > 0) && (bool)m_gameMode1UI && !CheckGuiRaycastObjects(m_gameMode1UI))
+		if (m_curCommandObjLidT && m_curCommandObjLid != null && m_curCommandObjLid.Length > 0 && (Input.GetMouseButtonUp(0) || Input.touchCount > 0) && m_gameMode1UI && !CheckGuiRaycastObjects(m_gameMode1UI))
 		{
 			Vector2 position2 = new Vector2();
 			position2 = Input.mousePosition;
@@ -114,54 +114,54 @@ public partial class AutoMapShowScript : MonoBehaviour
 					if (k == x2 && l == y2)
 					{
 						GameObject gameObjectByLid = ResManagerScript.getGameObjectByLid(m_curCommandObjLid);
-						if ((bool)gameObjectByLid)
+						if (gameObjectByLid)
 						{
-							RewardCommonScript component2 = gameObjectByLid.GetComponent<RewardCommonScript>();
+							RewardCommonScript skillReward = gameObjectByLid.GetComponent<RewardCommonScript>();
 							// Layers are scanned from the top down, and every occupied layer at
 							// the tile is hit. MP is checked and deducted again for each one.
-							for (int num = m_layerCount - 1; num >= 0; num--)
+							for (int layer = m_layerCount - 1; layer >= 0; layer--)
 							{
 								// Out-of-map neighbours and empty cells are skipped. The bounds
 								// check comes before the array access and keeps it in range.
-								if (k < 0 || k >= m_width || l < 0 || l >= m_height || !(m_layerObjs[num, k, l] != null))
+								if (k < 0 || k >= m_width || l < 0 || l >= m_height || !(m_layerObjs[layer, k, l] != null))
 								{
 									continue;
 								}
-								GameObject gameObject = m_layerObjs[num, k, l];
+								GameObject targetObj = m_layerObjs[layer, k, l];
 								// If MP is short, the command is cancelled and its grid is
 								// removed. Nothing is spent.
-								if (m_player.GetComponent<PlayerScript>().m_mp < component2.m_mp)
+								if (m_player.GetComponent<PlayerScript>().m_mp < skillReward.m_mp)
 								{
 									GDataClassScript.Instance.showNote("技能值不够");
 									m_curCommandObjLid = null;
 									m_curCommandObjLidT = false;
-									if ((bool)m_gridRoot)
+									if (m_gridRoot)
 									{
 										Object.Destroy(m_gridRoot);
 									}
 									return;
 								}
-								m_player.GetComponent<PlayerScript>().m_mp -= component2.m_mp;
+								m_player.GetComponent<PlayerScript>().m_mp -= skillReward.m_mp;
 								m_player.GetComponent<PlayerScript>().updateInfo();
 								GDataClassScript.Instance.updateUI();
-								if ((bool)gameObject)
+								if (targetObj)
 								{
 									gameObjectByLid.SetActive(value: true);
 									// The skill object is centred on the tile. Its z is 0.001 in
 									// front of the target, so it draws above it.
-									gameObjectByLid.transform.position = new Vector3((float)k * m_tiledWdith + m_tiledWdith / 2f, (float)l * m_tiledHeight + m_tiledHeight / 2f, gameObject.transform.position.z - 0.001f);
-									component2.configSize();
-									component2.onUnattack(m_player, 1000f, null, string.Empty);
-									component2.m_playerInfo = m_player.GetComponent<PlayerScript>();
-									BoxScript component3 = gameObject.GetComponent<BoxScript>();
-									if ((bool)component3)
+									gameObjectByLid.transform.position = new Vector3((float)k * m_tiledWdith + m_tiledWdith / 2f, (float)l * m_tiledHeight + m_tiledHeight / 2f, targetObj.transform.position.z - 0.001f);
+									skillReward.configSize();
+									skillReward.onUnattack(m_player, 1000f, null, string.Empty);
+									skillReward.m_playerInfo = m_player.GetComponent<PlayerScript>();
+									BoxScript targetBox = targetObj.GetComponent<BoxScript>();
+									if (targetBox)
 									{
-										component3.onUnattack(gameObjectByLid, 0f, component2, string.Empty);
+										targetBox.onUnattack(gameObjectByLid, 0f, skillReward, string.Empty);
 									}
-									EnemyCommonScript component4 = gameObject.GetComponent<EnemyCommonScript>();
-									if ((bool)component4)
+									EnemyCommonScript targetEnemy = targetObj.GetComponent<EnemyCommonScript>();
+									if (targetEnemy)
 									{
-										component4.onUnattack(gameObjectByLid, 0f, component2, string.Empty);
+										targetEnemy.onUnattack(gameObjectByLid, 0f, skillReward, string.Empty);
 									}
 								}
 								// One unit of the item is used up per layer that was hit.
@@ -169,17 +169,17 @@ public partial class AutoMapShowScript : MonoBehaviour
 								UIToolBarScript uIToolBarScript = null;
 								if (uIToolBarScript == null)
 								{
-									GameObject gameObject2 = GameObject.Find("UIItemMenu");
-									if ((bool)gameObject2)
+									GameObject itemMenuObj = GameObject.Find("UIItemMenu");
+									if (itemMenuObj)
 									{
-										uIToolBarScript = gameObject2.GetComponent<UIToolBarScript>();
+										uIToolBarScript = itemMenuObj.GetComponent<UIToolBarScript>();
 									}
 									// Relist is called even when "UIItemMenu" was not found.
 									uIToolBarScript.Relist(false);
 								}
 								m_curCommandObjLid = null;
 								m_curCommandObjLidT = false;
-								if ((bool)m_gridRoot)
+								if (m_gridRoot)
 								{
 									Object.Destroy(m_gridRoot);
 								}
@@ -210,16 +210,16 @@ public partial class AutoMapShowScript : MonoBehaviour
 					if (m_loadTag == 1)
 					{
 						m_searchCount = 0;
-						string text = m_avobj.Get<string>("loc");
+						string loc = m_avobj.Get<string>("loc");
 						// Depending on "loc", the map archive is either downloaded from m_fileUrl,
 						// or its bytes are read from the object's "data" field and written to the
 						// same temp path.
-						if (text == "lcFile7zip")
+						if (loc == "lcFile7zip")
 						{
 							WWW www = new WWW(m_fileUrl);
 							StartCoroutine(DoLoad(www, Application.temporaryCachePath + "/downloadmap.7zip", true));
 						}
-						if (text == "lc7zip")
+						if (loc == "lc7zip")
 						{
 							byte[] bytes = m_avobj.Get<byte[]>("data");
 							var fileStream = new System.IO.FileStream(Application.temporaryCachePath + "/downloadmap.7zip", System.IO.FileMode.Create);
@@ -254,13 +254,13 @@ public partial class AutoMapShowScript : MonoBehaviour
 					{
 						m_searchCount = 0;
 						Debug.Log("读取完成");
-						string text2 = m_avobj.Get<string>("loc");
-						if (text2 == "lcFile7zip")
+						string loc = m_avobj.Get<string>("loc");
+						if (loc == "lcFile7zip")
 						{
 							WWW www2 = new WWW(m_fileUrl);
 							StartCoroutine(DoLoad(www2, Application.temporaryCachePath + "/downloadmap.7zip", true));
 						}
-						if (text2 == "lc7zip")
+						if (loc == "lc7zip")
 						{
 							byte[] bytes2 = m_avobj.Get<byte[]>("data");
 							var fileStream2 = new System.IO.FileStream(Application.temporaryCachePath + "/downloadmap.7zip", System.IO.FileMode.Create);
@@ -341,7 +341,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 				{
 					// Crossing needs m_canLoadScene at or below zero and a known current map size.
 					// The top edge trigger sits 1 unit below the map height.
-					if ((bool)m_player && m_canLoadScene <= 0 && (m_player.transform.position.x <= 0f || m_player.transform.position.x >= (float)m_width * m_tiledWdith || m_player.transform.position.y <= 0f || m_player.transform.position.y >= (float)m_height * m_tiledHeight - 1f) && GDataClassScript.Instance.m_curMapWidth > 0 && GDataClassScript.Instance.m_curMapHeight > 0)
+					if (m_player && m_canLoadScene <= 0 && (m_player.transform.position.x <= 0f || m_player.transform.position.x >= (float)m_width * m_tiledWdith || m_player.transform.position.y <= 0f || m_player.transform.position.y >= (float)m_height * m_tiledHeight - 1f) && GDataClassScript.Instance.m_curMapWidth > 0 && GDataClassScript.Instance.m_curMapHeight > 0)
 					{
 						GameObject player = m_player;
 						if (player.transform.position.x <= 0f)
@@ -369,198 +369,198 @@ public partial class AutoMapShowScript : MonoBehaviour
 						}
 					}
 				}
-				// Border type 2 loads the neighbouring map as a new scene. text4 holds the command
+				// Border type 2 loads the neighbouring map as a new scene. nextCommand holds the command
 				// the next scene starts with.
 				if (m_borderType == 2)
 				{
-					string text4 = "photonGameMode";
-					if ((bool)m_player && m_canLoadScene <= 0 && (m_player.transform.position.x <= 0f || m_player.transform.position.x >= (float)m_width * m_tiledWdith || m_player.transform.position.y <= 0f || m_player.transform.position.y >= (float)m_height * m_tiledHeight - 1f) && GDataClassScript.Instance.m_curMapWidth > 0 && GDataClassScript.Instance.m_curMapHeight > 0)
+					string nextCommand = "photonGameMode";
+					if (m_player && m_canLoadScene <= 0 && (m_player.transform.position.x <= 0f || m_player.transform.position.x >= (float)m_width * m_tiledWdith || m_player.transform.position.y <= 0f || m_player.transform.position.y >= (float)m_height * m_tiledHeight - 1f) && GDataClassScript.Instance.m_curMapWidth > 0 && GDataClassScript.Instance.m_curMapHeight > 0)
 					{
 						GameObject player2 = m_player;
-						GameObject gameObject2 = null;
+						GameObject nextPlayer = null;
 						if (player2.transform.position.x <= 0f)
 						{
 							int mapStartY = GDataClassScript.Instance.m_mapStartY;
 							// The scene row inside a multi-scene map is the player's tile y
 							// divided by the scene height in tiles. It is used to find which
 							// neighbour file to look up.
-							int num = getTiledYByY((player2.transform.position - base.gameObject.transform.position).y) / GDataClassScript.Instance.m_sceneDefH;
-							LitJson.JsonData jsonData = GDataClassScript.Instance.mapGetFileUsePos(GDataClassScript.Instance.m_mapStartX - 1, GDataClassScript.Instance.m_mapStartY + num);
+							int sceneRow = getTiledYByY((player2.transform.position - base.gameObject.transform.position).y) / GDataClassScript.Instance.m_sceneDefH;
+							LitJson.JsonData neighbourMap = GDataClassScript.Instance.mapGetFileUsePos(GDataClassScript.Instance.m_mapStartX - 1, GDataClassScript.Instance.m_mapStartY + sceneRow);
 							// With no neighbour map on that side, the player stays put and the
 							// rest of the frame is skipped.
-							if (jsonData == null)
+							if (neighbourMap == null)
 							{
 								Debug.Log("dont find map");
 								return;
 							}
 							// A "max" above 1 selects the Photon multiplayer mode. Otherwise the
 							// single-player game mode is used.
-							if (((System.Collections.IDictionary)jsonData).Contains("max") && (int)jsonData["max"] > 1)
+							if (((System.Collections.IDictionary)neighbourMap).Contains("max") && (int)neighbourMap["max"] > 1)
 							{
-								text4 = "photonGameMode";
+								nextCommand = "photonGameMode";
 							}
 							else
 							{
-								text4 = "gameMode";
+								nextCommand = "gameMode";
 								Debug.Log("find map");
 							}
-							gameObject2 = setPlayerToNextScene(0);
-							if ((bool)gameObject2)
+							nextPlayer = setPlayerToNextScene(0);
+							if (nextPlayer)
 							{
-								PlayerScript component = gameObject2.GetComponent<PlayerScript>();
-								component.m_lastSceneFrame = "l";
+								PlayerScript nextPlayerInfo = nextPlayer.GetComponent<PlayerScript>();
+								nextPlayerInfo.m_lastSceneFrame = "l";
 								// If setPlayerToNextScene changed m_mapStartY, the player's
 								// carried position is shifted by whole scene heights. This keeps
 								// the player at the same world row.
-								int num2 = mapStartY - GDataClassScript.Instance.m_mapStartY;
-								gameObject2.transform.position += new Vector3(0f, (float)m_tiledHeight * (float)GDataClassScript.Instance.m_sceneDefH, 0f) * num2;
+								int sceneShift = mapStartY - GDataClassScript.Instance.m_mapStartY;
+								nextPlayer.transform.position += new Vector3(0f, m_tiledHeight * (float)GDataClassScript.Instance.m_sceneDefH, 0f) * sceneShift;
 							}
 						}
 						else if (player2.transform.position.x >= (float)m_width * m_tiledWdith)
 						{
 							int mapStartY2 = GDataClassScript.Instance.m_mapStartY;
-							int num3 = getTiledYByY((player2.transform.position - base.gameObject.transform.position).y) / GDataClassScript.Instance.m_sceneDefH;
-							LitJson.JsonData jsonData2 = GDataClassScript.Instance.mapGetFileUsePos(GDataClassScript.Instance.m_mapEndX + 1, GDataClassScript.Instance.m_mapStartY + num3);
-							if (jsonData2 == null)
+							int sceneRow = getTiledYByY((player2.transform.position - base.gameObject.transform.position).y) / GDataClassScript.Instance.m_sceneDefH;
+							LitJson.JsonData neighbourMap = GDataClassScript.Instance.mapGetFileUsePos(GDataClassScript.Instance.m_mapEndX + 1, GDataClassScript.Instance.m_mapStartY + sceneRow);
+							if (neighbourMap == null)
 							{
-								Debug.Log("dont find map : " + num3);
+								Debug.Log("dont find map : " + sceneRow);
 								return;
 							}
-							if (((System.Collections.IDictionary)jsonData2).Contains("max") && (int)jsonData2["max"] > 1)
+							if (((System.Collections.IDictionary)neighbourMap).Contains("max") && (int)neighbourMap["max"] > 1)
 							{
-								text4 = "photonGameMode";
+								nextCommand = "photonGameMode";
 							}
 							else
 							{
-								text4 = "gameMode";
+								nextCommand = "gameMode";
 								Debug.Log("find map");
 							}
-							gameObject2 = setPlayerToNextScene(0);
-							if ((bool)gameObject2)
+							nextPlayer = setPlayerToNextScene(0);
+							if (nextPlayer)
 							{
-								PlayerScript component2 = gameObject2.GetComponent<PlayerScript>();
-								component2.m_lastSceneFrame = "r";
-								int num4 = mapStartY2 - GDataClassScript.Instance.m_mapStartY;
-								gameObject2.transform.position += new Vector3(0f, (float)m_tiledHeight * (float)GDataClassScript.Instance.m_sceneDefH, 0f) * num4;
+								PlayerScript nextPlayerInfo = nextPlayer.GetComponent<PlayerScript>();
+								nextPlayerInfo.m_lastSceneFrame = "r";
+								int sceneShift = mapStartY2 - GDataClassScript.Instance.m_mapStartY;
+								nextPlayer.transform.position += new Vector3(0f, m_tiledHeight * (float)GDataClassScript.Instance.m_sceneDefH, 0f) * sceneShift;
 							}
 						}
 						else if (player2.transform.position.y <= 0f)
 						{
 							int mapStartX = GDataClassScript.Instance.m_mapStartX;
-							int num5 = getTiledXByX((player2.transform.position - base.gameObject.transform.position).x) / GDataClassScript.Instance.m_sceneDefW;
-							LitJson.JsonData jsonData3 = GDataClassScript.Instance.mapGetFileUsePos(GDataClassScript.Instance.m_mapStartX + num5, GDataClassScript.Instance.m_mapStartY - 1);
-							if (jsonData3 == null)
+							int sceneColumn = getTiledXByX((player2.transform.position - base.gameObject.transform.position).x) / GDataClassScript.Instance.m_sceneDefW;
+							LitJson.JsonData neighbourMap = GDataClassScript.Instance.mapGetFileUsePos(GDataClassScript.Instance.m_mapStartX + sceneColumn, GDataClassScript.Instance.m_mapStartY - 1);
+							if (neighbourMap == null)
 							{
 								return;
 							}
-							if (((System.Collections.IDictionary)jsonData3).Contains("max") && (int)jsonData3["max"] > 1)
+							if (((System.Collections.IDictionary)neighbourMap).Contains("max") && (int)neighbourMap["max"] > 1)
 							{
-								text4 = "photonGameMode";
+								nextCommand = "photonGameMode";
 							}
 							else
 							{
-								text4 = "gameMode";
+								nextCommand = "gameMode";
 							}
-							gameObject2 = setPlayerToNextScene(0);
-							if ((bool)gameObject2)
+							nextPlayer = setPlayerToNextScene(0);
+							if (nextPlayer)
 							{
-								PlayerScript component3 = gameObject2.GetComponent<PlayerScript>();
-								component3.m_lastSceneFrame = "b";
+								PlayerScript nextPlayerInfo = nextPlayer.GetComponent<PlayerScript>();
+								nextPlayerInfo.m_lastSceneFrame = "b";
 								// The same correction applies for vertical crossings, applied
 								// along x using the scene width.
-								int num6 = mapStartX - GDataClassScript.Instance.m_mapStartX;
-								gameObject2.transform.position += new Vector3((float)m_tiledWdith * (float)GDataClassScript.Instance.m_sceneDefW, 0f, 0f) * num6;
+								int sceneShift = mapStartX - GDataClassScript.Instance.m_mapStartX;
+								nextPlayer.transform.position += new Vector3(m_tiledWdith * (float)GDataClassScript.Instance.m_sceneDefW, 0f, 0f) * sceneShift;
 							}
 						}
 						else if (player2.transform.position.y >= (float)m_height * m_tiledHeight - 1f)
 						{
 							int mapStartX2 = GDataClassScript.Instance.m_mapStartX;
-							int num7 = getTiledXByX((player2.transform.position - base.gameObject.transform.position).x) / GDataClassScript.Instance.m_sceneDefW;
-							LitJson.JsonData jsonData4 = GDataClassScript.Instance.mapGetFileUsePos(GDataClassScript.Instance.m_mapStartX + num7, GDataClassScript.Instance.m_mapEndY + 1);
-							if (jsonData4 == null)
+							int sceneColumn = getTiledXByX((player2.transform.position - base.gameObject.transform.position).x) / GDataClassScript.Instance.m_sceneDefW;
+							LitJson.JsonData neighbourMap = GDataClassScript.Instance.mapGetFileUsePos(GDataClassScript.Instance.m_mapStartX + sceneColumn, GDataClassScript.Instance.m_mapEndY + 1);
+							if (neighbourMap == null)
 							{
 								return;
 							}
-							if (((System.Collections.IDictionary)jsonData4).Contains("max") && (int)jsonData4["max"] > 1)
+							if (((System.Collections.IDictionary)neighbourMap).Contains("max") && (int)neighbourMap["max"] > 1)
 							{
-								text4 = "photonGameMode";
+								nextCommand = "photonGameMode";
 							}
 							else
 							{
-								text4 = "gameMode";
+								nextCommand = "gameMode";
 							}
-							gameObject2 = setPlayerToNextScene(0);
-							if ((bool)gameObject2)
+							nextPlayer = setPlayerToNextScene(0);
+							if (nextPlayer)
 							{
-								PlayerScript component4 = gameObject2.GetComponent<PlayerScript>();
-								component4.m_lastSceneFrame = "t";
-								int num8 = mapStartX2 - GDataClassScript.Instance.m_mapStartX;
-								gameObject2.transform.position += new Vector3((float)m_tiledWdith * (float)GDataClassScript.Instance.m_sceneDefW, 0f, 0f) * num8;
+								PlayerScript nextPlayerInfo = nextPlayer.GetComponent<PlayerScript>();
+								nextPlayerInfo.m_lastSceneFrame = "t";
+								int sceneShift = mapStartX2 - GDataClassScript.Instance.m_mapStartX;
+								nextPlayer.transform.position += new Vector3(m_tiledWdith * (float)GDataClassScript.Instance.m_sceneDefW, 0f, 0f) * sceneShift;
 							}
 						}
-						if ((bool)gameObject2)
+						if (nextPlayer)
 						{
-							PlayerScript component5 = gameObject2.GetComponent<PlayerScript>();
+							PlayerScript nextPlayerInfo = nextPlayer.GetComponent<PlayerScript>();
 							// UI references are cleared because those objects belong to the old
 							// scene. The body is made kinematic during the transfer.
-							component5.m_infoPlayerHP = null;
-							component5.m_infoPlayerMP = null;
-							component5.m_hpPro = null;
-							component5.m_mpPro = null;
-							component5.m_levelInfo = null;
-							component5.m_body.isKinematic = true;
+							nextPlayerInfo.m_infoPlayerHP = null;
+							nextPlayerInfo.m_infoPlayerMP = null;
+							nextPlayerInfo.m_hpPro = null;
+							nextPlayerInfo.m_mpPro = null;
+							nextPlayerInfo.m_levelInfo = null;
+							nextPlayerInfo.m_body.isKinematic = true;
 							// The player's position relative to this map is stored for the next
 							// scene to restore.
-							component5.m_lastScenePos = gameObject2.transform.position - base.gameObject.transform.position;
-							Debug.Log("lastPos: " + component5.m_lastScenePos.y);
-							if ((bool)component5)
+							nextPlayerInfo.m_lastScenePos = nextPlayer.transform.position - base.gameObject.transform.position;
+							Debug.Log("lastPos: " + nextPlayerInfo.m_lastScenePos.y);
+							if (nextPlayerInfo)
 							{
-								if ((bool)component5.m_slug)
+								if (nextPlayerInfo.m_slug)
 								{
 									// Prefab-like references held by the player are kept alive
 									// across the load, so the player can still spawn them
 									// afterwards.
-									Object.DontDestroyOnLoad(component5.m_slug);
+									Object.DontDestroyOnLoad(nextPlayerInfo.m_slug);
 								}
-								if ((bool)component5.m_swordSlug)
+								if (nextPlayerInfo.m_swordSlug)
 								{
-									Object.DontDestroyOnLoad(component5.m_swordSlug);
+									Object.DontDestroyOnLoad(nextPlayerInfo.m_swordSlug);
 								}
-								if ((bool)component5.m_destroySound)
+								if (nextPlayerInfo.m_destroySound)
 								{
-									Object.DontDestroyOnLoad(component5.m_destroySound);
+									Object.DontDestroyOnLoad(nextPlayerInfo.m_destroySound);
 								}
-								if ((bool)component5.m_destroyEffect)
+								if (nextPlayerInfo.m_destroyEffect)
 								{
-									Object.DontDestroyOnLoad(component5.m_destroyEffect);
+									Object.DontDestroyOnLoad(nextPlayerInfo.m_destroyEffect);
 								}
-								if ((bool)component5.m_unatkSound)
+								if (nextPlayerInfo.m_unatkSound)
 								{
-									Object.DontDestroyOnLoad(component5.m_unatkSound);
+									Object.DontDestroyOnLoad(nextPlayerInfo.m_unatkSound);
 								}
-								if ((bool)component5.m_unattackEffect)
+								if (nextPlayerInfo.m_unattackEffect)
 								{
-									Object.DontDestroyOnLoad(component5.m_unattackEffect);
+									Object.DontDestroyOnLoad(nextPlayerInfo.m_unattackEffect);
 								}
 							}
 						}
-						if ((bool)gameObject2)
+						if (nextPlayer)
 						{
-							Object.DontDestroyOnLoad(gameObject2);
+							Object.DontDestroyOnLoad(nextPlayer);
 						}
-						GameObject gameObject3 = GameObject.Find("SceneInfo");
-						if (gameObject3 == null)
+						GameObject sceneInfo = GameObject.Find("SceneInfo");
+						if (sceneInfo == null)
 						{
-							gameObject3 = GameObject.Find("DefSceneInfo");
+							sceneInfo = GameObject.Find("DefSceneInfo");
 						}
-						if ((bool)gameObject3)
+						if (sceneInfo)
 						{
-							SceneLoadConfigScript component6 = gameObject3.GetComponent<SceneLoadConfigScript>();
-							component6.m_command = text4;
+							SceneLoadConfigScript sceneLoadConfig = sceneInfo.GetComponent<SceneLoadConfigScript>();
+							sceneLoadConfig.m_command = nextCommand;
 						}
 						// The scene config object carries the chosen command into the next scene.
 						// It is marked to persist even if the lookup found nothing.
-						Object.DontDestroyOnLoad(gameObject3);
+						Object.DontDestroyOnLoad(sceneInfo);
 						// Time scale is restored in case the game was paused or slowed when the
 						// player crossed.
 						Time.timeScale = 1f;
@@ -568,60 +568,60 @@ public partial class AutoMapShowScript : MonoBehaviour
 						GameObject.Find("UIMask").GetComponent<RectTransform>().position = new Vector3(0f, 0f, 1f);
 						// Only root-level transient objects are destroyed. Parented ones go away
 						// with their parent on the level load.
-						GameObject[] array = GameObject.FindGameObjectsWithTag("reward");
-						GameObject[] array2 = array;
-						foreach (GameObject gameObject4 in array2)
+						GameObject[] taggedObjs = GameObject.FindGameObjectsWithTag("reward");
+						GameObject[] scanObjs = taggedObjs;
+						foreach (GameObject transientObj in scanObjs)
 						{
-							if (gameObject4.transform.parent == null)
+							if (transientObj.transform.parent == null)
 							{
-								Object.Destroy(gameObject4);
+								Object.Destroy(transientObj);
 							}
 						}
-						array = GameObject.FindGameObjectsWithTag("effect");
-						array2 = array;
-						foreach (GameObject gameObject5 in array2)
+						taggedObjs = GameObject.FindGameObjectsWithTag("effect");
+						scanObjs = taggedObjs;
+						foreach (GameObject transientObj in scanObjs)
 						{
-							if (gameObject5.transform.parent == null)
+							if (transientObj.transform.parent == null)
 							{
-								Object.Destroy(gameObject5);
+								Object.Destroy(transientObj);
 							}
 						}
-						array = GameObject.FindGameObjectsWithTag("enemy");
-						array2 = array;
-						foreach (GameObject gameObject6 in array2)
+						taggedObjs = GameObject.FindGameObjectsWithTag("enemy");
+						scanObjs = taggedObjs;
+						foreach (GameObject transientObj in scanObjs)
 						{
-							if (gameObject6.transform.parent == null)
+							if (transientObj.transform.parent == null)
 							{
-								Object.Destroy(gameObject6);
+								Object.Destroy(transientObj);
 							}
 						}
-						array = GameObject.FindGameObjectsWithTag("slug");
-						array2 = array;
-						foreach (GameObject gameObject7 in array2)
+						taggedObjs = GameObject.FindGameObjectsWithTag("slug");
+						scanObjs = taggedObjs;
+						foreach (GameObject transientObj in scanObjs)
 						{
-							if (gameObject7.transform.parent == null)
+							if (transientObj.transform.parent == null)
 							{
-								Object.Destroy(gameObject7);
+								Object.Destroy(transientObj);
 							}
 						}
-						array = GameObject.FindGameObjectsWithTag("dust");
-						array2 = array;
-						foreach (GameObject gameObject8 in array2)
+						taggedObjs = GameObject.FindGameObjectsWithTag("dust");
+						scanObjs = taggedObjs;
+						foreach (GameObject transientObj in scanObjs)
 						{
-							if (gameObject8.transform.parent == null)
+							if (transientObj.transform.parent == null)
 							{
-								Object.Destroy(gameObject8);
+								Object.Destroy(transientObj);
 							}
 						}
-						array = GameObject.FindGameObjectsWithTag("box");
-						array2 = array;
-						foreach (GameObject gameObject9 in array2)
+						taggedObjs = GameObject.FindGameObjectsWithTag("box");
+						scanObjs = taggedObjs;
+						foreach (GameObject box in scanObjs)
 						{
-							if ((bool)gameObject9.GetComponent<PhotonView>())
+							if (box.GetComponent<PhotonView>())
 							{
 								// Each networked box runs "getThisItem" through a Photon RPC
 								// before the level changes.
-								gameObject9.GetComponent<PhotonView>().RPC("getThisItem", (PhotonPlayer)null, (object[])null);
+								box.GetComponent<PhotonView>().RPC("getThisItem", (PhotonPlayer)null, (object[])null);
 							}
 						}
 						PhotonNetwork.LoadLevel("maptest");
@@ -630,10 +630,10 @@ public partial class AutoMapShowScript : MonoBehaviour
 			}
 			if (m_timerText == null)
 			{
-				GameObject gameObject10 = GameObject.Find("TimerText");
-				if ((bool)gameObject10)
+				GameObject timerTextObj = GameObject.Find("TimerText");
+				if (timerTextObj)
 				{
-					m_timerText = gameObject10.GetComponent<UnityEngine.UI.Text>();
+					m_timerText = timerTextObj.GetComponent<UnityEngine.UI.Text>();
 				}
 			}
 			// In game mode 0, a run lasts 300 seconds of unscaled time. When it runs out the
@@ -642,17 +642,17 @@ public partial class AutoMapShowScript : MonoBehaviour
 			{
 				if ((int)(Time.unscaledTime - m_playedTimer) >= 300)
 				{
-					if ((bool)m_player)
+					if (m_player)
 					{
 						m_player.GetComponent<PlayerScript>().onUnattack(null, 1000f, null, string.Empty);
 						m_player = null;
 					}
-					if ((bool)m_timerText)
+					if (m_timerText)
 					{
 						m_timerText.text = formatTime(0);
 					}
 				}
-				else if ((bool)m_timerText)
+				else if (m_timerText)
 				{
 					// The remaining time is shown, for example 300 - 125 elapsed = 175 seconds.
 					m_timerText.text = formatTime(300 - (int)(Time.unscaledTime - m_playedTimer));
@@ -687,15 +687,15 @@ public partial class AutoMapShowScript : MonoBehaviour
 				{
 					// A new coin bag is created for each server entry and placed at the centre of
 					// its tile, at z -1.
-					GameObject gameObject11 = (GameObject)Resources.Load("item/reward/coinsBag");
-					gameObject11 = Object.Instantiate(gameObject11);
+					GameObject coinsBag = (GameObject)Resources.Load("item/reward/coinsBag");
+					coinsBag = Object.Instantiate(coinsBag);
 					coinsBags.TryGetValue("x", out string value4);
 					coinsBags.TryGetValue("y", out string value5);
 					coinsBags.TryGetValue("count", out string value6);
 					coinsBags.TryGetValue("itemid", out string value7);
-					gameObject11.GetComponent<RewardCommonScript>().m_count = long.Parse(value6);
-					gameObject11.GetComponent<RewardCommonScript>().m_serverItemID = value7;
-					gameObject11.transform.position = new Vector3(float.Parse(value4) * m_tiledWdith + m_tiledWdith / 2f, float.Parse(value5) * m_tiledHeight + m_tiledHeight / 2f, -1f);
+					coinsBag.GetComponent<RewardCommonScript>().m_count = long.Parse(value6);
+					coinsBag.GetComponent<RewardCommonScript>().m_serverItemID = value7;
+					coinsBag.transform.position = new Vector3(float.Parse(value4) * m_tiledWdith + m_tiledWdith / 2f, float.Parse(value5) * m_tiledHeight + m_tiledHeight / 2f, -1f);
 				}
 			}
 		}
@@ -712,7 +712,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 				m_resUI = GameObject.Find("NewUIAndButton");
 			}
 			// Taps on the resource UI do not move the player.
-			if ((bool)m_resUI && CheckGuiRaycastObjects(m_resUI))
+			if (m_resUI && CheckGuiRaycastObjects(m_resUI))
 			{
 				return;
 			}
@@ -780,28 +780,28 @@ public partial class AutoMapShowScript : MonoBehaviour
 					{
 						return;
 					}
-					PlayerScript component7 = m_player.GetComponent<PlayerScript>();
+					PlayerScript playerScript = m_player.GetComponent<PlayerScript>();
 					// A new tap is ignored while a tile move is still running.
-					if (component7.m_moveByTiled && component7.m_movingByTiled != 0)
+					if (playerScript.m_moveByTiled && playerScript.m_movingByTiled != 0)
 					{
 						return;
 					}
-					Vector2 vector = Input.mousePosition;
-					int x = (int)(GDataClassScript.Instance.screenXtoGame(vector.x) / m_tiledWdith);
-					int y = (int)(GDataClassScript.Instance.screenYtoGame(vector.y) / m_tiledHeight);
+					Vector2 tapPos = Input.mousePosition;
+					int x = (int)(GDataClassScript.Instance.screenXtoGame(tapPos.x) / m_tiledWdith);
+					int y = (int)(GDataClassScript.Instance.screenYtoGame(tapPos.y) / m_tiledHeight);
 					onMoveToTiled(x, y);
 				}
 			}
 			else
 			{
-				Vector2 vector2 = new Vector2();
+				Vector2 stickPos = new Vector2();
 				if (Input.GetMouseButtonDown(0))
 				{
-					vector2 = Input.mousePosition;
+					stickPos = Input.mousePosition;
 					// Positions are scaled to a 1960x1080 reference. The lower-left 1000x800
 					// region counts as the joystick area.
-					vector2 = new Vector2(vector2.x / (float)Screen.width * 1960f, vector2.y / (float)Screen.height * 1080f);
-					if (vector2.x < 1000f && vector2.y < 800f)
+					stickPos = new Vector2(stickPos.x / (float)Screen.width * 1960f, stickPos.y / (float)Screen.height * 1080f);
+					if (stickPos.x < 1000f && stickPos.y < 800f)
 					{
 						// -1 means the mouse drives the joystick. A positive value stores the
 						// touch finger id plus 1, so that 0 can mean released.
@@ -811,7 +811,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 				if (Input.GetMouseButtonUp(0))
 				{
 					m_conButtonT = 0;
-					if ((bool)m_player)
+					if (m_player)
 					{
 						m_player.GetComponent<PlayerScript>().m_targetPos = new Vector3(0f, 0f, 0f);
 					}
@@ -823,9 +823,9 @@ public partial class AutoMapShowScript : MonoBehaviour
 					{
 						if (touch.phase == TouchPhase.Began)
 						{
-							vector2 = touch.position;
-							vector2 = new Vector2(vector2.x / (float)Screen.width * 1960f, vector2.y / (float)Screen.height * 1080f);
-							if (vector2.x < 1000f && vector2.y < 800f)
+							stickPos = touch.position;
+							stickPos = new Vector2(stickPos.x / (float)Screen.width * 1960f, stickPos.y / (float)Screen.height * 1080f);
+							if (stickPos.x < 1000f && stickPos.y < 800f)
 							{
 								m_conButtonT = touch.fingerId + 1;
 							}
@@ -837,40 +837,40 @@ public partial class AutoMapShowScript : MonoBehaviour
 						}
 					}
 				}
-				if (m_playerInfo == null && (bool)m_player)
+				if (m_playerInfo == null && m_player)
 				{
 					m_playerInfo = m_player.GetComponent<PlayerScript>();
 				}
-				if (m_conButtonT != 0 && (bool)m_player)
+				if (m_conButtonT != 0 && m_player)
 				{
 					if (m_conButtonT > 0)
 					{
-						int num9 = 0;
+						int fingerFound = 0;
 						Touch[] touches = Input.touches;
 						foreach (Touch touch2 in touches)
 						{
 							if (touch2.fingerId == m_conButtonT - 1)
 							{
-								vector2 = touch2.position;
-								num9 = 1;
+								stickPos = touch2.position;
+								fingerFound = 1;
 							}
 						}
 						// If the joystick finger is no longer among the current touches, the frame
 						// ends.
-						if (num9 == 0)
+						if (fingerFound == 0)
 						{
 							return;
 						}
 					}
 					if (m_conButtonT < 0)
 					{
-						vector2 = Input.mousePosition;
+						stickPos = Input.mousePosition;
 					}
-					vector2 = new Vector2(vector2.x / (float)Screen.width * 1960f, vector2.y / (float)Screen.height * 1080f);
-					if (GDataClassScript.Instance.m_viewMode == 0 && (bool)m_conButton)
+					stickPos = new Vector2(stickPos.x / (float)Screen.width * 1960f, stickPos.y / (float)Screen.height * 1080f);
+					if (GDataClassScript.Instance.m_viewMode == 0 && m_conButton)
 					{
-						float lineAngle3 = GDataClassScript.Instance.getLineAngle(m_conButtonPos.x, m_conButtonPos.y, vector2.x, vector2.y);
-						float lineLen = GDataClassScript.Instance.getLineLen(m_conButtonPos.x, m_conButtonPos.y, vector2.x, vector2.y);
+						float lineAngle3 = GDataClassScript.Instance.getLineAngle(m_conButtonPos.x, m_conButtonPos.y, stickPos.x, stickPos.y);
+						float lineLen = GDataClassScript.Instance.getLineLen(m_conButtonPos.x, m_conButtonPos.y, stickPos.x, stickPos.y);
 						// The knob is limited to a 160 unit radius. The player target is always 10
 						// units in the stick's direction, so speed does not depend on how far the
 						// stick is pushed.
@@ -880,11 +880,11 @@ public partial class AutoMapShowScript : MonoBehaviour
 						}
 						Vector2 linePosByAngle = GDataClassScript.Instance.getLinePosByAngle(lineLen, lineAngle3);
 						m_conButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(linePosByAngle.x + m_conButtonPos.x, linePosByAngle.y + m_conButtonPos.y);
-						if ((bool)m_player)
+						if (m_player)
 						{
 							m_playerInfo.m_gameMode = 2;
 							Vector2 linePosByAngle2 = GDataClassScript.Instance.getLinePosByAngle(10f, lineAngle3);
-							if ((bool)m_playerInfo)
+							if (m_playerInfo)
 							{
 								m_playerInfo.m_targetPos = m_player.transform.position + new Vector3(linePosByAngle2.x, linePosByAngle2.y);
 							}
@@ -892,19 +892,19 @@ public partial class AutoMapShowScript : MonoBehaviour
 					}
 					if (GDataClassScript.Instance.m_viewMode == 1)
 					{
-						float lineAngle4 = GDataClassScript.Instance.getLineAngle(m_conButtonPos.x, m_conButtonPos.y, vector2.x, vector2.y);
-						float lineLen2 = GDataClassScript.Instance.getLineLen(m_conButtonPos.x, m_conButtonPos.y, vector2.x, vector2.y);
+						float lineAngle4 = GDataClassScript.Instance.getLineAngle(m_conButtonPos.x, m_conButtonPos.y, stickPos.x, stickPos.y);
+						float lineLen2 = GDataClassScript.Instance.getLineLen(m_conButtonPos.x, m_conButtonPos.y, stickPos.x, stickPos.y);
 						if (lineLen2 > 160f)
 						{
 							lineLen2 = 160f;
 						}
 						Vector2 linePosByAngle3 = GDataClassScript.Instance.getLinePosByAngle(lineLen2, lineAngle4);
 						m_conButton.GetComponent<RectTransform>().anchoredPosition = new Vector2(linePosByAngle3.x + m_conButtonPos.x, linePosByAngle3.y + m_conButtonPos.y);
-						if ((bool)m_player)
+						if (m_player)
 						{
 							m_playerInfo.m_gameMode = 2;
 							Vector2 linePosByAngle4 = GDataClassScript.Instance.getLinePosByAngle(10f, lineAngle4);
-							if ((bool)m_playerInfo)
+							if (m_playerInfo)
 							{
 								m_playerInfo.m_targetPos = m_player.transform.position + new Vector3(linePosByAngle4.x, linePosByAngle4.y);
 							}
@@ -913,14 +913,14 @@ public partial class AutoMapShowScript : MonoBehaviour
 				}
 				else
 				{
-					if ((bool)m_conButton)
+					if (m_conButton)
 					{
 						m_conButton.GetComponent<RectTransform>().anchoredPosition = m_conButtonPos;
 					}
 					// When released, the knob returns to its rest position and the player stops:
 					// the target is cleared and velocity zeroed.
 					m_playerInfo.m_targetPos = new Vector3(0f, 0f, 0f);
-					if ((bool)m_playerInfo.m_body)
+					if (m_playerInfo.m_body)
 					{
 						m_playerInfo.m_body.velocity = new Vector2(0f, 0f);
 					}
@@ -953,23 +953,23 @@ public partial class AutoMapShowScript : MonoBehaviour
 		// first tap after the resource menu only closes the menu.
 		if (Input.GetMouseButtonDown(0) || Input.touchCount == 1)
 		{
-			int num10 = 0;
-			Vector2 vector3 = new Vector2();
+			int pressed = 0;
+			Vector2 pressPos = new Vector2();
 			if (Input.touchCount == 1)
 			{
 				Touch touch3 = Input.touches[0];
 				if (touch3.phase == TouchPhase.Began)
 				{
-					num10 = 1;
-					vector3 = touch3.position;
+					pressed = 1;
+					pressPos = touch3.position;
 				}
 			}
 			if (Input.GetMouseButtonDown(0))
 			{
-				vector3 = Input.mousePosition;
-				num10 = 1;
+				pressPos = Input.mousePosition;
+				pressed = 1;
 			}
-			if (num10 == 1)
+			if (pressed == 1)
 			{
 				if (m_resMenuShowing != 0)
 				{
@@ -980,30 +980,30 @@ public partial class AutoMapShowScript : MonoBehaviour
 				else
 				{
 					m_mouseLBMoving = 1;
-					m_lastMousePos = vector3;
-					m_mouseDownPos = vector3;
+					m_lastMousePos = pressPos;
+					m_mouseDownPos = pressPos;
 				}
 			}
 		}
 		if (Input.GetMouseButtonUp(0) || Input.touchCount == 1)
 		{
-			int num11 = 0;
-			Vector2 vector4 = new Vector2();
+			int released = 0;
+			Vector2 releasePos = new Vector2();
 			if (Input.touchCount == 1)
 			{
 				Touch touch4 = Input.touches[0];
 				if (touch4.phase == TouchPhase.Ended)
 				{
-					num11 = 1;
-					vector4 = touch4.position;
+					released = 1;
+					releasePos = touch4.position;
 				}
 			}
 			if (Input.GetMouseButtonUp(0))
 			{
-				vector4 = Input.mousePosition;
-				num11 = 1;
+				releasePos = Input.mousePosition;
+				released = 1;
 			}
-			if (num11 == 1)
+			if (released == 1)
 			{
 				if (m_mouseLBMoving == 1)
 				{
@@ -1020,23 +1020,23 @@ public partial class AutoMapShowScript : MonoBehaviour
 				m_mouseDownPos = new Vector2(-10000f, -10000f);
 				if (m_canEdit)
 				{
-					float num12 = vector4.x;
-					num12 = screenXtoGame(num12);
-					float num13 = vector4.y;
-					num13 = screenYtoGame(num13);
+					float gameX = releasePos.x;
+					gameX = screenXtoGame(gameX);
+					float gameY = releasePos.y;
+					gameY = screenYtoGame(gameY);
 					// Tile indexes are relative to this map object's origin. A negative resource
 					// index erases the tile, and any other value draws the current resource there.
-					int num14 = (int)((num12 - base.gameObject.transform.position.x) / m_tiledWdith);
-					int num15 = (int)((num13 - base.gameObject.transform.position.y) / m_tiledHeight);
-					if (num14 >= 0 && num14 < m_width && num15 >= 0 && num15 < m_height)
+					int tileX = (int)((gameX - base.gameObject.transform.position.x) / m_tiledWdith);
+					int tileY = (int)((gameY - base.gameObject.transform.position.y) / m_tiledHeight);
+					if (tileX >= 0 && tileX < m_width && tileY >= 0 && tileY < m_height)
 					{
 						if (m_curResIndex < 0)
 						{
-							clearThisTiled(num14, num15);
+							clearThisTiled(tileX, tileY);
 						}
 						else
 						{
-							drawAtTiled(num14, num15, null);
+							drawAtTiled(tileX, tileY, null);
 						}
 					}
 				}
@@ -1050,32 +1050,32 @@ public partial class AutoMapShowScript : MonoBehaviour
 		}
 		if (Input.GetMouseButtonDown(1) || Input.touchCount == 2)
 		{
-			int num16 = 0;
-			Vector2 vector5 = new Vector2();
+			int panStarted = 0;
+			Vector2 panStartPos = new Vector2();
 			if (Input.touchCount == 2)
 			{
 				Touch touch5 = Input.touches[0];
 				if (touch5.phase == TouchPhase.Began)
 				{
-					num16 = 1;
-					vector5 = touch5.position;
+					panStarted = 1;
+					panStartPos = touch5.position;
 					// With two fingers, the lower touch point anchors the pan.
 					if (Input.touches[1].position.y < Input.touches[0].position.y)
 					{
-						vector5 = Input.touches[1].position;
+						panStartPos = Input.touches[1].position;
 					}
 				}
 			}
 			else if (Input.GetMouseButtonDown(1))
 			{
-				vector5 = Input.mousePosition;
-				num16 = 1;
+				panStartPos = Input.mousePosition;
+				panStarted = 1;
 			}
-			if (num16 == 1)
+			if (panStarted == 1)
 			{
 				m_mouseMoving = 1;
-				m_lastMousePos.x = screenXtoGame(vector5.x);
-				m_lastMousePos.y = screenYtoGame(vector5.y);
+				m_lastMousePos.x = screenXtoGame(panStartPos.x);
+				m_lastMousePos.y = screenYtoGame(panStartPos.y);
 				if (Input.touchCount == 2)
 				{
 					Debug.Log("GetMouseButtonDown x1: " + Input.touches[0].position.x + " y1: " + Input.touches[0].position.y);
@@ -1087,57 +1087,57 @@ public partial class AutoMapShowScript : MonoBehaviour
 		}
 		if (Input.touchCount == 2)
 		{
-			int num17 = 0;
-			Vector2 vector6 = new Vector2();
+			int bothMoved = 0;
+			Vector2 anchorPos = new Vector2();
 			Touch touch6 = Input.touches[0];
-			vector6 = touch6.position;
+			anchorPos = touch6.position;
 			if (Input.touches[1].position.y < Input.touches[0].position.y)
 			{
-				vector6 = Input.touches[1].position;
+				anchorPos = Input.touches[1].position;
 			}
 			if (Input.touches[0].phase == TouchPhase.Moved && Input.touches[1].phase == TouchPhase.Moved)
 			{
-				num17 = 1;
+				bothMoved = 1;
 			}
-			if (num17 == 1)
+			if (bothMoved == 1)
 			{
-				Vector2 vector7;
-				vector7.x = screenXtoGame(vector6.x);
-				vector7.y = screenYtoGame(vector6.y);
+				Vector2 anchorGamePos;
+				anchorGamePos.x = screenXtoGame(anchorPos.x);
+				anchorGamePos.y = screenYtoGame(anchorPos.y);
 				Debug.Log("m_lastMousePos x: " + m_lastMousePos.x + " y: " + m_lastMousePos.y);
-				Debug.Log("point x1: " + vector7.x + " y1: " + vector7.y);
+				Debug.Log("point x1: " + anchorGamePos.x + " y1: " + anchorGamePos.y);
 				Debug.Log("x1: " + Input.touches[0].position.x + " y1: " + Input.touches[0].position.y);
 				Debug.Log("x2: " + Input.touches[1].position.x + " y2: " + Input.touches[1].position.y);
 				Debug.Log("x1: " + screenXtoGame(Input.touches[0].position.x) + " y1: " + screenYtoGame(Input.touches[0].position.y));
 				Debug.Log("x2: " + screenXtoGame(Input.touches[1].position.x) + " y2: " + screenYtoGame(Input.touches[1].position.y));
 				// Pan steps of 3 game units or more are ignored. This keeps the camera from
 				// jumping when the anchor switches fingers or the reference point is stale.
-				if (Vector2.Distance(vector7, m_lastMousePos) < 3f)
+				if (Vector2.Distance(anchorGamePos, m_lastMousePos) < 3f)
 				{
-					Camera.main.transform.position -= new Vector3(vector7.x - m_lastMousePos.x, vector7.y - m_lastMousePos.y, 0f);
+					Camera.main.transform.position -= new Vector3(anchorGamePos.x - m_lastMousePos.x, anchorGamePos.y - m_lastMousePos.y, 0f);
 				}
-				m_lastMousePos.x = screenXtoGame(vector6.x);
-				m_lastMousePos.y = screenYtoGame(vector6.y);
+				m_lastMousePos.x = screenXtoGame(anchorPos.x);
+				m_lastMousePos.y = screenYtoGame(anchorPos.y);
 				updateCameraPos();
 			}
 		}
 		else if (m_mouseMoving == 1 && !touchMode)
 		{
-			int num18 = 0;
-			Vector2 vector8 = new Vector2();
-			vector8 = Input.mousePosition;
-			num18 = 1;
-			if (num18 == 1)
+			int mouseMoved = 0;
+			Vector2 mousePos = new Vector2();
+			mousePos = Input.mousePosition;
+			mouseMoved = 1;
+			if (mouseMoved == 1)
 			{
-				Vector2 vector9;
-				vector9.x = screenXtoGame(vector8.x);
-				vector9.y = screenYtoGame(vector8.y);
-				if (Vector2.Distance(vector9, m_lastMousePos) < 3f)
+				Vector2 mouseGamePos;
+				mouseGamePos.x = screenXtoGame(mousePos.x);
+				mouseGamePos.y = screenYtoGame(mousePos.y);
+				if (Vector2.Distance(mouseGamePos, m_lastMousePos) < 3f)
 				{
-					Camera.main.transform.position -= new Vector3(vector9.x - m_lastMousePos.x, vector9.y - m_lastMousePos.y, 0f);
+					Camera.main.transform.position -= new Vector3(mouseGamePos.x - m_lastMousePos.x, mouseGamePos.y - m_lastMousePos.y, 0f);
 				}
-				m_lastMousePos.x = screenXtoGame(vector8.x);
-				m_lastMousePos.y = screenYtoGame(vector8.y);
+				m_lastMousePos.x = screenXtoGame(mousePos.x);
+				m_lastMousePos.y = screenYtoGame(mousePos.y);
 				updateCameraPos();
 			}
 		}
@@ -1146,31 +1146,31 @@ public partial class AutoMapShowScript : MonoBehaviour
 		{
 			return;
 		}
-		int num19 = 0;
-		Vector2 vector10 = new Vector2();
+		int panEnded = 0;
+		Vector2 panEndPos = new Vector2();
 		if (Input.touchCount == 2)
 		{
 			Touch touch7 = Input.touches[0];
 			if (touch7.phase == TouchPhase.Ended)
 			{
-				num19 = 1;
-				vector10 = touch7.position;
+				panEnded = 1;
+				panEndPos = touch7.position;
 				if (Input.touches[1].position.y < Input.touches[0].position.y)
 				{
-					vector10 = Input.touches[1].position;
+					panEndPos = Input.touches[1].position;
 				}
 			}
 		}
 		else if (Input.GetMouseButtonUp(1))
 		{
-			vector10 = Input.mousePosition;
-			num19 = 1;
+			panEndPos = Input.mousePosition;
+			panEnded = 1;
 		}
-		if (num19 == 1)
+		if (panEnded == 1)
 		{
 			m_mouseMoving = 0;
-			m_lastMousePos.x = screenXtoGame(vector10.x);
-			m_lastMousePos.y = screenYtoGame(vector10.y);
+			m_lastMousePos.x = screenXtoGame(panEndPos.x);
+			m_lastMousePos.y = screenYtoGame(panEndPos.y);
 		}
 	}
 }
