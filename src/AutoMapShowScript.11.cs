@@ -11,14 +11,14 @@ public partial class AutoMapShowScript : MonoBehaviour
     {
         Debug.Log("load: " + c_path);
         m_filePath=c_path;
-        string a = m_filePath;
-        if (c_atResFloder || File.Exists(a))
+        string lv_path = m_filePath;
+        if (c_atResFloder || File.Exists(lv_path))
         {
             clearOldMap();
             XmlDocument lv_xml = new XmlDocument();
             lv_xml.XmlResolver = null;
             if (!c_atResFloder) {
-                lv_xml.Load(a);
+                lv_xml.Load(lv_path);
             } else {
                 if(Resources.Load("level/" + c_path)==null){ return 0;}
                 lv_xml.LoadXml(Resources.Load("level/" + c_path).ToString());
@@ -57,10 +57,10 @@ public partial class AutoMapShowScript : MonoBehaviour
             {
                 m_saveWhenBuild = false;
             }
-            string a2 = lv_root.GetAttribute("mapid");
-            if (a2 != null && a2.Length > 0)
+            string lv_mapid = lv_root.GetAttribute("mapid");
+            if (lv_mapid != null && lv_mapid.Length > 0)
             {
-                m_mapid = a2;
+                m_mapid = lv_mapid;
             }
             m_username = lv_root.GetAttribute("username");
             m_mapTheme = lv_root.GetAttribute("theme");
@@ -86,22 +86,22 @@ public partial class AutoMapShowScript : MonoBehaviour
             }
             m_defFillPenLid = lv_root.GetAttribute("fillLid");
             clearMap(false);
-            foreach (XmlElement item3 in lv_layers)
+            foreach (XmlElement lv_layer in lv_layers)
             {
-                if (item3.Name == "layer")
+                if (lv_layer.Name == "layer")
                 {
-                    int index = int.Parse(item3.GetAttribute("index")) + m_mainLayer;
-                    foreach (XmlElement item in item3.ChildNodes)
+                    int index = int.Parse(lv_layer.GetAttribute("index")) + m_mainLayer;
+                    foreach (XmlElement lv_tiled in lv_layer.ChildNodes)
                     {
-                        if (item.Name == "t")
+                        if (lv_tiled.Name == "t")
                         {
-                            int posx = int.Parse(item.GetAttribute("x"));
-                            int posy = int.Parse(item.GetAttribute("y"));
-                            string sid=item.GetAttribute("l");
+                            int posx = int.Parse(lv_tiled.GetAttribute("x"));
+                            int posy = int.Parse(lv_tiled.GetAttribute("y"));
+                            string sid=lv_tiled.GetAttribute("l");
                             if (sid==null || sid.Length<=0)
                             {
                                 m_layerArray[index, posx, posy] = -1;
-                                if ((bool)m_layerObjs[index, posx, posy])
+                                if (m_layerObjs[index, posx, posy])
                                 {
                                     Destroy(m_layerObjs[index, posx, posy]);
                                     m_layerObjs[index, posx, posy] = null;
@@ -109,80 +109,80 @@ public partial class AutoMapShowScript : MonoBehaviour
                             }
                             else
                             {
-                                int num3 = isResAddedByLid(item.GetAttribute("l"));
-                                if (num3 < 0)
+                                int lv_res = isResAddedByLid(lv_tiled.GetAttribute("l"));
+                                if (lv_res < 0)
                                 {
-                                    ResManagerScript valueOrDefault = base.GetComponent<ResManagerScript>();
-                                    addToRes(valueOrDefault.makeObjectByLid(item.GetAttribute("l")));
-                                    num3 = isResAddedByLid(item.GetAttribute("l"));
+                                    ResManagerScript lv_resManager = base.GetComponent<ResManagerScript>();
+                                    addToRes(lv_resManager.makeObjectByLid(lv_tiled.GetAttribute("l")));
+                                    lv_res = isResAddedByLid(lv_tiled.GetAttribute("l"));
                                 }
-                                if (num3 >= 0 && num3 < m_resList.Count)
+                                if (lv_res >= 0 && lv_res < m_resList.Count)
                                 {
-                                    int num4 = m_resList[num3].GetComponent<DrawableItemScript>().m_layer;
-                                    num4 += m_mainLayer;
-                                    if (num4 != index)
+                                    int lv_resLayer = m_resList[lv_res].GetComponent<DrawableItemScript>().m_layer;
+                                    lv_resLayer += m_mainLayer;
+                                    if (lv_resLayer != index)
                                     {
                                         m_layerArray[index, posx, posy] = -1;
                                     }
-                                    m_layerArray[num4, posx, posy] = num3;
-                                    setUse(num4, posx, posy, 5);
+                                    m_layerArray[lv_resLayer, posx, posy] = lv_res;
+                                    setUse(lv_resLayer, posx, posy, 5);
                                 }
                             }
-                            Dictionary<string, string> value = null;
-                            foreach (XmlElement item2 in item.ChildNodes)
+                            Dictionary<string, string> lv_actList = null;
+                            foreach (XmlElement lv_actEle in lv_tiled.ChildNodes)
                             {
-                                if (value == null)
+                                if (lv_actList == null)
                                 {
-                                    value = new Dictionary<string, string>();
+                                    lv_actList = new Dictionary<string, string>();
                                 }
-                                if (item2.GetAttribute("key").ToString()=="reward")
+                                if (lv_actEle.GetAttribute("key").ToString()=="reward")
                                 {
-                                    if(item2.GetAttribute("value").ToString().Length<2)
+                                    if(lv_actEle.GetAttribute("value").ToString().Length<2)
                                     {
-                                        value.Add(item2.GetAttribute("key"), getResIndexByLid("lgr1").ToString());
+                                        lv_actList.Add(lv_actEle.GetAttribute("key"), getResIndexByLid("lgr1").ToString());
                                     }
                                     else
                                     {
-                                        int li_res=getResIndexByLid(item2.GetAttribute("value"));
+                                        int li_res=getResIndexByLid(lv_actEle.GetAttribute("value"));
                                         if (li_res < 0)
                                         {
-                                            addToRes(GetComponent<ResManagerScript>().makeObjectByLid(item2.GetAttribute("value")));
-                                            li_res = isResAddedByLid(item2.GetAttribute("value"));
+                                            addToRes(GetComponent<ResManagerScript>().makeObjectByLid(lv_actEle.GetAttribute("value")));
+                                            li_res = isResAddedByLid(lv_actEle.GetAttribute("value"));
                                         }
-                                        value.Add(item2.GetAttribute("key"), li_res.ToString());
+                                        lv_actList.Add(lv_actEle.GetAttribute("key"), li_res.ToString());
                                     }
                                 }
                                 else
                                 {
-                                    value.Add(item2.GetAttribute("key"), item2.GetAttribute("value"));
+                                    lv_actList.Add(lv_actEle.GetAttribute("key"), lv_actEle.GetAttribute("value"));
                                 }
-                                m_layerConfig[index, posx, posy] = value;
+                                m_layerConfig[index, posx, posy] = lv_actList;
                             }
                         }
                     }
                 }
-                if (!(item3.Name == "penInfo"))
+                if (!(lv_layer.Name == "penInfo"))
                 {
                     continue;
                 }
                 m_curResList.Clear();
-                foreach (XmlElement item4 in item3.ChildNodes)
+                foreach (XmlElement lv_pen in lv_layer.ChildNodes)
                 {
-                    if (!(item4.Name == "pen"))
+                    if (!(lv_pen.Name == "pen"))
                     {
                         continue;
                     }
-                    string lid = item4.GetAttribute("l");
-                    int num = getResIndexByLid(lid);
-                    if (num < 0)
+                    string lid = lv_pen.GetAttribute("l");
+                    int lv_penRes = getResIndexByLid(lid);
+                    if (lv_penRes < 0)
                     {
-                        ResManagerScript valueOrDefault2 = base.GetComponent<ResManagerScript>();
-                        addToRes(valueOrDefault2.makeObjectByLid(lid));
-                        num = getResIndexByLid(lid);
+                        ResManagerScript lv_resManager = base.GetComponent<ResManagerScript>();
+                        addToRes(lv_resManager.makeObjectByLid(lid));
+                        lv_penRes = getResIndexByLid(lid);
                     }
-                    if (num >= 0 && isResAtMenus(num) < 0)
+                    if (lv_penRes >= 0 && isResAtMenus(lv_penRes) < 0)
                     {
-                        m_curResList.Add(num);
+                        m_curResList.Add(lv_penRes);
                     }
                 }
             }
@@ -286,20 +286,20 @@ public partial class AutoMapShowScript : MonoBehaviour
         if (m_resDownloadList.Count <= 0) {
             return;
         }
-        int s = 0;
+        int pendingCount = 0;
         ResManagerScript resManagerScript = m_resManager;
-        foreach (Dictionary<string, string> item5 in m_resDownloadList)
+        foreach (Dictionary<string, string> downloadEntry in m_resDownloadList)
         {
             string lid = string.Empty;
-            string g = string.Empty;
+            string status = string.Empty;
 
-            item5.TryGetValue("lid", out lid);
-            item5.TryGetValue("status", out g);
-            Debug.Log("status: " + g);
-            if (g == "undownload" && isPlainFileName(lid))
+            downloadEntry.TryGetValue("lid", out lid);
+            downloadEntry.TryGetValue("status", out status);
+            Debug.Log("status: " + status);
+            if (status == "undownload" && isPlainFileName(lid))
             {
-                item5.Remove("status");
-                item5.Add("status", "downloading");
+                downloadEntry.Remove("status");
+                downloadEntry.Add("status", "downloading");
                 AVQuery<AVObject> lv_query = new AVQuery<AVObject>("ResList").WhereEqualTo("lid", lid);
                 lv_query.FindAsync().ContinueWith(delegate (System.Threading.Tasks.Task<IEnumerable<AVObject>> infor)
                     {
@@ -314,7 +314,7 @@ public partial class AutoMapShowScript : MonoBehaviour
                                 {
                                     info = string.Empty;
                                 }
-                                JsonData jsonData = JsonMapper.ToObject(info);
+                                JsonData infoJson = JsonMapper.ToObject(info);
 
                                 byte[] fileBytes = AVInfo.Get<byte[]>("data");
 
@@ -335,54 +335,54 @@ public partial class AutoMapShowScript : MonoBehaviour
                                 }
                                 
 
-                                jsonData["lid"] = AVInfo.Get<string>("lid");
-                                jsonData["theme"] = AVInfo.Get<string>("theme");
-                                jsonData["id"] = AVInfo.Get<string>("index");
-                                jsonData["type"] = AVInfo.Get<string>("type");
-                                jsonData["layer"] = AVInfo.Get<int>("layer").ToString();
-                                jsonData["locale"] = "server";
-                                jsonData["restype"] = AVInfo.Get<string>("restype");
+                                infoJson["lid"] = AVInfo.Get<string>("lid");
+                                infoJson["theme"] = AVInfo.Get<string>("theme");
+                                infoJson["id"] = AVInfo.Get<string>("index");
+                                infoJson["type"] = AVInfo.Get<string>("type");
+                                infoJson["layer"] = AVInfo.Get<int>("layer").ToString();
+                                infoJson["locale"] = "server";
+                                infoJson["restype"] = AVInfo.Get<string>("restype");
                                 if (AVInfo.Get<string>("restype") == "sound")
                                 {
-                                    jsonData["path"] = resManagerScript.m_path + lid + ".wav";
+                                    infoJson["path"] = resManagerScript.m_path + lid + ".wav";
                                 }
                                 else {
-                                    jsonData["path"] = resManagerScript.m_path + lid + ".png";
+                                    infoJson["path"] = resManagerScript.m_path + lid + ".png";
                                 }
-                                jsonData["mat"] = AVInfo.Get<string>("mat");
-                                jsonData["price"] = (double)AVInfo.Get<float>("price");
-                                jsonData["updateTime"] = AVInfo.Get<long>("updateTime");
-                                string content = jsonData.ToJson();
+                                infoJson["mat"] = AVInfo.Get<string>("mat");
+                                infoJson["price"] = (double)AVInfo.Get<float>("price");
+                                infoJson["updateTime"] = AVInfo.Get<long>("updateTime");
+                                string content = infoJson.ToJson();
                                 File.WriteAllText(resManagerScript.m_path + lid + ".inf", content);
 
-                                foreach (Dictionary<string, string> item2 in m_resDownloadList)
+                                foreach (Dictionary<string, string> otherEntry in m_resDownloadList)
                                 {
                                     string value = string.Empty;
 
-                                    item2.TryGetValue("lid", out value);
+                                    otherEntry.TryGetValue("lid", out value);
                                     if (value == AVInfo.Get<string>("lid"))
                                     {
-                                        item2.Remove("status");
-                                        item2.Add("status", "done");
+                                        otherEntry.Remove("status");
+                                        otherEntry.Add("status", "done");
                                     }
                                 }
                             }
                         }
                         if (AVInfo == null)
                         {
-                            item5.Remove("status");
-                            item5.Add("status", "failed");
+                            downloadEntry.Remove("status");
+                            downloadEntry.Add("status", "failed");
                         }
                         TestAndDownloadRes();
                     });
-                s++;
+                pendingCount++;
             }
-            if (g == "downloading")
+            if (status == "downloading")
             {
-                s++;
+                pendingCount++;
             }
         }
-        if (s <= 0)
+        if (pendingCount <= 0)
         {
             resManagerScript.loadFormCache();
             m_mode = 0;
@@ -416,14 +416,14 @@ public partial class AutoMapShowScript : MonoBehaviour
                     {
                         continue;
                     }
-                    DrawableItemScript component = resByIndex.GetComponent<DrawableItemScript>();
-                    if (!component || (component.m_holdTop <= 0 && component.m_holdRight <= 0 && component.m_holdLeft <= 0 && component.m_holdBottom <= 0))
+                    DrawableItemScript drawableItem = resByIndex.GetComponent<DrawableItemScript>();
+                    if (!drawableItem || (drawableItem.m_holdTop <= 0 && drawableItem.m_holdRight <= 0 && drawableItem.m_holdLeft <= 0 && drawableItem.m_holdBottom <= 0))
                     {
                         continue;
                     }
-                    for (int k = j - component.m_holdBottom; k <= j + component.m_holdTop; k++)
+                    for (int k = j - drawableItem.m_holdBottom; k <= j + drawableItem.m_holdTop; k++)
                     {
-                        for (int m = i - component.m_holdLeft; m <= i + component.m_holdRight; m++)
+                        for (int m = i - drawableItem.m_holdLeft; m <= i + drawableItem.m_holdRight; m++)
                         {
                             if (m < 0 || m >= m_width || k < 0 || k >= m_height)
                             {
@@ -460,18 +460,18 @@ public partial class AutoMapShowScript : MonoBehaviour
         {
             if (!coinsT.IsFaulted)
             {
-                foreach (AVObject item6 in coinsT.Result)
+                foreach (AVObject mapItem in coinsT.Result)
                 {
-                    AVObject lva_info = item6;
+                    AVObject lva_info = mapItem;
                     Debug.Log("coinsbag"+lva_info.Get<string>("mapid"));
                     if (lva_info.Get<string>("type") == "coinsBag")
                     {
-                        Dictionary<string, string> dictionary6 = new Dictionary<string, string>();
-                        dictionary6.Add("x", lva_info.Get<int>("x").ToString());
-                        dictionary6.Add("y", lva_info.Get<int>("y").ToString());
-                        dictionary6.Add("count", lva_info.Get<string>("str"));
-                        dictionary6.Add("itemid", lva_info.ObjectId);
-                        m_coinsBagsList.Add(dictionary6);
+                        Dictionary<string, string> coinsBag = new Dictionary<string, string>();
+                        coinsBag.Add("x", lva_info.Get<int>("x").ToString());
+                        coinsBag.Add("y", lva_info.Get<int>("y").ToString());
+                        coinsBag.Add("count", lva_info.Get<string>("str"));
+                        coinsBag.Add("itemid", lva_info.ObjectId);
+                        m_coinsBagsList.Add(coinsBag);
                     }
                 }
                 if (m_coinsBagsList.Count > 0)
