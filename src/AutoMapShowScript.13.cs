@@ -18,10 +18,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	public void onButtonDown(BaseEventData arg0){
 		m_resTimer = 10; 
 		GameObject o0 = (GameObject)arg0.selectedObject;
-		if ((bool)o0)
+		if (o0)
 		{
 			ButtonInfoScript bi = o0.GetComponent<ButtonInfoScript>();
-			if ((bool)bi)
+			if (bi)
 			{
 				if (bi.m_buttonID=="save")
 				{
@@ -184,7 +184,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					// the pen-size buttons appear only for items with m_canUsePenSize set.
 					m_curResIndex=bi.m_buttonIndex;
 					DrawableItemScript r0=getResInfoByIndex(m_curResIndex);
-					if((bool)r0 && r0.m_note!=null && r0.m_note.Length>0)
+					if(r0 && r0.m_note!=null && r0.m_note.Length>0)
 					{
 						GDataClassScript.Instance.showNote(r0.m_note); 
 					}
@@ -287,10 +287,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	public int getResIndexByLid (string c_lid) {
 		for (int t=0; t<m_resList.Count; t++) {
 			GameObject o=m_resList[t];
-			if ((bool)o)
+			if (o)
 			{
 				DrawableItemScript di=o.GetComponent<DrawableItemScript>();
-				if((bool)di && di.m_lid==c_lid)
+				if(di && di.m_lid==c_lid)
 				{
 					return t;
 				}
@@ -301,10 +301,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	public int getResIndexByIndex (string c_index) {
 		for (int t=0; t<m_resList.Count; t++) {
 			GameObject o=m_resList[t];
-			if ((bool)o)
+			if (o)
 			{
 				DrawableItemScript di=o.GetComponent<DrawableItemScript>();
-				if((bool)di && di.m_resSceneIndex==c_index)
+				if(di && di.m_resSceneIndex==c_index)
 				{
 					return t;
 				}
@@ -315,10 +315,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	public int getResLayerByLid (string c_lid) {
 		for (int t=0; t<m_resList.Count; t++) {
 			GameObject o=m_resList[t];
-			if ((bool)o)
+			if (o)
 			{
 				DrawableItemScript di=o.GetComponent<DrawableItemScript>();
-				if((bool)di && di.m_lid==c_lid)
+				if(di && di.m_lid==c_lid)
 				{
 					return di.m_layer; 
 				}
@@ -333,10 +333,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	public int getResLayerByIndex (string c_index) {
 		for (int t=0; t<m_resList.Count; t++) {
 			GameObject o=m_resList[t];
-			if ((bool)o)
+			if (o)
 			{
 				DrawableItemScript di=o.GetComponent<DrawableItemScript>();
-				if((bool)di && di.m_resSceneIndex==c_index)
+				if(di && di.m_resSceneIndex==c_index)
 				{
 					return di.m_layer+m_mainLayer; 
 				}
@@ -347,10 +347,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	public int getResIndexByMat (string c_mat) {
 		for (int t=0; t<m_resList.Count; t++) {
 			GameObject o=m_resList[t];
-			if ((bool)o)
+			if (o)
 			{
 				DrawableItemScript di=o.GetComponent<DrawableItemScript>();
-				if((bool)di && di.m_mat==c_mat)
+				if(di && di.m_mat==c_mat)
 				{
 					return t; 
 				}
@@ -363,10 +363,10 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	public GameObject getResByLid (string c_lid) {
 		for (int t=0; t<m_resList.Count; t++) {
 			GameObject o=m_resList[t];
-			if ((bool)o)
+			if (o)
 			{
 				DrawableItemScript di=o.GetComponent<DrawableItemScript>();
-				if((bool)di && di.m_lid==c_lid)
+				if(di && di.m_lid==c_lid)
 				{
 					return o; 
 				}
@@ -379,7 +379,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 		if (c_index < 0 || c_index >= m_resList.Count) {
 			return null;
 		}
-		if ((bool)m_resList[c_index]) {
+		if (m_resList[c_index]) {
 			return m_resList[c_index].GetComponent<DrawableItemScript>();
 		} else {
 			return null;
@@ -394,9 +394,9 @@ public partial class AutoMapShowScript : MonoBehaviour {
 		if (c_index < 0 || c_index >= m_resList.Count) {
 			return null;
 		}
-		if ((bool)m_resList[c_index]) {
+		if (m_resList[c_index]) {
 			DrawableItemScript ds=m_resList[c_index].GetComponent<DrawableItemScript>();
-			if((bool)ds)
+			if(ds)
 			{
 				return ds.m_lid;
 			}
@@ -414,7 +414,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	/// (-1,-1) when there is no player.
 	/// </summary>
 	public Vector2 getPlayerTiledPos(){
-		if ((bool)m_player) {
+		if (m_player) {
 			int l0=(int)((m_player.transform.position.x-this.gameObject.transform.position.x)/m_tiledWdith);
 			int l1=(int)((m_player.transform.position.y-this.gameObject.transform.position.y)/m_tiledHeight);
 			return new Vector2(l0,l1);  
@@ -437,7 +437,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 		RectTransform[] childList = parent.GetComponentsInChildren<RectTransform>();
 		for (int cur=0; cur < childList.Length; cur++) {
 			GameObject cur_child = childList [cur].gameObject;
-			if ( ((bool)cur_child) && cur_child != parent) {
+			if ( cur_child && cur_child != parent) {
 				Destroy( cur_child);
 			}
 		} 
@@ -483,7 +483,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 			GameObject c_res = m_resList [m_curResIndex];
 			t = c_res.GetComponent<DrawableItemScript> (); 
 		}
-		if (m_curResIndex == -1 || (((bool)t) && t.m_canUsePenSize!=0)) {
+		if (m_curResIndex == -1 || (t && t.m_canUsePenSize!=0)) {
 			rc.sizeDelta=new Vector2(pw+padding*2+5,300);
 			{ 
 				n=createButton(parent,new Vector2(posx,posy),new Vector2(pw,pw),new UnityAction<BaseEventData>(onButtonUP),new UnityAction<BaseEventData>(onButtonDown));
@@ -525,12 +525,12 @@ public partial class AutoMapShowScript : MonoBehaviour {
 	/// </summary>
 	public int putPlayerFromOldScene(Vector3 c_pos)
 	{
-		GameObject v0 = null; 
-		GameObject p_1 = GameObject.Find ("FixedPlayer");
-		if ((bool)p_1) {
-			v0=p_1;
-			v0.name = "Player";
-			PlayerScript ps=v0.GetComponent<PlayerScript>();
+		GameObject player = null; 
+		GameObject fixedPlayer = GameObject.Find ("FixedPlayer");
+		if (fixedPlayer) {
+			player=fixedPlayer;
+			player.name = "Player";
+			PlayerScript ps=player.GetComponent<PlayerScript>();
 
 			ps.m_body.isKinematic=false;
 			ps.relinkUI();  
@@ -545,7 +545,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 			// it is applied once. An axis left at -1 keeps the player's current value.
 			if(GDataClassScript.Instance.m_curGame!="sfGame" && GDataClassScript.Instance.m_sceneDetph==0 && GDataClassScript.Instance.m_playerLoadPos==1)
 			{
-				Vector3 oldPos=v0.transform.position;
+				Vector3 oldPos=player.transform.position;
 				if(GDataClassScript.Instance.m_playerSavedPosX>=0)
 				{
 					oldPos.x=GDataClassScript.Instance.m_playerSavedPosX; 
@@ -556,18 +556,18 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					oldPos.y=GDataClassScript.Instance.m_playerSavedPosY; 
 					GDataClassScript.Instance.m_playerSavedPosY=-1;
 				}
-				v0.transform.position=oldPos;
-				m_player=v0;
-				v0.SendMessage("startRun",SendMessageOptions.DontRequireReceiver); 
+				player.transform.position=oldPos;
+				m_player=player;
+				player.SendMessage("startRun",SendMessageOptions.DontRequireReceiver); 
 				return 1;
 			} 
 			else if( enter!=null)
 			{
-				v0.transform.position=new Vector3(enter.transform.position.x,enter.transform.position.y,v0.transform.position.z);
+				player.transform.position=new Vector3(enter.transform.position.x,enter.transform.position.y,player.transform.position.z);
 
-				m_player=v0;
-				v0.GetComponent<PlayerScript>().relinkUI(); 
-				v0.SendMessage("startRun",SendMessageOptions.DontRequireReceiver); 
+				m_player=player;
+				player.GetComponent<PlayerScript>().relinkUI(); 
+				player.SendMessage("startRun",SendMessageOptions.DontRequireReceiver); 
 				return 1;
 			}
 			else
@@ -576,7 +576,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 				// by "l" puts it on the right edge, "r" on the left, "b" on the top row, "t" on
 				// the bottom row. "tiled" uses c_pos as given, and any other value leaves the
 				// position unchanged.
-				PlayerScript ps0=v0.GetComponent<PlayerScript>();  
+				PlayerScript ps0=player.GetComponent<PlayerScript>();  
 				if(m_moveByTiled==true)
 				{
 					// Tile movement is kinematic, so the player snaps to a tile centre. For
@@ -585,27 +585,27 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					ps0.m_body.isKinematic=true;
 					if(ps0.m_lastSceneFrame=="l")
 					{
-						v0.transform.position=new Vector3(this.gameObject.transform.position.x+m_tiledWdith*m_width-m_tiledWdith/2,
-						                                  (int)(ps0.m_lastScenePos.y/m_tiledHeight)*m_tiledHeight+m_tiledHeight/2,v0.transform.position.z);  
+						player.transform.position=new Vector3(this.gameObject.transform.position.x+m_tiledWdith*m_width-m_tiledWdith/2,
+						                                  (int)(ps0.m_lastScenePos.y/m_tiledHeight)*m_tiledHeight+m_tiledHeight/2,player.transform.position.z);  
 					}
 					if(ps0.m_lastSceneFrame=="r")
 					{
-						v0.transform.position=new Vector3(this.gameObject.transform.position.x+m_tiledWdith/2,
-						                                  (int)(ps0.m_lastScenePos.y/m_tiledHeight)*m_tiledHeight+m_tiledHeight/2,v0.transform.position.z);  
+						player.transform.position=new Vector3(this.gameObject.transform.position.x+m_tiledWdith/2,
+						                                  (int)(ps0.m_lastScenePos.y/m_tiledHeight)*m_tiledHeight+m_tiledHeight/2,player.transform.position.z);  
 					}
 					if(ps0.m_lastSceneFrame=="b")
 					{
-						v0.transform.position=new Vector3((int)(ps0.m_lastScenePos.x/m_tiledWdith)*m_tiledWdith+m_tiledWdith/2,
-						                                  this.gameObject.transform.position.y+m_tiledHeight*m_height-m_tiledHeight/2,v0.transform.position.z);  
+						player.transform.position=new Vector3((int)(ps0.m_lastScenePos.x/m_tiledWdith)*m_tiledWdith+m_tiledWdith/2,
+						                                  this.gameObject.transform.position.y+m_tiledHeight*m_height-m_tiledHeight/2,player.transform.position.z);  
 					}
 					if(ps0.m_lastSceneFrame=="t")
 					{
-						v0.transform.position=new Vector3((int)(ps0.m_lastScenePos.x/m_tiledWdith)*m_tiledWdith+m_tiledWdith/2,
-						                                  this.gameObject.transform.position.y+m_tiledHeight/2,v0.transform.position.z);   
+						player.transform.position=new Vector3((int)(ps0.m_lastScenePos.x/m_tiledWdith)*m_tiledWdith+m_tiledWdith/2,
+						                                  this.gameObject.transform.position.y+m_tiledHeight/2,player.transform.position.z);   
 					}
 					if(ps0.m_lastSceneFrame=="tiled")
 					{ 
-						v0.transform.position=new Vector3(c_pos.x,c_pos.y,v0.transform.position.z); 
+						player.transform.position=new Vector3(c_pos.x,c_pos.y,player.transform.position.z); 
 					}
 					// Clearing the target and velocity stops the player from carrying the previous
 					// scene's motion into the new one.
@@ -619,48 +619,48 @@ public partial class AutoMapShowScript : MonoBehaviour {
 					ps0.m_body.isKinematic=false;
 					if(ps0.m_lastSceneFrame=="l")
 					{
-						v0.transform.position=new Vector3(this.gameObject.transform.position.x+m_tiledWdith*m_width-.8f,
-						                                  ps0.m_lastScenePos.y,v0.transform.position.z);  
+						player.transform.position=new Vector3(this.gameObject.transform.position.x+m_tiledWdith*m_width-.8f,
+						                                  ps0.m_lastScenePos.y,player.transform.position.z);  
 					}
 					if(ps0.m_lastSceneFrame=="r")
 					{
-						v0.transform.position=new Vector3(this.gameObject.transform.position.x+.8f,
-						                                  ps0.m_lastScenePos.y,v0.transform.position.z);  
+						player.transform.position=new Vector3(this.gameObject.transform.position.x+.8f,
+						                                  ps0.m_lastScenePos.y,player.transform.position.z);  
 					}
 					if(ps0.m_lastSceneFrame=="b")
 					{
-						v0.transform.position=new Vector3(ps0.m_lastScenePos.x,
-						                                  this.gameObject.transform.position.y+m_tiledHeight*m_height-0.1f,v0.transform.position.z);  
+						player.transform.position=new Vector3(ps0.m_lastScenePos.x,
+						                                  this.gameObject.transform.position.y+m_tiledHeight*m_height-0.1f,player.transform.position.z);  
 					}
 					if(ps0.m_lastSceneFrame=="t")
 					{
 						// Entering from "t" starts below the map origin, and the delayed jump with
 						// slowed time lifts the player into view.
-						v0.transform.position=new Vector3(ps0.m_lastScenePos.x,
-						                                  this.gameObject.transform.position.y-1.9f,v0.transform.position.z);  
+						player.transform.position=new Vector3(ps0.m_lastScenePos.x,
+						                                  this.gameObject.transform.position.y-1.9f,player.transform.position.z);  
 						Invoke("playerJump",0.1f);
 						Camera.main.GetComponent<CameraConMainScript>().setTimeScale(0.8f,50); 
 					}
 					if(ps0.m_lastSceneFrame=="tiled")
 					{ 
-						v0.transform.position=new Vector3(c_pos.x,c_pos.y,v0.transform.position.z); 
+						player.transform.position=new Vector3(c_pos.x,c_pos.y,player.transform.position.z); 
 					}
 				}
 
-				m_player=v0;
-				if((bool)v0.GetComponent<SpriteRenderer>())
+				m_player=player;
+				if(player.GetComponent<SpriteRenderer>())
 				{
-					v0.GetComponent<SpriteRenderer>().enabled=true;
+					player.GetComponent<SpriteRenderer>().enabled=true;
 				}
 				ps0.relinkUI();
-				v0.SendMessage("startRun",SendMessageOptions.DontRequireReceiver);
+				player.SendMessage("startRun",SendMessageOptions.DontRequireReceiver);
 				ps0.updateInfo();
 				GDataClassScript.Instance.updateUI();
 				if(GDataClassScript.Instance.m_userPhotonServer==true)
 				{
 					// Spawning over the network uses the DrawableItemScript m_lid as the prefab
 					// name, so the player object must carry that component.
-					PhotonNetwork.Instantiate(v0.GetComponent<DrawableItemScript>().m_lid, v0.transform.position,v0.transform.rotation, 0,v0); 
+					PhotonNetwork.Instantiate(player.GetComponent<DrawableItemScript>().m_lid, player.transform.position,player.transform.rotation, 0,player); 
 				}
 				return 1;
 			}
