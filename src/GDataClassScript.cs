@@ -183,8 +183,8 @@ public class GDataClassScript : MonoBehaviour
         m_ver1 = m_ver;
 
             // keep 1 decimal place
-        int a = (int)(m_ver * 10);
-        m_ver = ((float)a) / 10;
+        int verTenths = (int)(m_ver * 10);
+        m_ver = ((float)verTenths) / 10;
 
         if (m_lng == null) {
             m_lng = gameObject.AddComponent<LngScript>();
@@ -1128,15 +1128,15 @@ public class GDataClassScript : MonoBehaviour
     {
         for (int j = 0;j < m_mapList.Count; j ++) {
             LitJson.JsonData item = m_mapList[j];
-            string str1 = PlayerPrefs.GetString(item["name"].ToString() + "Time");
-            if (str1 == null) {
-                str1 = "0";
+            string savedTime = PlayerPrefs.GetString(item["name"].ToString() + "Time");
+            if (savedTime == null) {
+                savedTime = "0";
             }
-            if(str1==string.Empty){
-                str1 = "0";
+            if(savedTime==string.Empty){
+                savedTime = "0";
             }
 
-            long locUpdateTime = long.Parse(str1);
+            long locUpdateTime = long.Parse(savedTime);
             if ((long)item["updatetime"] > locUpdateTime) {
                 PhotonNetwork.getmap((string)item["name"].ToString(),"save");
             }
