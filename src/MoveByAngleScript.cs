@@ -20,8 +20,8 @@ public class MoveByAngleScript : MonoBehaviour
     {
         // The step is per FixedUpdate and is not scaled by time, so speed depends on the fixed
         // timestep; 0.2 per tick at 50 ticks per second is 10 units per second.
-        Vector2 v1 = getLinePosByAngle(m_speed, m_moveAngle);
-        this.transform.position += new Vector3(v1.x, v1.y, 0);
+        Vector2 step = getLinePosByAngle(m_speed, m_moveAngle);
+        this.transform.position += new Vector3(step.x, step.y, 0);
     }
 
     void OnCollisionEnter2D(Collision2D other)
