@@ -109,7 +109,7 @@ public partial class ResManagerScript : MonoBehaviour
 			FileStream fs = new FileStream(Application.persistentDataPath + "/a.wav", FileMode.Open, FileAccess.Read);
 			int length = (int)fs.Length;
 			data = new byte[length];
-			int a1 = fs.Read(data, 0, data.Length);
+			int bytesRead = fs.Read(data, 0, data.Length);
 			fs.Close();
 		}
 		else
@@ -133,7 +133,7 @@ public partial class ResManagerScript : MonoBehaviour
 				FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
 				int length = (int)fs.Length;
 				data = new byte[length];
-				int a1 = fs.Read(data, 0, data.Length);
+				int bytesRead = fs.Read(data, 0, data.Length);
 				fs.Close();
 			}
 		}
