@@ -51,8 +51,8 @@ public class SimFrictionForceScript : MonoBehaviour {
 		}
 		m_rb.velocity = v;
 
-		float a1 = m_rb.angularVelocity;
-		a1 *= m_force.x;
-		m_rb.angularVelocity = a1;
+		float angularVelocity = m_rb.angularVelocity;
+		angularVelocity *= m_force.x;
+		m_rb.angularVelocity = angularVelocity;
 	}
 }
