@@ -135,13 +135,13 @@ public class EnemyShipScript : ItemCommonScript
 			}
 			showUnatkEffect(other.transform.position,slugScript.m_moveAngle-180);
 			showDustMinWhenUnatk(other.transform.position);
-			if((bool)m_unatkSound){
+			if(m_unatkSound){
 				m_unatkSound.Play();
 			}
 			// Only player bullets flash the sprite and deal damage; others only show effects and
 			// sound.
 			if(other.gameObject.layer == LayerMask.NameToLayer("playerSlug")){
-				if((bool)m_defMat && (bool)m_whiteMat)
+				if(m_defMat && m_whiteMat)
 				{
 					var sprite = GetComponent<SpriteRenderer>();
 					sprite.material = m_whiteMat;
