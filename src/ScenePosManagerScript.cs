@@ -143,6 +143,11 @@ public class ScenePosManagerScript : MonoBehaviour
 			Application.LoadLevel("maptest");
 		}
 	}
+	// A sector's save file, in the same SX/SY/EX/EY/END pattern that the parsers read back.
+	string sectorFile(JsonData j)
+	{
+		return Application.persistentDataPath + "/" + j["name"] + "SX" + j["sx"].ToString() + "SY" + j["sy"].ToString() + "EX" + j["ex"] + "EY" + j["ey"] + "END.xml";
+	}
 	public void OnDeleteMap(){
 		for(int i=0;i<m_list.Count;i++)
 		{
@@ -152,7 +157,7 @@ public class ScenePosManagerScript : MonoBehaviour
 				string l_full = g["fullpath"].ToString();
 				if(l_full.Length == 0)
 				{
-					l_full = Application.persistentDataPath + "/" + g["name"] + "SX" + g["sx"].ToString() + "SY" + g["sy"].ToString() + "EX" + g["ex"] + "EY" + g["ey"] + "END.xml";
+					l_full = sectorFile(g);
 				}
 				if(System.IO.File.Exists(l_full + ".bak"))
 				{
@@ -341,7 +346,7 @@ public class ScenePosManagerScript : MonoBehaviour
 						JsonData j = l_obj[i];
 						// This path has to follow the same SX/SY/EX/EY/END pattern that the
 						// parsers read back.
-						string fullpath = Application.persistentDataPath + "/" + j["name"] + "SX" + j["sx"].ToString() + "SY" + j["sy"].ToString() + "EX" + j["ex"] + "EY" + j["ey"] + "END.xml";
+						string fullpath = sectorFile(j);
 						if(System.IO.File.Exists(fullpath))
 						{
 							Debug.Log("saved");
