@@ -248,7 +248,7 @@ public partial class AutoMapShowScript : MonoBehaviour {
 				SceneLoadConfigScript gateScr = gateGo.GetComponent<SceneLoadConfigScript>();
 				gateScr.m_command = curGameMode;
 			}
-			DontDestroyOnLoad(gateGo);
+			if(gateGo) DontDestroyOnLoad(gateGo);
 			
 			// Time scale is reset in case the game was paused or slowed when the edge was reached.
 			Time.timeScale = 1f;

@@ -70,11 +70,9 @@ public partial class AutoMapShowScript : MonoBehaviour
 								}
 								if (m_saveItemToServer)
 								{
-									// The server is sent the player's x shifted by faceT and the
-									// player's y, which is not the tapped tile (i, j).
-									// saveMapItemsToServer receives the player-relative
-									// coordinates.
-									saveMapItemsToServer(movingItem.m_layer, (int)(playerTiledPos.x + 1f * m_player.GetComponent<PlayerScript>().faceT), (int)playerTiledPos.y, movingItem.m_resSceneIndex, movingItem.m_lid);
+									// The server is sent the tapped tile (i, j), where the item
+									// was put.
+									saveMapItemsToServer(movingItem.m_layer, i, j, movingItem.m_resSceneIndex, movingItem.m_lid);
 								}
 								// After a successful placement the frame ends, so the same tap
 								// cannot also drive movement or editing.
@@ -117,8 +115,8 @@ public partial class AutoMapShowScript : MonoBehaviour
 						if (gameObjectByLid)
 						{
 							RewardCommonScript skillReward = gameObjectByLid.GetComponent<RewardCommonScript>();
-							// Layers are scanned from the top down, and every occupied layer at
-							// the tile is hit. MP is checked and deducted again for each one.
+							// Layers are scanned from the top down, and the first occupied layer
+							// at the tile is hit.
 							for (int layer = m_layerCount - 1; layer >= 0; layer--)
 							{
 								// Out-of-map neighbours and empty cells are skipped. The bounds
@@ -164,7 +162,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 										targetEnemy.onUnattack(gameObjectByLid, 0f, skillReward, string.Empty);
 									}
 								}
-								// One unit of the item is used up per layer that was hit.
+								// One unit of the item is used up.
 								GDataClassScript.Instance.removeItem(m_curCommandObjLid, 1, true, null);
 								UIToolBarScript uIToolBarScript = null;
 								if (uIToolBarScript == null)
@@ -173,9 +171,8 @@ public partial class AutoMapShowScript : MonoBehaviour
 									if (itemMenuObj)
 									{
 										uIToolBarScript = itemMenuObj.GetComponent<UIToolBarScript>();
+										uIToolBarScript.Relist(false);
 									}
-									// Relist is called even when "UIItemMenu" was not found.
-									uIToolBarScript.Relist(false);
 								}
 								m_curCommandObjLid = null;
 								m_curCommandObjLidT = false;
@@ -183,6 +180,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 								{
 									Object.Destroy(m_gridRoot);
 								}
+								break;
 							}
 							// Once a matching neighbour is found the frame ends, even if the skill
 							// object could not be fetched, or no layer was occupied so nothing was
@@ -236,10 +234,12 @@ public partial class AutoMapShowScript : MonoBehaviour
 					{
 						m_searchCount++;
 						// Up to 10 retries. On the 11th failure a note is shown instead of
-						// searching again.
+						// searching again, and the search ends.
 						if (m_searchCount > 10)
 						{
 							GDataClassScript.Instance.showNote("Search failed, you can try again later");
+							m_act = 0;
+							m_actTag = false;
 						}
 						else
 						{
@@ -247,7 +247,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 						}
 					}
 				}
-				// Act 3 tests m_loadServerResTag for success, but m_loadTag for the retry path.
+				// Act 3 tests m_loadServerResTag: 1 the server resources are loaded, -1 they failed.
 				if (m_act == 3 && m_loadServerResTag != 0)
 				{
 					if (m_loadServerResTag == 1)
@@ -273,12 +273,14 @@ public partial class AutoMapShowScript : MonoBehaviour
 						m_act = 0;
 						m_actTag = false;
 					}
-					if (m_loadTag == -1)
+					if (m_loadServerResTag == -1)
 					{
 						m_searchCount++;
 						if (m_searchCount > 10)
 						{
 							GDataClassScript.Instance.showNote("Search failed, you can try again later");
+							m_act = 0;
+							m_actTag = false;
 						}
 						else
 						{
@@ -559,8 +561,7 @@ public partial class AutoMapShowScript : MonoBehaviour
 							sceneLoadConfig.m_command = nextCommand;
 						}
 						// The scene config object carries the chosen command into the next scene.
-						// It is marked to persist even if the lookup found nothing.
-						Object.DontDestroyOnLoad(sceneInfo);
+						if (sceneInfo) Object.DontDestroyOnLoad(sceneInfo);
 						// Time scale is restored in case the game was paused or slowed when the
 						// player crossed.
 						Time.timeScale = 1f;

@@ -833,71 +833,71 @@ public partial class AutoMapShowScript : MonoBehaviour
                             if (tmp_gun)
                             {
                                 tmp_gun.SetActive(true);
-                            }
-                            // If the gun has no RewardCommonScript, the method returns early. At
-                            // that point the desk is not yet stored in the layer arrays and has no
-                            // map fields set.
-                            RewardCommonScript reward_script = tmp_gun.GetComponent<RewardCommonScript>();
-                            if (reward_script == null)
-                            {
-                                return;
-                            }
-                            reward_script.m_onShop = true;
-                            // A missing or non-positive price defaults to 100.
-                            if (reward_script.m_price <= 0)
-                            {
-                                reward_script.m_price = 100;
-                            }
-
-                            if (reward_script.m_type == "gun")
-                            {
-                                ShowTextDlgScript stds = tmp_gun.AddComponent<ShowTextDlgScript>();
-                                stds.m_mode = "";
-                                stds.m_text = GDataClassScript.Instance.getStr("Buy");
-                                stds.m_onShop = reward_script.m_onShop;
-                                stds.m_currency = reward_script.m_currency;
-                                stds.m_price = reward_script.m_price;
-                            }
-
-
-
-                            tmp_gun.tag = "reward";
-                            tmp_gun.layer = LayerMask.NameToLayer("reward");
-                            if (tmp_gun)
-                            {
-                                // The gun is placed slightly left of, above and in front of the
-                                // desk (x - 0.18, y + 1.7, z - 0.01) and parented to it, so it
-                                // moves and is destroyed with the desk.
-                                tmp_gun.transform.position = new Vector3(new_obj.transform.position.x - 0.18f,
-                                     new_obj.transform.position.y + 1.7f,
-                                     new_obj.transform.position.z - 0.01f
-                                         );
-
-                                tmp_gun.SetActive(true);
-                                tmp_gun.SendMessage("startRun", SendMessageOptions.DontRequireReceiver);
-                                tmp_gun.transform.parent = new_obj.transform;
-                                tmp_gun.name = "shopGun";
-
-                                BoxCollider2D sc_box = tmp_gun.GetComponent<BoxCollider2D>();
-                                // A trigger box collider is added only when none exists. An
-                                // existing collider keeps its own trigger setting.
-                                if (sc_box == null)
+                                // If the gun has no RewardCommonScript, the method returns early. At
+                                // that point the desk is not yet stored in the layer arrays and has no
+                                // map fields set.
+                                RewardCommonScript reward_script = tmp_gun.GetComponent<RewardCommonScript>();
+                                if (reward_script == null)
                                 {
-                                    sc_box = tmp_gun.AddComponent<BoxCollider2D>();
-                                    sc_box.isTrigger = true;
+                                    return;
+                                }
+                                reward_script.m_onShop = true;
+                                // A missing or non-positive price defaults to 100.
+                                if (reward_script.m_price <= 0)
+                                {
+                                    reward_script.m_price = 100;
                                 }
 
-                                Rigidbody2D rigidbody2d = tmp_gun.GetComponent<Rigidbody2D>();
-                                if (rigidbody2d == null)
+                                if (reward_script.m_type == "gun")
                                 {
-                                    rigidbody2d = tmp_gun.AddComponent<Rigidbody2D>();
+                                    ShowTextDlgScript stds = tmp_gun.AddComponent<ShowTextDlgScript>();
+                                    stds.m_mode = "";
+                                    stds.m_text = GDataClassScript.Instance.getStr("Buy");
+                                    stds.m_onShop = reward_script.m_onShop;
+                                    stds.m_currency = reward_script.m_currency;
+                                    stds.m_price = reward_script.m_price;
                                 }
-                                if (rigidbody2d)
+
+
+
+                                tmp_gun.tag = "reward";
+                                tmp_gun.layer = LayerMask.NameToLayer("reward");
+                                if (tmp_gun)
                                 {
-                                    // The gun is held in place by a kinematic rigidbody without
-                                    // gravity.
-                                    rigidbody2d.gravityScale = 0;
-                                    rigidbody2d.isKinematic = true;
+                                    // The gun is placed slightly left of, above and in front of the
+                                    // desk (x - 0.18, y + 1.7, z - 0.01) and parented to it, so it
+                                    // moves and is destroyed with the desk.
+                                    tmp_gun.transform.position = new Vector3(new_obj.transform.position.x - 0.18f,
+                                         new_obj.transform.position.y + 1.7f,
+                                         new_obj.transform.position.z - 0.01f
+                                             );
+
+                                    tmp_gun.SetActive(true);
+                                    tmp_gun.SendMessage("startRun", SendMessageOptions.DontRequireReceiver);
+                                    tmp_gun.transform.parent = new_obj.transform;
+                                    tmp_gun.name = "shopGun";
+
+                                    BoxCollider2D sc_box = tmp_gun.GetComponent<BoxCollider2D>();
+                                    // A trigger box collider is added only when none exists. An
+                                    // existing collider keeps its own trigger setting.
+                                    if (sc_box == null)
+                                    {
+                                        sc_box = tmp_gun.AddComponent<BoxCollider2D>();
+                                        sc_box.isTrigger = true;
+                                    }
+
+                                    Rigidbody2D rigidbody2d = tmp_gun.GetComponent<Rigidbody2D>();
+                                    if (rigidbody2d == null)
+                                    {
+                                        rigidbody2d = tmp_gun.AddComponent<Rigidbody2D>();
+                                    }
+                                    if (rigidbody2d)
+                                    {
+                                        // The gun is held in place by a kinematic rigidbody without
+                                        // gravity.
+                                        rigidbody2d.gravityScale = 0;
+                                        rigidbody2d.isKinematic = true;
+                                    }
                                 }
                             }
                         }

@@ -1555,6 +1555,9 @@ public class BagScript : MonoBehaviour
 
                     mObj.name = str;
 
+                    // The old button is renamed, as its Destroy waits for the end of the frame, so
+                    // that another pass in the same frame finds the new one.
+                    titleObj.name = string.Empty;
                     UnityEngine.Object.Destroy(titleObj);
 
                     GameObject mTipObj = null;
@@ -1563,6 +1566,7 @@ public class BagScript : MonoBehaviour
                         mTipObj = m_rm.makeObjectByLid(itemID);
                         if (mTipObj)
                         {
+                            m_objList.Add(mTipObj);
                             if (info3 != null)
                             {
                                 RewardCommonScript info = mTipObj.GetComponent<RewardCommonScript>();

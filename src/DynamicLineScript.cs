@@ -34,16 +34,16 @@ public class DynamicLineScript : MonoBehaviour {
             float m_angle = GDataClassScript.Instance.getLineAngle(transform.position.x, transform.position.y, c_dest.x, c_dest.y);
             Vector2 m_addPos = GDataClassScript.Instance.getLinePosByAngle(m_len2, m_angle);
             GameObject m_tmpObj = (GameObject)GameObject.Instantiate(m_obj, new Vector3(transform.position.x+ m_addPos.x, transform.position.y+ m_addPos.y, transform.position.z), transform.rotation);
-            // The step only advances when instantiation succeeds, so a null result keeps the loop
-            // on the same distance.
+            // The step advances whether or not instantiation succeeds, so a null result leaves a
+            // gap in the line.
             if (m_tmpObj) {
                 m_tmpObj.transform.parent = m_baseObj.transform;
                 ObjMoveToScript m_moveTo = m_tmpObj.AddComponent <ObjMoveToScript>();
                 m_moveTo.m_dest = new Vector3(m_targetPos.x, m_targetPos.y, transform.position.z);
                 m_moveTo.m_speed = 0.1f;
                 m_moveTo.m_autoDel = true;
-                m_len2 += 1.6f;
             }
+            m_len2 += 1.6f;
         }
     }
 

@@ -316,13 +316,9 @@ public class GDataClassScript : MonoBehaviour
         m_actTag = true;
         m_registerTag = 0;
 
-        string passS = m_driveId;
-        if (passS == null)
-            passS = "12345678";
-
-        if (passS.Length > 6) {
-            passS = passS.Substring(0,6);
-        }
+        // A new account's password is random, not taken from the device id that its record holds;
+        // the device keeps it under "drivenumber" once the account is registered.
+        string passS = System.Guid.NewGuid().ToString("N");
 
         if (m_savedPass != null && m_savedPass.Length > 0) {
             passS = m_savedPass;
@@ -1221,6 +1217,7 @@ public class GDataClassScript : MonoBehaviour
 
                 PlayerPrefs.SetString("username",m_username);
                 PlayerPrefs.SetString("drivenumber",m_pass); 
+                m_savedPass = m_pass;
 
                 if (m_debugUser > 0) {
                     PlayerPrefs.SetString("debuguserid" + m_debugUser,m_curUserID);

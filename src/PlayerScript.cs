@@ -2632,6 +2632,9 @@ public class PlayerScript : ItemCommonScript
         m_poisonDef = 0;
         m_flashAtt = 0;
         m_flashDef = 0;
+        // Equipment alone sets the move speed ratio and the jump ratio too.
+        m_speedR = 0;
+        m_jumpR = 0;
 
 
         // Every equipped slot is applied in turn; the order matters because the percentage bonuses
@@ -2736,13 +2739,11 @@ public class PlayerScript : ItemCommonScript
                 m_flashAtt += useAtk * (objRewardInfo.m_flashAttR / divideValue);
                 m_flashDef += m_flashDef * (objRewardInfo.m_flashDefR / divideValue);
 
-                // Percentage bonuses to attack speed and move speed compound per item, and m_speed
-                // is never reset in configAttribute, so each call to configAttribute multiplies
-                // the speed again in modes where Start set it only once.
+                // Percentage bonuses to attack speed and move speed compound per item. The move
+                // speed bonus goes into m_speedR, which the walk applies to m_speed.
                 m_atkSpeed += m_atkSpeed * (objRewardInfo.m_atkSpeedR / divideValue);
-                m_speed += m_speed * (objRewardInfo.m_speedR / divideValue); 
-                // The jump ratio is additive and also not reset here; onButtonA clamps it to at
-                // least 0 before use.
+                m_speedR += (1 + m_speedR) * (objRewardInfo.m_speedR / divideValue); 
+                // The jump ratio is additive; onButtonA clamps it to at least 0 before use.
                 m_jumpR += objRewardInfo.m_jumpR;
             }
         }

@@ -756,6 +756,7 @@ public partial class ResManagerScript : MonoBehaviour {
 
 						if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 							_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+							if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 						}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 							_tmpObj = new GameObject();
 							AudioSource _as=_tmpObj.AddComponent<AudioSource>();
@@ -767,10 +768,9 @@ public partial class ResManagerScript : MonoBehaviour {
 						}else{
 							_tmpObj = makeObjectByLid(_uid);
 						}
-						// This runs for every branch. With "pre:", _tmpObj is the prefab asset,
-						// and setting its parent to a scene transform is rejected by Unity. A null
-						// result throws here, unlike the destroySound blocks, which test _tmpObj
-						// first.
+						// This runs for every branch; with "pre:", _tmpObj is a copy of the
+						// prefab. A null result throws here, unlike the destroySound blocks, which
+						// test _tmpObj first.
 						_tmpObj.transform.parent = c_obj.transform;
 						_tmpObj.transform.position = c_obj.transform.position;
 						_ps.m_unatkSound = _tmpObj.GetComponent<AudioSource>();
@@ -784,6 +784,7 @@ public partial class ResManagerScript : MonoBehaviour {
 						
 						if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 							_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+							if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 						}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 							_tmpObj = new GameObject();
 							AudioSource _as=_tmpObj.AddComponent<AudioSource>();
@@ -851,6 +852,7 @@ public partial class ResManagerScript : MonoBehaviour {
 						
 						if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 							_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+							if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 						}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 							_tmpObj = new GameObject();
 							AudioSource _as=_tmpObj.AddComponent<AudioSource>();
@@ -875,6 +877,7 @@ public partial class ResManagerScript : MonoBehaviour {
 						
 						if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 							_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+							if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 						}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 							_tmpObj = new GameObject();
 							AudioSource _as=_tmpObj.AddComponent<AudioSource>();
@@ -948,6 +951,7 @@ public partial class ResManagerScript : MonoBehaviour {
 					
 					if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 						_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+						if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 					}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 						_tmpObj = new GameObject();
 						AudioSource _as=_tmpObj.AddComponent<AudioSource>();
@@ -972,6 +976,7 @@ public partial class ResManagerScript : MonoBehaviour {
 					
 					if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 						_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+						if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 					}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 						_tmpObj = new GameObject();
 						AudioSource _as=_tmpObj.AddComponent<AudioSource>();
@@ -1063,6 +1068,7 @@ public partial class ResManagerScript : MonoBehaviour {
 					
 					if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 						_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+						if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 					}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 						_tmpObj = new GameObject();
 						AudioSource _as=_tmpObj.AddComponent<AudioSource>();
@@ -1087,6 +1093,7 @@ public partial class ResManagerScript : MonoBehaviour {
 					
 					if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 						_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+						if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 					}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 						_tmpObj = new GameObject();
 						AudioSource _as=_tmpObj.AddComponent<AudioSource>();
@@ -1152,6 +1159,7 @@ public partial class ResManagerScript : MonoBehaviour {
 					
 					if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 						_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+						if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 					}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 						_tmpObj = new GameObject();
 						AudioSource _as=_tmpObj.AddComponent<AudioSource>();
@@ -1244,6 +1252,7 @@ public partial class ResManagerScript : MonoBehaviour {
 					
 					if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 						_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+						if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 					}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 						_tmpObj = new GameObject();
 						AudioSource _as=_tmpObj.AddComponent<AudioSource>();
@@ -1377,6 +1386,7 @@ public partial class ResManagerScript : MonoBehaviour {
 						
 						if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 							_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+							if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 						}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 							_tmpObj = new GameObject();
 							AudioSource _as=_tmpObj.AddComponent<AudioSource>();
@@ -1512,6 +1522,7 @@ public partial class ResManagerScript : MonoBehaviour {
 					
 					if(_uid.Length>4 && _uid.Substring(0,4)=="pre:"){		
 						_tmpObj = (GameObject)Resources.Load(_uid.Substring(4));
+						if(_tmpObj) _tmpObj = (GameObject)GameObject.Instantiate(_tmpObj);
 					}else if(_uid.Length>5 && _uid.Substring(0,5)=="file:"){
 						_tmpObj = new GameObject();
 						AudioSource _as=_tmpObj.AddComponent<AudioSource>();

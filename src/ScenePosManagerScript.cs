@@ -319,6 +319,7 @@ public class ScenePosManagerScript : MonoBehaviour
 			str = l_str.Substring(l_ey+2,l_ed-l_ey-2);
 			x["ey"] = int.Parse(str);
 			x["sel"] = false;
+			x["base"] = false;
 			m_list.Add(x);
 		}	
 		relist();

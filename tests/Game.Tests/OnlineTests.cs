@@ -183,6 +183,7 @@ public class OnlineTests : MapEditing
         Assert.Contains(": Search failed, you can try again later", printed);
         Assert.DoesNotContain("SearchInfoTextUser: Player", printed);
         Assert.Equal(0, Assert.Single(Rows("MapInfo")).Get<int>("searchcount"));
+        Assert.DoesNotContain("Search failed", More("wait 200", "show"));   // the note is shown once, then goes
     }
 
     [Theory]

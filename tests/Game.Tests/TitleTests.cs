@@ -15,6 +15,8 @@ public class TitleTests : Fresh
         Assert.Contains("loginOrRegister: Player1", second);
         Assert.Contains("logined: Player1", second);
         Assert.DoesNotContain("register: ", second);
+        // The password is not the start of the device id, which the user's record holds.
+        Assert.True(LeanCloud.AVUser.LogInAsync("Player1", SystemInfo.deviceUniqueIdentifier.Substring(0, 6)).IsFaulted);
     }
 
     [Fact]
